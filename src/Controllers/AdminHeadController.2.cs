@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using CyveDex.Models;
+
+namespace CyveDex.Controllers
+{
+    public partial class AdminHeadController : Controller
+    {
+        public JsonResult GetPurchasePaymentDetailsByYear(int? year)
+        {
+            var purchase = db.VWOrderProductMasters
+                .Where(x => x.Recieve_date.Value.Year == year)
+                .GroupBy(x => x.Recieve_date.Value.Month)
+                .Select(y => new
+                {
+                    Amount = y.Sum(p=>p.Amount),
+                    month = y.Key
+                })
+                .ToList();
+            return Json(purchase);
+        }
+
+        public JsonResult GetSalePaymentDetailsByYear(int? year)
+        {
+            var sale = db.Tbl_Order
+                .Where(x => x.CompleteOrderDate.Value.Year==year)
+                .GroupBy(x => x.CompleteOrderDate.Value.Month)
+                .Select(y => new
+                {
+                    Amount = y.Sum(x=>x.ProductPrice * x.OrderQuantity),
+                    month = y.Key
+                });
+            var sale2 = db.Tbl_BulkInvoiceMaster
+                .Where(x=>x.IsActive == true && x.Status == "Delivered" && x.recieveDate.Value.Year==year)
+                .GroupBy(x => x.recieveDate.Value.Month)
+                .Select(y => new
+                {
+                    Amount = y.Sum(x=>x.TotalPrice),
+                    month = y.Key
+                });
+
+            var important = sale.Select(
+            x => new
+            {
+                
+                Amount = (sale.Sum(x1=>x1.Amount)+sale2.Sum(x2=>x2.Amount))*0.18+sale.Sum(x1 => x1.Amount)+sale2.Sum(x2 => x2.Amount),
+                month = x.month
+            });
+            return Json(important);
+        }
+
+        public ActionResult purchaseList(int? day, int? month, int? year)
+        {
+            if (Session["UserName5"] != null)
+            {
+                List<VWOrderProductMaster> data = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY=="Admin" && x.Status!="Pending").ToList();
+                if (year > 0 && month > 0 && day > 0)
+                {
+                    var data1 = data.Where(x => x.Recieve_date.Value.Day == day && x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year <= year && x.IsActive == true).ToList();
+                    ViewBag.data = data1;
+                }
+                else if (year > 0 && month > 0 && day == null)
+                {
+                    var data1 = data.Where(x => x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year <= year && x.IsActive == true).ToList();
+                    ViewBag.data = data1;
+                }
+                else if (year > 0 && month == 0 && day == 0)
+                {
+                    var data1 = data.Where(x => x.Recieve_date.Value.Year <= year && x.IsActive == true).ToList();
+                    ViewBag.data = data1;
+                }
+                else if (year == null && month == null && day == null)
+                {
+                    ViewBag.data = data;
+                   
+                }
+                return View();
+            }
+            return RedirectToAction("AdminLogin", "Home");
+        }
+       
+}
+}

@@ -1,0 +1,96 @@
+using System.Data;
+using System.Data.Entity;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Security;
+using CyveDex.Models;
+using CyveDex.ViewModel;
+
+
+namespace CyveDex.Controllers
+{
+    public partial class AdminController : Controller
+    {
+
+
+        public ActionResult OrderList(string orderStatus, int? Year, int? Month)
+        {
+      
+
+            var checkOrderProductlist = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
+            var checkvwbulkInvoice = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Complete" && x.Status != "").OrderByDescending(x => x.cDate).ToList();
+
+
+            if (Session["UserName"] != null) {
+
+                var everymonthFirstobj = checkOrderProductlist.GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+
+                if (Year > 0 && Month > 0)
+                {
+                    var everymonthorderlist = checkOrderProductlist.Where(x => (x.OrderStatus == orderStatus && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month)).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+
+
+                    ViewBag.CompleteOrderList = everymonthorderlist;
+
+
+                    var everymonthorderlistoflist = checkvwbulkInvoice.Where(x => (x.cDate.Value.Year == Year && x.cDate.Value.Month == Month)).ToList();
+                    ViewBag.bulk = everymonthorderlistoflist;
+
+                }
+
+                if (Year == 0 && Month == 0)
+                {
+                    var everymonthorderlist = checkOrderProductlist.Where(x => (x.OrderStatus == orderStatus)).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+
+
+                    ViewBag.CompleteOrderList = everymonthorderlist;
+
+
+                    var everymonthorderlistoflist = checkvwbulkInvoice;
+                    ViewBag.bulk = everymonthorderlistoflist;
+
+
+                }
+
+
+
+
+
+
+                //If no filter 
+
+
+
+
+                if (Year == null && Month == null)
+                {
+                    var everymonthorderlist = checkOrderProductlist.Where(x => (x.OrderStatus == orderStatus)).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+
+
+                    ViewBag.CompleteOrderList = everymonthorderlist;
+
+
+                    var everymonthorderlistoflist = checkvwbulkInvoice;
+                    ViewBag.bulk = everymonthorderlistoflist;
+
+                }
+
+
+
+
+
+
+
+
+
+
+                return View();
+            }
+
+            return RedirectToAction("AdminLogin", "Home");
+
+        }
+    }
+
+}

@@ -1,0 +1,89 @@
+using System.Data;
+using System.Data.Entity;
+using System.Data.SqlClient;
+using System.Drawing.Imaging;
+using System.IO.Compression;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Web;
+using System.Web.Mvc;
+using ZXing;
+using ZXing.QrCode;
+using CyveDex.Models;
+using EntityState = System.Data.Entity.EntityState;
+using System.Security.Cryptography;
+using System.Net.Mail;
+using System.Net.NetworkInformation;
+using Spire.Xls;
+using Spire.Xls.Core.Spreadsheet.HtmlConverter;
+using System.Reflection.Emit;
+using DataTable = System.Data.DataTable;
+using System.Security.Policy;
+
+
+namespace CyveDex.Controllers
+{
+    public partial class AdminHeadController : Controller
+    {
+        public ActionResult ManageInventory(int? day,int? month,int? year)
+        {
+            if (Session["UserName5"] != null)
+            {
+                var ord =( db.View_OrderList.Where(x => x.DeliveryDate != null && x.DeliveryFk!=null ).GroupBy(x => x.OrderNo, x => x, (key, value) => value.OrderByDescending(y => y.OrderPk).FirstOrDefault()).OrderByDescending(x=>x.DeliveryDate)).ToList();
+                var bulk = (db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.DeliveryFk!=null  && x.DeliverDate != null).OrderByDescending(x => x.DeliverDate)).ToList();
+                var comp = (db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.DeliverDate != null && x.DeliverDate !=null).OrderByDescending(x => x.DeliverDate)).ToList();
+
+
+                if (year > 0 && month > 0 && day>0)
+                {
+                 
+                    var selectedYearMonthOrders = ord.Where(x => x.CompleteOrderDate.Value.Day == day && x.CompleteOrderDate.Value.Month == month && x.CompleteOrderDate.Value.Year == year ).ToList();
+                    ViewBag.ord = selectedYearMonthOrders;
+
+                    var selectedYearMonthBluk = bulk.Where(x => x.recieveDate.Value.Day == day && x.recieveDate.Value.Month == month && x.recieveDate.Value.Year == year).ToList();
+                    ViewBag.bulk = selectedYearMonthBluk;
+
+                    var selectedYearMonthComp = comp.Where(x => x.ClosingDate.Value.Day == day && x.ClosingDate.Value.Month == month && x.ClosingDate.Value.Year == year ).ToList();
+                    ViewBag.comp = selectedYearMonthComp;
+
+                }
+                else if (year > 0 && month > 0 && day==null)
+                {
+                    var selectedYearMonthOrders = ord.Where(x => x.CompleteOrderDate.Value.Month == month && x.CompleteOrderDate.Value.Year == year).ToList();
+                    ViewBag.ord = selectedYearMonthOrders;
+
+                    var selectedYearMonthBluk = bulk.Where(x => x.recieveDate.Value.Month == month && x.recieveDate.Value.Year == year).ToList();
+                    ViewBag.bulk = selectedYearMonthBluk;
+
+                    var selectedYearMonthComp = comp.Where(x => x.ClosingDate.Value.Month == month && x.ClosingDate.Value.Year == year).ToList();
+                    ViewBag.comp = selectedYearMonthComp;
+                }
+                else if (year > 0 && month == 0 && day == 0)
+                {
+
+                    ViewBag.ord = ord;
+                    ViewBag.bulk = bulk;
+                    ViewBag.comp = comp;
+                }
+                else if (year == 0 && month == 0 && day == 0)
+                {
+
+                    ViewBag.ord = ord;
+                    ViewBag.bulk = bulk;
+                    ViewBag.comp = comp;
+                }
+                else if (year == null && month == null && day == null)
+                {
+                    ViewBag.ord = ord;
+                    ViewBag.bulk = bulk;
+                    ViewBag.comp = comp;
+                }
+                return View();
+            }
+            else
+            {
+                return Content("<script>alert('Please Login...');window.location.href='/Home/AdminLogin'</script>");
+            }
+        }
+    }
+}
