@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.Mvc;
 using CyveDex.Models;
 using Spire.Xls;
-using Spire.Xls.Collections;
 using System.Data.OleDb;
 using System.Data;
 using System.IO;

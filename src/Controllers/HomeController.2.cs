@@ -5,8 +5,6 @@ using System.Web.Mvc;
 using CyveDex.Models;
 using ZXing;
 using System.Drawing.Imaging;
-using CyveDex.CustomFilters;
-using static CyveDex.Models.ManageCartAndWishlist;
 
 
 namespace CyveDex.Controllers

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using CyveDex.EmailFormate;
 using CyveDex.Models;
-using DAL;
 using System.Net.Mail;
 
 namespace CyveDex.Controllers

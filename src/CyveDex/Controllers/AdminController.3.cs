@@ -11,10 +11,7 @@ using System.IO;
 using System.Web.Mvc;
 using System.Data.Entity;
 using System.Dynamic;
-using Microsoft.AspNet.Identity.Owin;
-using Microsoft.AspNet.Identity;
 using System.Security.Claims;
-using Microsoft.AspNet.Identity.EntityFramework;
 using System.Globalization;
 using System.Web.WebSockets;
 

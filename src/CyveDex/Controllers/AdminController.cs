@@ -5,7 +5,6 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;
 using CyveDex.Models;
-using CyveDex.ViewModel;
 
 
 namespace CyveDex.Controllers

@@ -8,9 +8,7 @@ namespace CyveDex.Controllers
     using System.Linq;
     using System.Web;
     using System.Web.Mvc;
-    using CyveDex.ClsClasses;
     using CyveDex.Models;
-    using CyveDex.Models.ClassFiles;
     using Spire.Xls;
     using System.Data.Entity;
 

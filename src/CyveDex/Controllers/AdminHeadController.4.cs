@@ -1,10 +1,4 @@
-using CyveDex.CustomFilters;
 using CyveDex.Models;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.EntityFramework;
-using Microsoft.AspNet.Identity.Owin;
-using Microsoft.Owin.Security;
-using Microsoft.Owin.Security.Cookies;
 using Spire.Xls;
 using System;
 using System.Data.Entity;
@@ -16,10 +10,8 @@ using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using CyveDex.Repositories;
 using ZXing.QrCode.Internal;
 using System.Security.Principal;
-using CyveDex.HelperCommon;
 
 namespace CyveDex.Controllers
 {

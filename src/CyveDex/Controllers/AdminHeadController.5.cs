@@ -15,7 +15,6 @@ using System.Security.Cryptography;
 using System.Net.Mail;
 using System.Net.NetworkInformation;
 using Spire.Xls;
-using Spire.Xls.Core.Spreadsheet.HtmlConverter;
 using System.Reflection.Emit;
 using DataTable = System.Data.DataTable;
 using System.Security.Policy;

@@ -3,7 +3,6 @@ using System.Web.Mvc;
 using CyveDex.Models;
 using System.Security.Cryptography.X509Certificates;
 using Spire.Xls;
-using Microsoft.AspNet.Identity;
 using System.Net.Mail;
 using System.Globalization;
 

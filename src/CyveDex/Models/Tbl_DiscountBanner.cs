@@ -1,0 +1,23 @@
+using System;
+
+namespace CyveDex.Models
+{
+    public class Tbl_DiscountBanner
+    {
+        public int DBannerPk { get; set; }
+
+        public bool? BannerActive { get; set; }
+
+        public string BannerImage { get; set; }
+
+        public DateTime? CreatedDate { get; set; }
+
+        public string Description { get; set; }
+
+        public double? Discount { get; set; }
+
+        public bool? IsActive { get; set; }
+
+        public string Title { get; set; }
+    }
+}

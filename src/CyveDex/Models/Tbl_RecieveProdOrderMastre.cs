@@ -1,0 +1,21 @@
+using System;
+
+namespace CyveDex.Models
+{
+    public class Tbl_RecieveProdOrderMastre
+    {
+        public int prodOrder_PK { get; set; }
+
+        public bool? IsActive { get; set; }
+
+        public int? orderFk { get; set; }
+
+        public int? prodFk { get; set; }
+
+        public int? ProdOrderNo { get; set; }
+
+        public DateTime? recieveDate { get; set; }
+
+        public int? recieveQntt { get; set; }
+    }
+}
