@@ -15,5 +15,22 @@ namespace CyveDex.Models
         public bool? IsHotProduct { get; set; }
 
         public bool? IsTopProduct { get; set; }
+
+        // The rest of Tbl_Product and the category name (the view ProductList in App_Data/Misaro.sql).
+        public int? CateFk { get; set; }
+
+        public string Description { get; set; }
+
+        public double? Discount { get; set; }
+
+        public double? Price { get; set; }
+
+        public string ProductImage { get; set; }
+
+        public string ProductName { get; set; }
+
+        public int? Quantity { get; set; }
+
+        public string CategoryName { get; set; }
     }
 }
