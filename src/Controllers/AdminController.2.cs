@@ -52,7 +52,7 @@ namespace CyveDex.Controllers
                 db.SaveChanges();
                 return Content("<script>alert('Banner Updated Successfully!');window.location.href='/Admin/GetAllBanner'</script>");
             }
-            return Content("<script>alert('Banner Not Updated!');window.location.href='/Admin/GetAllProduct'</script>");
+            return Content("<script>alert('Banner Not Updated!');window.location.href='/Admin/GetAllBanner'</script>");
         }
 
         [HttpGet]

@@ -160,7 +160,7 @@ namespace CyveDex.Controllers
             if (prodFk != null)
             {
                 int adpk = Convert.ToInt32(Session["AdminId"]);
-                var max = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.MasterFk == adpk && x.MasterType == "Admin" && x.userFk == userFk && x.Status == "Process").FirstOrDefault();
+                var max = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.MasterFk == adpk && x.MasterType == "Admin" && x.userFk == userFk && x.Status == "Pending").FirstOrDefault();
                 var top = db.VwProductComFaults.Where(x => x.IsActive == true && x.Userfk == userFk && x.ComplainFk == max.Complain_Pk).OrderByDescending(x => x.cdate).ToList();
                 return Json(top, JsonRequestBehavior.AllowGet);
             }
@@ -227,11 +227,18 @@ namespace CyveDex.Controllers
                     ret.OrderBY = "Admin";
                     ret.OrderMasterFk = adpk;
                     ret.retquantities = ds.damageQntt;
-                    ret.bulkProdFK = ds.prodfk;
+                    ret.bulkProdFK = bk.BukProd_Pk;
                     ret.bulkFk = bk.bulkFk;
                     ret.productfk = bk.prodFk;
                     ret.retrunDate = Convert.ToDateTime(DateTime.Now, cult);
                     db.Tbl_ReturnBulkProductQuantity.Add(ret);
+                    db.SaveChanges();
+                }
+                else
+                {
+                    var ord = db.Tbl_Order.Where(x => x.OrderNo == orderNo && x.ProductFk == prodFk && x.UserFk == userfk).FirstOrDefault();
+                    ord.ReturnStatus = "Pending";
+                    ord.ReturnDate = Convert.ToDateTime(DateTime.Now, cult);
                     db.SaveChanges();
                 }
 

@@ -18,11 +18,11 @@ namespace CyveDex.Controllers
         }
         public ActionResult Purchase_Payment(string filter, string month, string year, string date)
         {
-            if (Session["Admin"] != null)
+            if (Session["UserName2"] != null)
             {
                 if (year == "-- Select Here --" || month == "-- Select Here --")
                 {
-                    return Content("<script>alert('Please Select Month And Year...');window.location.href='/Finance/Recieved_payment'</script>");
+                    return Content("<script>alert('Please Select Month And Year...');window.location.href='/Finance/Purchase_Payment'</script>");
                 }
 
                 int mn = Convert.ToInt32(month);

@@ -110,7 +110,7 @@ namespace CyveDex.Controllers
                     if (item != null)
                     {
                         item.IsWish = true;
-                        item.IsCart = true;
+                        item.IsCart = false;
                         db.SaveChanges();
                         return Content("<script>alert('Record Added ...');window.location.href='/Home/WishList';</script>");
                     }

@@ -35,7 +35,7 @@ namespace CyveDex.Controllers
                 double Tol_amount = 0;
                 foreach (var item in OrderList1)
                 {
-                    Tol_amount = Convert.ToDouble(Tol_amount + item.ProductPrice);
+                    Tol_amount = Convert.ToDouble(Tol_amount + item.ProductPrice * item.OrderQuantity);
                 }
                 ViewBag.TotalAmount = Tol_amount;
                 var Details = Orderlist.Where(x => x.OrderNo == OrderNo).FirstOrDefault();

@@ -17,7 +17,7 @@ namespace CyveDex.Controllers
             ViewBag.HotOffers = hot;
             var top = db.Tbl_Product.Where(x => x.IsTopProduct == true && x.IsActive == true).ToList();
             ViewBag.TopProducts = top;
-            var banner = db.Tbl_Banner.Where(x => x.BannerActive == true && x.IsActive == true).ToList().Take(2).OrderByDescending(x => x.BannerPk);
+            var banner = db.Tbl_Banner.Where(x => x.BannerActive == true && x.IsActive == true).ToList().OrderByDescending(x => x.BannerPk).Take(2);
             ViewBag.banner = banner;
             var dis = db.Tbl_DiscountBanner.Where(x => x.BannerActive == true && x.IsActive == true).FirstOrDefault();
             ViewBag.DiscountBanner = dis;

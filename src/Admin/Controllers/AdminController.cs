@@ -116,12 +116,12 @@ namespace CyveDex.Controllers
                         db.SaveChanges();
                     }
                 }
-                return Content("<script>alert('Order Completed');window.location.href='/Admin/OrderList'</script>");
+                return Content("<script>alert('Order Completed');window.location.href='/Admin/OrderList?orderStatus=Complete'</script>");
             }
 
             else
             {
-                return Content("<script>alert('Order Not Completes');window.location.href='/Admin/OrderList'</script>");
+                return Content("<script>alert('Order Not Completes');window.location.href='/Admin/OrderList?orderStatus=Complete'</script>");
             }
     }
 }

@@ -21,7 +21,7 @@ namespace CyveDex.Controllers
                 double OrderTotal = 0;
                 foreach (var x in OrderList4)
                 {
-                    OrderTotal = Convert.ToDouble(OrderTotal + x.ProductPrice);
+                    OrderTotal = Convert.ToDouble(OrderTotal + x.ProductPrice * x.OrderQuantity);
                 }
                 ViewBag.TotalAmount = OrderTotal;
                 var Details = OrderList.Where(x => x.OrderNo == ViewOrderNo).FirstOrDefault();
@@ -50,7 +50,7 @@ namespace CyveDex.Controllers
             {
                 if (Year > 0 && Month > 0)
                 {
-                    var OrderList2 = OrderList.Where(x => x.ReturnStatus == "Pending" && x.ReturnDate.Value.Year == Year && x.ReturnDate.Value.Month == Month).ToList();
+                    var OrderList2 = OrderList.Where(x => (x.ReturnStatus == "Pending" || x.ReturnStatus == "Delivered") && x.ReturnDate.Value.Year == Year && x.ReturnDate.Value.Month == Month).ToList();
                     ViewBag.ReturnProductList = OrderList2;
 
                     var rt = List.Where(x => x.retrunDate.Value.Year == Year && x.retrunDate.Value.Month == Month && x.OrderBY=="Admin").ToList();
@@ -59,14 +59,14 @@ namespace CyveDex.Controllers
                 }
                 if (Year == 0 && Month == 0)
                 {
-                    var OrderList2 = OrderList.Where(x => x.ReturnStatus == "Pending").ToList();
+                    var OrderList2 = OrderList.Where(x => (x.ReturnStatus == "Pending" || x.ReturnStatus == "Delivered")).ToList();
                     ViewBag.ReturnProductList = OrderList2;
 
                     ViewBag.rt = List;
                 }
                 if (Year == null && Month == null)
                 {
-                    var OrderList2 = OrderList.Where(x => x.ReturnStatus == "Pending").ToList();
+                    var OrderList2 = OrderList.Where(x => (x.ReturnStatus == "Pending" || x.ReturnStatus == "Delivered")).ToList();
                     ViewBag.ReturnProductList = OrderList2;
 
                     ViewBag.rt = List;
@@ -80,7 +80,7 @@ namespace CyveDex.Controllers
 
         public ActionResult CompleteReturnAndChangeProduct(int? OrderNo, int? ProductPk, int? UserId, int? OrderPk)
         {
-            var returnOrder = db.Tbl_Order.Where(x => x.OrderNo == OrderNo).ToList().Where(x => x.OrderStatus == "Change" || x.OrderStatus == "Return" && x.OrderNo == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId && x.ReturnStatus == "Delivered" && x.OrderPk == OrderPk).SingleOrDefault();
+            var returnOrder = db.Tbl_Order.Where(x => x.OrderNo == OrderNo).ToList().Where(x => (x.OrderStatus == "Change" || x.OrderStatus == "Return") && x.OrderNo == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId && x.ReturnStatus == "Delivered" && x.OrderPk == OrderPk).SingleOrDefault();
 
             var RetunOrder = db.Tbl_RetunProduct.Where(x => x.IsAvtive == false && x.OrderFk == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId).SingleOrDefault();
 

@@ -47,6 +47,7 @@ namespace CyveDex.Controllers
                 dist.nameOfDist = ds.nameOfDist;
                 dist.emailOfDist = ds.emailOfDist;        dist.contactNoofDist = ds.contactNoofDist;
                 dist.AddressofDist = ds.AddressofDist;
+                dist.passwordOfDist = dist.contactNoofDist;
                 dist.IsActive = true;
                 dist.Cdate = Convert.ToDateTime(DateTime.Now, cult);
                 db.Tbl_Distributor.Add(dist);   db.SaveChanges();
@@ -201,6 +202,7 @@ namespace CyveDex.Controllers
                 dist.DeliveryManName = dm.DeliveryManName;
                 dist.delEmail = dm.delEmail; dist.DelPhone = dm.DelPhone;
                 dist.DelAddrs = dm.DelAddrs;
+                dist.delpass = dist.DelPhone;
                 dist.cdate = Convert.ToDateTime(DateTime.Now, cult);
                 dist.IsActive = true;
 
@@ -312,7 +314,7 @@ namespace CyveDex.Controllers
                     supp.supplierremark = sp.supplierremark;
                     supp.isactive = true; supp.cdate = Convert.ToDateTime(DateTime.Now, cult);
                     db.SupplierMasters.Add(supp); db.SaveChanges();
-                    return Content("<script>alert('Supplier Added...');window.location.href='/Inventory/AddSupplier'</script>");
+                    return Content("<script>alert('Supplier Added...');window.location.href='/Admin/AddSupplier'</script>");
                 }
                 else if (supk != null)
                 {
@@ -324,13 +326,13 @@ namespace CyveDex.Controllers
                     supp.supplierremark = sp.supplierremark;
                     supp.isactive = true; supp.cdate = Convert.ToDateTime(DateTime.Now, cult);
                     db.SaveChanges();
-                    return Content("<script>alert('Supplier Updated...');window.location.href='/Inventory/AddSupplier'</script>");
+                    return Content("<script>alert('Supplier Updated...');window.location.href='/Admin/AddSupplier'</script>");
 
                 }
             }
             else
             {
-                return Content("<script>alert('Supplier Already Exist...');window.location.href='/Inventory/AddSupplier'</script>");
+                return Content("<script>alert('Supplier Already Exist...');window.location.href='/Admin/AddSupplier'</script>");
             }
 
             return View();

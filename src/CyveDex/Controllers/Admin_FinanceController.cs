@@ -19,7 +19,7 @@ namespace CyveDex.Controllers
                 var Purchase = db.VWOrderProductMasters.Where(x => x.IsActive == true).Sum(x => x.Amount);
                 ViewBag.pur = Purchase;
                 var Recieve = db.Tbl_Order.Sum(x => x.ProductPrice * x.OrderQuantity);
-                var RecieveBulk = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.Status == "Delivered").Sum(x => x.TotalPrice);
+                var RecieveBulk = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && (x.Status == "Delivered" || x.Status == "Complete")).Sum(x => x.TotalPrice);
                 double to = 0;
                 to = Convert.ToDouble(to + ((((Recieve + RecieveBulk) * 18) / 100)));
                 ViewBag.totsales = to + Recieve + RecieveBulk;
@@ -37,24 +37,24 @@ namespace CyveDex.Controllers
         {
             var sale = db.Tbl_Order.Where(x => x.CompleteOrderDate.Value.Year == year).
                 GroupBy(x => x.CompleteOrderDate.Value.Month).Select(y => new { Amount = y.Sum(p => p.ProductPrice * p.OrderQuantity), month = y.Key });
-            var sale2 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.Status == "Delivered" && x.recieveDate.Value.Year == year).
+            var sale2 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && (x.Status == "Delivered" || x.Status == "Complete") && x.recieveDate.Value.Year == year).
  GroupBy(x => x.recieveDate.Value.Month).Select(y => new { Amount = y.Sum(p => p.TotalPrice), month = y.Key });
             var response = sale.Select(y => new {
                 y.month,
-                Amount = ((sale.Sum(x => x.Amount)) + (sale2.Sum(x => x.Amount)))+ ((((sale.Sum(x => x.Amount)) + (sale2.Sum(x => x.Amount))) *(0.18)))});
+                Amount = ((y.Amount) + (sale2.Where(x => x.month == y.month).Sum(x => x.Amount) ?? 0))+ ((((y.Amount) + (sale2.Where(x => x.month == y.month).Sum(x => x.Amount) ?? 0)) *(0.18)))});
             return Json(response);
         }
         public JsonResult GetTaxsAmountByYear(int? Year)
         {
             double run = 0;
-            foreach (var item in db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.Status == "Delivered").ToList())
+            foreach (var item in db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && (x.Status == "Delivered" || x.Status == "Complete") && x.recieveDate.Value.Year == Year).ToList())
             {
                 var rels = (item.TotalPrice * item.percentage)/100;
                 var rels2 = Convert.ToDouble(rels);
                 run = run + rels2;
                
             }
-            foreach (var item in db.Tbl_Order.Where(x => x.OrderStatus == "Delivered").ToList())
+            foreach (var item in db.Tbl_Order.Where(x => (x.OrderStatus == "Delivered" || x.OrderStatus == "Complete") && x.CompleteOrderDate.Value.Year == Year).ToList())
             {
                 var tk = (item.OrderQuantity*item.ProductPrice)*item.TaxPersent;
                 var tk2 = tk/100;
@@ -420,7 +420,7 @@ namespace CyveDex.Controllers
                 if (chk == 0)
                 {
                     int adpk = Convert.ToInt32(Session["AdminId"]);
-                    var chkOrd = db.Tbl_Order.Where(x => x.OrderNo == pr.orderNo).SingleOrDefault();
+                    var chkOrd = db.Tbl_Order.Where(x => x.OrderNo == pr.orderNo).FirstOrDefault();
                     var chkOrd2 = db.Tbl_BulkInvoiceMaster.Where(x => x.OrderNo == pr.orderNo && x.IsActive == true && x.Status == "Complete").SingleOrDefault();
                     if (chkOrd != null || chkOrd2 != null)
                     {
@@ -528,7 +528,7 @@ namespace CyveDex.Controllers
                 if (chk == 0)
                 {
                     int adpk = Convert.ToInt32(Session["AdminId"]);
-                    var chkOrd = db.Tbl_Order.Where(x => x.OrderNo == sp.OrderNos && x.UserFk == sp.customerFk).SingleOrDefault();
+                    var chkOrd = db.Tbl_Order.Where(x => x.OrderNo == sp.OrderNos && x.UserFk == sp.customerFk).FirstOrDefault();
                     var chkOrd2 = db.Tbl_BulkInvoiceMaster.Where(x => x.OrderNo == sp.OrderNos && x.IsActive == true && x.UserPk == sp.customerFk && x.Status == "Complete").SingleOrDefault();
                     if (chkOrd != null || chkOrd2 != null)
                     {

@@ -55,11 +55,11 @@ namespace CyveDex.Controllers
                 DateTime date = DateTime.Now;
                 date = date.AddDays(1);
                 int days = date.Day;
-                List<View_OrderList> ord = db.View_OrderList.Where(x => x.DeliveryFk == pk && x.DeliveryDate.Value.Day == days && x.DeliveryDate.Value.Month == DateTime.Now.Month && x.DeliveryDate.Value.Year == DateTime.Now.Year).OrderByDescending(x=>x.DeliveryDate).GroupBy(x=>x.OrderNo).Select(x=> x.OrderByDescending(y=>y.OrderPk).FirstOrDefault()).OrderByDescending(x=>x.OrderDate).ToList();
+                List<View_OrderList> ord = db.View_OrderList.Where(x => x.DeliveryFk == pk && x.DeliveryDate.Value.Day == days && x.DeliveryDate.Value.Month == date.Month && x.DeliveryDate.Value.Year == date.Year).OrderByDescending(x=>x.DeliveryDate).GroupBy(x=>x.OrderNo).Select(x=> x.OrderByDescending(y=>y.OrderPk).FirstOrDefault()).OrderByDescending(x=>x.OrderDate).ToList();
                 ViewBag.ord = ord;
-                List < VWBulkInvoiceMaster > bulk = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.DeliveryFk == pk && x.DeliverDate.Value.Day == days && x.DeliverDate.Value.Month == DateTime.Now.Month && x.DeliverDate.Value.Year == DateTime.Now.Year && x.Status == "Pending").OrderByDescending(x=>x.DeliverDate).ToList();
+                List < VWBulkInvoiceMaster > bulk = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.DeliveryFk == pk && x.DeliverDate.Value.Day == days && x.DeliverDate.Value.Month == date.Month && x.DeliverDate.Value.Year == date.Year && x.Status == "Pending").OrderByDescending(x=>x.DeliverDate).ToList();
                 ViewBag.bulk = bulk;
-                List<VWProductComplainMaster> cmp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.DeliverUserFk == pk && x.DeliverDate.Value.Day == days && x.DeliverDate.Value.Month == DateTime.Now.Month && x.DeliverDate.Value.Year == DateTime.Now.Year && x.Status == "Pending").OrderByDescending(x => x.DeliverDate).ToList();
+                List<VWProductComplainMaster> cmp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.DeliverUserFk == pk && x.DeliverDate.Value.Day == days && x.DeliverDate.Value.Month == date.Month && x.DeliverDate.Value.Year == date.Year && x.Status == "Pending").OrderByDescending(x => x.DeliverDate).ToList();
                 ViewBag.comp = cmp;
                 return View();
             }
@@ -79,11 +79,11 @@ namespace CyveDex.Controllers
                 int pk = Convert.ToInt32(Session["dlpk"]);
 
 
-                List<View_OrderList> ord = db.View_OrderList.Where(x => x.DeliveryFk == pk && x.DeliveryDate.Value.Day < dt && x.DeliveryDate.Value.Month <= mn && x.DeliveryDate.Value.Year <= yr).OrderByDescending(x => x.DeliveryDate).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).OrderByDescending(x => x.OrderDate).ToList();
+                List<View_OrderList> ord = db.View_OrderList.Where(x => x.DeliveryFk == pk && x.DeliveryDate < DateTime.Today).OrderByDescending(x => x.DeliveryDate).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).OrderByDescending(x => x.OrderDate).ToList();
                 ViewBag.ord = ord;
-                List<VWBulkInvoiceMaster> bulk = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.DeliveryFk == pk && x.DeliverDate.Value.Day < dt && x.DeliverDate.Value.Month <= mn && x.DeliverDate.Value.Year <= yr).OrderByDescending(x => x.DeliverDate).ToList();
+                List<VWBulkInvoiceMaster> bulk = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.DeliveryFk == pk && x.DeliverDate < DateTime.Today).OrderByDescending(x => x.DeliverDate).ToList();
                 ViewBag.bulk = bulk;
-                List<VWProductComplainMaster> cmp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.DeliverDate.Value.Day < dt && x.DeliverDate.Value.Month <= mn && x.DeliverDate.Value.Year <= yr && x.DeliverUserFk == pk).OrderByDescending(x => x.DeliverDate).ToList();
+                List<VWProductComplainMaster> cmp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.DeliverDate < DateTime.Today && x.DeliverUserFk == pk).OrderByDescending(x => x.DeliverDate).ToList();
                 ViewBag.comp = cmp;
                 return View();
             }

@@ -115,7 +115,7 @@ namespace CyveDex.Controllers
             if (sup != null && prod!=null && orderQntt!=null)
             {
                 string data = "";
-                var order = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Status=="Process").FirstOrDefault();
+                var order = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Status=="Process" && x.Supp_fk==sup).FirstOrDefault();
                 int orderNO = 0;
                 int orderFk = 0;
                 if (order == null)
@@ -354,14 +354,14 @@ namespace CyveDex.Controllers
                 var data = db.Tbl_Product.Where(x => x.IsActive == true && x.ProductPk == Prod).FirstOrDefault();
                 data.IsActive = false;
                 db.SaveChanges();
-                return Content("<script>alert('Product Deleted....');window.location.href='/Inventory/AddProduct'</script>");
+                return Content("<script>alert('Product Deleted....');window.location.href='/Inventory/OrderProduct'</script>");
             }
             if (sup != null)
             {
                 var data1 = db.SupplierMasters.Where(x => x.isactive == true && x.supplierpk == sup).FirstOrDefault();
                 data1.isactive = false;
                 db.SaveChanges();
-                return Content("<script>alert('Supplier Deleted....');window.location.href='/Inventory/AddSupplier'</script>");
+                return Content("<script>alert('Supplier Deleted....');window.location.href='/Inventory/OrderProduct'</script>");
             }
 
             if(orderPk!=null)
@@ -801,13 +801,11 @@ namespace CyveDex.Controllers
                     {
                         var bulk = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == data.userFk && x.OrderNo == data.ProOrderNO).FirstOrDefault();
                         var prodct = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true && x.prodFk == data.prodfk && x.bulkFk == bulk.BulkPk && x.userFk == data.userFk).FirstOrDefault();
-                        prodct.ReplaceQntt = prodct.ReplaceQntt - data.damageQntt;
-                        prodct.remailQntt = prodct.ReplaceQntt;
                         db.SaveChanges();
                     }
                     if (data.ProOrderNO >= 1000)
                     {
-                        var order = db.Tbl_Order.Where(x => x.OrderNo == data.ProOrderNO && x.ProductFk == data.prodfk && x.UserFk == data.userFk && x.ReturnStatus == "Change").FirstOrDefault();
+                        var order = db.Tbl_Order.Where(x => x.OrderNo == data.ProOrderNO && x.ProductFk == data.prodfk && x.UserFk == data.userFk && x.ReturnStatus == "Pending").FirstOrDefault();
                         order.isTransferFromInventory = "Yes";
                         db.SaveChanges();
                     }

@@ -209,14 +209,14 @@ namespace CyveDex.Controllers
                 var lst = db.Tbl_Product.Where(x => x.IsActive == true && x.ProductPk == Prod).FirstOrDefault();
                 lst.IsActive = false;
                 db.SaveChanges();
-                return Content("<script>alert('Product Deleted....');window.location.href='/Dis_Inventory/AddProduct'</script>");
+                return Content("<script>alert('Product Deleted....');window.location.href='/Dis_Inventory/OrderProduct'</script>");
             }
             if (sup != null)
             {
                 var li = db.SupplierMasters.Where(x => x.isactive == true && x.supplierpk == sup).FirstOrDefault();
                 li.isactive = false;
                 db.SaveChanges();
-                return Content("<script>alert('Supplier Deleted....');window.location.href='/Dis_Inventory/AddSupplier'</script>");
+                return Content("<script>alert('Supplier Deleted....');window.location.href='/Dis_Inventory/OrderProduct'</script>");
             }
             if (orderPk != null)
             {
@@ -264,7 +264,7 @@ namespace CyveDex.Controllers
                     return View();                   
                 }
                 else
-                   return Content("<script>alert('Somthing Error...');window.location.href='/Inventory/OrderProduct'</script>");
+                   return Content("<script>alert('Somthing Error...');window.location.href='/Dis_Inventory/OrderProduct'</script>");
             }
             else
                 return Content("<script>alert('Please Login...');window.location.href='/Home/Distributor_Login'</script>");

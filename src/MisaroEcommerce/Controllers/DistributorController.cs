@@ -50,7 +50,7 @@ namespace CyveDex.Controllers
             if (Session["dist"] != null)
             {
                 int dist = Convert.ToInt32(Session["dpk"]);
-                var lst = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.DistributorFk == dist && x.IsOrderByDistributor == true).OrderByDescending(x => x.cDate).ToList();
+                var lst = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.DistributorFk == dist && (x.IsOrderByDistributor == true || x.Status == "Distributor")).OrderByDescending(x => x.cDate).ToList();
                 ViewBag.lst = lst;
                 return View();
             }
@@ -231,7 +231,7 @@ namespace CyveDex.Controllers
                     tbl.UserPk = pd.userFk;
                     tbl.Status = "Process";
                     tbl.IsActive = true;
-                    tbl.OrderNo = max + 1;
+                    tbl.OrderNo = (max ?? 0) + 1;
                     tbl.IsOrderByDistributor = true;
                     db.Tbl_BulkInvoiceMaster.Add(tbl);
                     db.SaveChanges();
@@ -466,10 +466,10 @@ namespace CyveDex.Controllers
                 var flag = db.Tbl_Registration.Where(x => x.Email == user.Email || x.PhoneNo == user.PhoneNo && x.IsActive == true).ToList();
                 if (flag.Count > 0)
                 {
-                    return Content("<script>alert('This Record already Exist !!!');window.location.href='/Distributor/SaveUserRecord';</script>");
+                    return Content("<script>alert('This Record already Exist !!!');window.location.href='/Distributor/NewBUlkOrder';</script>");
                 }
 
-                if (user.City != "Select City*" || user.District != "Select District*")
+                if (user.City != "Select City*" && user.District != "Select District*")
                 {
                     Tbl_Registration tblreg = new Tbl_Registration();
                     Random random = new Random();
@@ -507,11 +507,11 @@ namespace CyveDex.Controllers
                     db.SaveChanges();
 
 
-                    return Content("<script>alert('Congratulation! registration success');window.location.href='/Distributor/SaveUserRecord';</script>");
+                    return Content("<script>alert('Congratulation! registration success');window.location.href='/Distributor/NewBUlkOrder';</script>");
                 }
                 else
                 {
-                    return Content("<script>alert('Please select City And District');window.location.href='/Distributor/SaveUserRecord';</script>");
+                    return Content("<script>alert('Please select City And District');window.location.href='/Distributor/NewBUlkOrder';</script>");
                 }
 
 
@@ -547,7 +547,7 @@ namespace CyveDex.Controllers
                     if (bl != null)
                     {
                         bl.sendQntt = Convert.ToInt32(sendArr[i]);
-                        bl.PriceOfSingle = Convert.ToInt32(priceArr[i]);
+                        bl.PriceOfSingle = Convert.ToDouble(priceArr[i]);
                         db.SaveChanges();
                     }
 

@@ -36,7 +36,7 @@ namespace CyveDex.Controllers
                 Session.Abandon();
                 return Content("<script>alert('Your Password Changed');window.location.href='/Home/AdminLogin'</script>");
             }
-            return Content("<script>alert('Password Not Changed');window.location.href='/Home/ChangeAdminPassword'</script>");
+            return Content("<script>alert('Password Not Changed');window.location.href='/Admin/ChangeAdminPassword'</script>");
         }
 
         [HttpGet]

@@ -146,7 +146,7 @@ namespace CyveDex.Controllers
                     }
                     int ProductOtp = GenerateOtp();
                     Tbl_RetunProduct retu = new Tbl_RetunProduct();
-                    retu.OrderFk = orderPk;
+                    retu.OrderFk = order.OrderNo;
                     retu.UserFk = order.UserFk;
                     retu.ProductFk = order.ProductFk;
                     retu.ReturnDate = Convert.ToDateTime(DateTime.Now, cult);

@@ -21,7 +21,7 @@ namespace CyveDex.Controllers
             {
                 var AdminId = Convert.ToInt32(Session["AdminId"]);
                
-                int OrderCount = db.Tbl_Order.Where(x => x.IsSeen == false).GroupBy(x => x.IsSeen == false).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).Count();
+                int OrderCount = db.Tbl_Order.Where(x => x.IsSeen == false).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).Count();
                 int SchoolMangmntOrderCount = db.Tbl_BulkInvoiceMaster.Where(x => x.isSeen == false && x.IsActive == true).Count();
                 ViewBag.NewOrder = SchoolMangmntOrderCount + OrderCount;
                 var req = db.VWAvialProducts.Where(x => x.IsActive == true && x.availQntt < x.minQntt && x.orderBy== "Admin").ToList();

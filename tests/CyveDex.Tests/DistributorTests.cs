@@ -1,0 +1,231 @@
+using System;
+using System.Text.RegularExpressions;
+using Xunit;
+using static CyveDex.Tests.DistributorSteps;
+
+namespace CyveDex.Tests
+{
+    public class DistributorTests
+    {
+        static string Row(string name, int avail) => "<td>" + name + "</td><td>" + avail + "</td><td>100</td>";
+
+        static string Detail(Site d, int bulk, int uid) => d.Get($"/Distributor/BulkInvoiceProductDetail?bulk={bulk}&user={uid}");
+
+        // Distributor/SaveBUlkCustomerRecord as the detail page's form sends it: the alert.
+        static string Price(Site d, int bulk, int prod, int send, string price) =>
+            Site.Alert(d.Post("/Distributor/SaveBUlkCustomerRecord", ("bulkFk", bulk.ToString()), ("prodPks", prod.ToString()), ("sendQ", send.ToString()), ("price", price)));
+
+        static string Invoice(Site d, int bulk, string total, string advance, string remain, string paytype = "Cash") =>
+            Site.Alert(d.Post("/Distributor/SaveBulkInvoiceData", ("BulkPk", bulk.ToString()), ("TotalPrice", total), ("advancePay", advance), ("RemainPay", remain), ("paytype", paytype)));
+
+        static int Line(Site d, int bulk, int uid) => int.Parse(Regex.Match(Detail(d, bulk, uid), @"edit\((\d+)\)").Groups[1].Value);
+
+        [Fact] // J42, J43
+        public void OrdersStockFromTheCompanyAndReceivesItOnceDelivered()
+        {
+            var d = Distributor();
+            var p = CatalogueSteps.NewProduct(quantity: 1000);
+            var other = CatalogueSteps.NewProduct(quantity: 1000);
+            Assert.Contains("Record Added", d.Site.Get($"/Dis_Inventory/SaveBulkOrder?prodFk={p.Pk}&orderQntt=40"));
+            Assert.Contains("Record Already Exist !!!", d.Site.Get($"/Dis_Inventory/SaveBulkOrder?prodFk={p.Pk}&orderQntt=5"));
+            d.Site.Get($"/Dis_Inventory/SaveBulkOrder?prodFk={other.Pk}&orderQntt=7");
+            var line = Regex.Match(d.Site.Get("/Dis_Inventory/All_BulkRecord"), "\"BukProd_Pk\":(\\d+),\"prodFk\":" + other.Pk).Groups[1].Value;
+            d.Site.Get("/Dis_Inventory/DeleteBulk?delPk=" + line);
+            var cart = d.Site.Get("/Dis_Inventory/All_BulkRecord");
+            Assert.Contains(p.Name, cart);
+            Assert.DoesNotContain(other.Name, cart);
+            Assert.Contains("\"minQntt\":100", d.Site.Post("/Dis_Inventory/CheckMinQntt", ("prodFk", p.Pk.ToString())));
+            Assert.Equal("Order Created ....", Site.Alert(d.Site.Get("/Dis_Inventory/FinalBulkRecord")));
+
+            var bulk = Convert.ToInt32(Site.Scalar("SELECT MAX(BulkPk) FROM Tbl_BulkInvoiceMaster WHERE DistFk=@d", ("@d", d.Pk)));
+            Assert.Contains("<td>Pending</td>", d.Site.Get("/Dis_Inventory/OrderProduct"));
+            Assert.Contains("<td>" + p.Name + "</td><td>40</td>", d.Site.Get("/Dis_Inventory/DetailOfOrderOfDistributor?orderPk=" + bulk));
+            Assert.DoesNotContain("orderPk=" + bulk + "\"", d.Site.Post("/Dis_Inventory/RecieveOrder"));
+
+            Deliver(bulk);
+            Assert.Contains("RecieveingQuantity?orderPk=" + bulk + "\"", d.Site.Post("/Dis_Inventory/RecieveOrder"));
+            Assert.Contains(p.Name, d.Site.Get("/Dis_Inventory/RecieveingQuantity?orderPk=" + bulk));
+            Assert.Equal("Order Completed ...", Site.Alert(d.Site.Get("/Dis_Inventory/BulkPrductUpdateForDis_Inventory?bulkFk=" + bulk)));
+            Assert.Contains("<td>" + p.Name + "</td><td>40</td><td>40</td>", d.Site.Get("/Dis_Inventory/DetailOfOrderOfDistributor?orderPk=" + bulk));
+            Assert.Contains("\"availQntt\":40", d.Site.Post("/Dis_Inventory/CheckMinQntt", ("prodFk", p.Pk.ToString())));
+        }
+
+        [Fact] // J41, J46
+        public void StockBelowTheMinimumIsLowUntilMoreIsReceived()
+        {
+            var d = Stocked(40);
+            Assert.Contains(Row(d.ProdName, 40), d.Site.Get("/Dis_Inventory/Stock_Out"));
+            Assert.Contains(Row(d.ProdName, 40), d.Site.Get("/Distributor/Dashboard"));
+            Assert.DoesNotContain(d.ProdName, d.Site.Get("/Dis_Inventory/Stock_In"));
+            Assert.Contains("/Distributor/NewBUlkOrder", d.Site.Get("/Distributor/OrderManage"));
+
+            Stock(d.Site, d.Pk, d.Prod, 80);
+            Assert.Contains(Row(d.ProdName, 120), d.Site.Get("/Dis_Inventory/Stock_In"));
+            Assert.DoesNotContain(d.ProdName, d.Site.Get("/Dis_Inventory/Stock_Out"));
+            Assert.DoesNotContain(d.ProdName, d.Site.Get("/Distributor/Dashboard"));
+        }
+
+        [Fact] // J47
+        public void RegistersACustomerAndPlacesABulkOrderForThem()
+        {
+            var d = Distributor();
+            var name = Site.Unique("Cust");
+            var answer = Register(d.Site, name, name + "@test.local");
+            Assert.Equal("Congratulation! registration success", Site.Alert(answer));
+            Assert.Contains("/Distributor/NewBUlkOrder", answer);
+            Assert.Contains(name, d.Site.Get("/Distributor/NewBUlkOrder"));
+            var uid = Regex.Match(d.Site.Get("/Distributor/SearchUser?search=" + name), "\"UID\":(\\d+)").Groups[1].Value;
+
+            var p1 = CatalogueSteps.NewProduct();
+            var p2 = CatalogueSteps.NewProduct();
+            Assert.Contains("Record Added", d.Site.Get($"/Distributor/SaveBulkOrder?userFk={uid}&prodFk={p1.Pk}&orderQntt=5"));
+            Assert.Contains("Record Added", d.Site.Get($"/Distributor/SaveBulkOrder?userFk={uid}&prodFk={p2.Pk}&orderQntt=6"));
+            Assert.Contains("Record Already Exist !!!", d.Site.Get($"/Distributor/SaveBulkOrder?userFk={uid}&prodFk={p1.Pk}&orderQntt=1"));
+            var line = Regex.Match(d.Site.Get("/Distributor/All_BulkRecord?UserId=" + uid), "\"BukProd_Pk\":(\\d+),\"prodFk\":" + p2.Pk).Groups[1].Value;
+            d.Site.Get($"/Distributor/DeleteBulk?delPk={line}&UserId={uid}");
+            var cart = d.Site.Get("/Distributor/All_BulkRecord?UserId=" + uid);
+            Assert.Contains(p1.Name, cart);
+            Assert.DoesNotContain(p2.Name, cart);
+
+            Assert.Contains("Thanks For Your Bulk Order", Site.Alert(d.Site.Get("/Distributor/FinalBulkRecord?user=" + uid)));
+            Assert.Contains("<td>" + name + " M L", d.Site.Get("/Distributor/PendingOrderList"));
+            Assert.Contains("true", d.Site.Get("/Distributor/All_BulkRecord?UserId=" + uid));
+        }
+
+        [Fact]
+        public void RegistrationNeedsCityAndDistrictAndANewEmailOrPhone()
+        {
+            var d = Distributor();
+            var c = Customer(d.Site);
+            Assert.Equal("This Record already Exist !!!", Site.Alert(Register(d.Site, Site.Unique("Cust"), c.Email)));
+            var name = Site.Unique("Cust");
+            Assert.Equal("Please select City And District", Site.Alert(Register(d.Site, name, name + "@test.local", district: "Select District*")));
+            Assert.Equal("Please select City And District", Site.Alert(Register(d.Site, name, name + "@test.local", city: "Select City*")));
+            Assert.DoesNotContain(name, d.Site.Get("/Distributor/NewBUlkOrder"));
+        }
+
+        [Fact] // J48
+        public void PricesAndDispatchesAnOrderTheAdminAssigned()
+        {
+            var d = Stocked(100);
+            var c = Customer(d.Site);
+            var bulk = Assigned(d.Pk, c.Uid, d.Prod, 30);
+            Assert.Contains($"bulk={bulk}&user={c.Uid}", d.Site.Get("/Distributor/PendingOrderList"));
+            Assert.Contains(d.ProdName, Detail(d.Site, bulk, c.Uid));
+
+            Assert.Equal("Record Updated ...", Price(d.Site, bulk, d.Prod, 30, "12.5"));
+            Assert.Contains("Total: 375.", Detail(d.Site, bulk, c.Uid));
+            Assert.Contains(Row(d.ProdName, 70), d.Site.Get("/Dis_Inventory/Stock_Out"));
+            Assert.Equal("Record Updated ...", Invoice(d.Site, bulk, "375", "100", "275"));
+            var page = Detail(d.Site, bulk, c.Uid);
+            Assert.Matches(@"Invoice: STVB/2223/\d{5}\. Total: 375\. Advance: 100\. Remaining: 275", page);
+            Assert.Contains("<td>100</td><td>Cash</td>", page);
+            Assert.Contains("\"TotalPrice\":375", d.Site.Get("/Distributor/EditBulkInvoice?blkPk=" + bulk));
+        }
+
+        [Fact]
+        public void DispatchIsRefusedBeyondStockAndOrdersCanBeHandedBack()
+        {
+            var d = Stocked(10);
+            var c = Customer(d.Site);
+            var bulk = Assigned(d.Pk, c.Uid, d.Prod, 30);
+            var line = Line(d.Site, bulk, c.Uid);
+            Assert.Contains(d.ProdName, d.Site.Get("/Distributor/EditBulkProduct?blkPrd=" + line));
+            Assert.Contains("Quantity Not Available", d.Site.Get($"/Distributor/BulkProduct_Update?BukProd_Pk={line}&sendQntt=30&remailQntt=0&PriceOfSingle=5"));
+            Assert.Contains("Record Update", d.Site.Get($"/Distributor/BulkProduct_Update?BukProd_Pk={line}&sendQntt=4&remailQntt=26&PriceOfSingle=5"));
+            Assert.Contains(Row(d.ProdName, 6), d.Site.Get("/Dis_Inventory/Stock_Out"));
+
+            var unstocked = CatalogueSteps.NewProduct();
+            var bulk2 = Assigned(d.Pk, c.Uid, unstocked.Pk, 3);
+            Assert.Contains("Product  Not Available In Your Stock", d.Site.Get($"/Distributor/BulkProduct_Update?BukProd_Pk={Line(d.Site, bulk2, c.Uid)}&sendQntt=1"));
+            Assert.Equal("Please Select Payment Type !!!", Invoice(d.Site, bulk, "150", "10", "140", "-- Select Here --"));
+            Assert.DoesNotContain("Advance: 10.", Detail(d.Site, bulk, c.Uid));
+
+            Assert.Equal("Order Cancelled", Site.Alert(d.Site.Get("/Distributor/CancelOrder?bulkPk=" + bulk2)));
+            var list = d.Site.Get("/Distributor/PendingOrderList");
+            Assert.DoesNotContain($"bulk={bulk2}&", list);
+            Assert.Contains($"bulk={bulk}&", list);
+        }
+
+        [Fact] // J49
+        public void TakesInstalmentsAndCompletesOnceTheCustomerHasEverything()
+        {
+            var d = Stocked(100);
+            var c = Customer(d.Site);
+            var bulk = Assigned(d.Pk, c.Uid, d.Prod, 20);
+            Price(d.Site, bulk, d.Prod, 20, "10");
+            Invoice(d.Site, bulk, "200", "50", "150");
+            Assert.Contains("Record Added", d.Site.Get($"/Distributor/SaverInstallAmount?bulkFk={bulk}&userFk={c.Uid}&amount=100&payType=Cheque"));
+            Assert.Contains("Remaining: 50", Detail(d.Site, bulk, c.Uid));
+            Assert.Contains("This order is not completed yet !!!", d.Site.Get($"/Distributor/CompleteBulkProduct?bulk={bulk}&user={c.Uid}"));
+            Assert.DoesNotContain($"bulk={bulk}&", d.Site.Get("/Distributor/CompleteOrderList"));
+
+            var customer = new Site();
+            customer.Post("/Home/UserLogin", ("Email", c.Email), ("Password", "pw123"));
+            customer.Get($"/Home/BulkProduct_Update?BukProd_Pk={Line(d.Site, bulk, c.Uid)}&recieveQntt=20&remailQntt=0");
+            Assert.Contains("Order Completed ...", d.Site.Get($"/Distributor/CompleteBulkProduct?bulk={bulk}&user={c.Uid}"));
+            Assert.Contains($"bulk={bulk}&", d.Site.Get("/Distributor/CompleteOrderList"));
+        }
+
+        [Fact] // J50
+        public void SeesReturnsAndTheComplaintsForwardedToHim()
+        {
+            var d = Stocked(100);
+            var c = Customer(d.Site);
+            var bulk = Assigned(d.Pk, c.Uid, d.Prod, 20);
+            Price(d.Site, bulk, d.Prod, 20, "10");
+            var customer = new Site();
+            customer.Post("/Home/UserLogin", ("Email", c.Email), ("Password", "pw123"));
+            customer.Get($"/Home/BulkProduct_Update?BukProd_Pk={Line(d.Site, bulk, c.Uid)}&recieveQntt=20&remailQntt=0&ReplaceQntt=2&fault=Broken&desc=cracked");
+
+            Assert.Contains("<td>" + d.ProdName + "</td><td>2</td>", d.Site.Get("/Distributor/ReturnProductOrderList"));
+            Assert.Contains(d.ProdName, d.Site.Get($"/Distributor/ReturnProductOrderList?Year={DateTime.Now.Year}&Month={DateTime.Now.Month}"));
+            Assert.DoesNotContain(d.ProdName, d.Site.Get("/Distributor/ReturnProductOrderList?Year=2000&Month=1"));
+
+            string Forwarded() => Regex.Split(d.Site.Get("/Distributor/Complain_List"), "All complaints")[0];
+            Assert.DoesNotContain(d.ProdName, Forwarded());
+            var pk = Site.Scalar("SELECT Complain_Pk FROM Tbl_Register_Complain_Master WHERE userFk=@u", ("@u", c.Uid));
+            Site.Staff("CRM Manager").Get("/Admin_CRM/ForwardDistributor?pk=" + pk);
+            Assert.Contains(d.ProdName + "</td><td>2</td><td> Broken</td><td>cracked", Forwarded());
+        }
+
+        [Fact] // J51
+        public void ChangesThePasswordAndSignsOut()
+        {
+            var d = Distributor();
+            Assert.Contains("Password Not Matched ...", d.Site.Get("/Distributor/ChangePassword?nPasswd=new1&cPasswd=new2"));
+            Assert.Contains("Password Upated ...", d.Site.Get("/Distributor/ChangePassword?nPasswd=new1&cPasswd=new1"));
+            Assert.Equal("Logout Successfully!", Site.Alert(d.Site.Get("/Distributor/Logout")));
+            Assert.Contains("name=\"UserId\"", d.Site.Get("/Distributor/Dashboard"));
+            Assert.Equal("Invalid User id and password", Site.Alert(new Site().Post("/Home/Distributor_Login", ("UserId", d.Email), ("Password", d.Password))));
+            Assert.Equal("Welcome to Distributor Zone", Site.Alert(new Site().Post("/Home/Distributor_Login", ("UserId", d.Email), ("Password", "new1"))));
+        }
+
+        [Fact] // J44
+        public void LeftoverStockPagesAnswer()
+        {
+            var d = Distributor();
+            var admin = Site.Staff("Admin");
+            var sup = AccountSteps.Supplier(admin);
+            var p = CatalogueSteps.NewProduct();
+            Site.Staff("Inventory Manager").Post("/Inventory/OrderProductFromSupplier", ("sup", sup.Pk.ToString()), ("prod", p.Pk.ToString()), ("orderQntt", "5"));
+            var po = Site.Scalar("SELECT MAX(Oerder_pk) FROM tbl_OrderProduct WHERE Supp_fk=@s", ("@s", sup.Pk));
+            Assert.Contains("Supplier: " + sup.Name, d.Site.Get("/Dis_Inventory/EditOrder?OrderPk=" + po));
+            Assert.Contains("Supplier: " + sup.Name, d.Site.Get("/Dis_Inventory/Return_product?ret=" + po));
+            Assert.Contains("/Dis_Inventory/OrderProduct'", d.Site.Get("/Dis_Inventory/Return_product"));
+            Assert.Contains("Send PDF", d.Site.Get("/Dis_Inventory/SendPDf"));
+            Assert.Equal("Somthing Error Deleted....", Site.Alert(d.Site.Post("/Dis_Inventory/Delete")));
+            var answer = d.Site.Post("/Dis_Inventory/Delete", ("Prod", p.Pk.ToString()));
+            Assert.Contains("Product Deleted....');window.location.href='/Dis_Inventory/OrderProduct'", answer);
+            Assert.DoesNotContain(p.Name, d.Site.Get("/Dis_Inventory/OrderProduct"));
+        }
+
+        [Fact]
+        public void SignedOutOrWrongPasswordGoesToTheLogin()
+        {
+            Assert.Contains("name=\"UserId\"", new Site().Get("/Distributor/PendingOrderList"));
+            Assert.Contains("/Home/Distributor_Login", new Site().Get("/Dis_Inventory/OrderProduct"));
+            Assert.Equal("Invalid User id and password", Site.Alert(new Site().Post("/Home/Distributor_Login", ("UserId", "nobody@test.local"), ("Password", "x"))));
+        }
+    }
+}
