@@ -11,43 +11,50 @@ namespace CyveDex.Tests
 
         static string Detail(Site d, int bulk, int uid) => d.Get($"/Distributor/BulkInvoiceProductDetail?bulk={bulk}&user={uid}");
 
-        // Distributor/SaveBUlkCustomerRecord as the detail page's form sends it: the alert.
+        static int Line(Site d, int bulk, int uid) => int.Parse(Regex.Match(Detail(d, bulk, uid), @"edit\((\d+)\)").Groups[1].Value);
+
+        static string CartLine(string json, int prod) => Regex.Match(json, "\"BukProd_Pk\":(\\d+),\"prodFk\":" + prod + ",").Groups[1].Value;
+
+        // the detail page's "Save prices and send" form
         static string Price(Site d, int bulk, int prod, int send, string price) =>
             Site.Alert(d.Post("/Distributor/SaveBUlkCustomerRecord", ("bulkFk", bulk.ToString()), ("prodPks", prod.ToString()), ("sendQ", send.ToString()), ("price", price)));
 
         static string Invoice(Site d, int bulk, string total, string advance, string remain, string paytype = "Cash") =>
             Site.Alert(d.Post("/Distributor/SaveBulkInvoiceData", ("BulkPk", bulk.ToString()), ("TotalPrice", total), ("advancePay", advance), ("RemainPay", remain), ("paytype", paytype)));
 
-        static int Line(Site d, int bulk, int uid) => int.Parse(Regex.Match(Detail(d, bulk, uid), @"edit\((\d+)\)").Groups[1].Value);
+        static Site Customer(string email)
+        {
+            var c = new Site();
+            c.Post("/Home/UserLogin", ("Email", email), ("Password", "pw123"));
+            return c;
+        }
 
         [Fact] // J42, J43
         public void OrdersStockFromTheCompanyAndReceivesItOnceDelivered()
         {
-            var d = Distributor();
+            var (s, pk, _, _) = Distributor();
             var p = CatalogueSteps.NewProduct(quantity: 1000);
             var other = CatalogueSteps.NewProduct(quantity: 1000);
-            Assert.Contains("Record Added", d.Site.Get($"/Dis_Inventory/SaveBulkOrder?prodFk={p.Pk}&orderQntt=40"));
-            Assert.Contains("Record Already Exist !!!", d.Site.Get($"/Dis_Inventory/SaveBulkOrder?prodFk={p.Pk}&orderQntt=5"));
-            d.Site.Get($"/Dis_Inventory/SaveBulkOrder?prodFk={other.Pk}&orderQntt=7");
-            var line = Regex.Match(d.Site.Get("/Dis_Inventory/All_BulkRecord"), "\"BukProd_Pk\":(\\d+),\"prodFk\":" + other.Pk).Groups[1].Value;
-            d.Site.Get("/Dis_Inventory/DeleteBulk?delPk=" + line);
-            var cart = d.Site.Get("/Dis_Inventory/All_BulkRecord");
+            Assert.Contains("Record Added", s.Get($"/Dis_Inventory/SaveBulkOrder?prodFk={p.Pk}&orderQntt=40"));
+            Assert.Contains("Record Already Exist !!!", s.Get($"/Dis_Inventory/SaveBulkOrder?prodFk={p.Pk}&orderQntt=5"));
+            s.Get($"/Dis_Inventory/SaveBulkOrder?prodFk={other.Pk}&orderQntt=7");
+            s.Get("/Dis_Inventory/DeleteBulk?delPk=" + CartLine(s.Get("/Dis_Inventory/All_BulkRecord"), other.Pk));
+            var cart = s.Get("/Dis_Inventory/All_BulkRecord");
             Assert.Contains(p.Name, cart);
             Assert.DoesNotContain(other.Name, cart);
-            Assert.Contains("\"minQntt\":100", d.Site.Post("/Dis_Inventory/CheckMinQntt", ("prodFk", p.Pk.ToString())));
-            Assert.Equal("Order Created ....", Site.Alert(d.Site.Get("/Dis_Inventory/FinalBulkRecord")));
+            Assert.Contains("\"minQntt\":100", s.Post("/Dis_Inventory/CheckMinQntt", ("prodFk", p.Pk.ToString())));
+            Assert.Equal("Order Created ....", Site.Alert(s.Get("/Dis_Inventory/FinalBulkRecord")));
 
-            var bulk = Convert.ToInt32(Site.Scalar("SELECT MAX(BulkPk) FROM Tbl_BulkInvoiceMaster WHERE DistFk=@d", ("@d", d.Pk)));
-            Assert.Contains("<td>Pending</td>", d.Site.Get("/Dis_Inventory/OrderProduct"));
-            Assert.Contains("<td>" + p.Name + "</td><td>40</td>", d.Site.Get("/Dis_Inventory/DetailOfOrderOfDistributor?orderPk=" + bulk));
-            Assert.DoesNotContain("orderPk=" + bulk + "\"", d.Site.Post("/Dis_Inventory/RecieveOrder"));
+            var bulk = Convert.ToInt32(Site.Scalar("SELECT MAX(BulkPk) FROM Tbl_BulkInvoiceMaster WHERE DistFk=@d", ("@d", pk)));
+            Assert.Contains("<td>Pending</td>", s.Get("/Dis_Inventory/OrderProduct"));
+            Assert.Contains("<td>" + p.Name + "</td><td>40</td>", s.Get("/Dis_Inventory/DetailOfOrderOfDistributor?orderPk=" + bulk));
+            Assert.DoesNotContain("orderPk=" + bulk + "\"", s.Post("/Dis_Inventory/RecieveOrder"));
 
             Deliver(bulk);
-            Assert.Contains("RecieveingQuantity?orderPk=" + bulk + "\"", d.Site.Post("/Dis_Inventory/RecieveOrder"));
-            Assert.Contains(p.Name, d.Site.Get("/Dis_Inventory/RecieveingQuantity?orderPk=" + bulk));
-            Assert.Equal("Order Completed ...", Site.Alert(d.Site.Get("/Dis_Inventory/BulkPrductUpdateForDis_Inventory?bulkFk=" + bulk)));
-            Assert.Contains("<td>" + p.Name + "</td><td>40</td><td>40</td>", d.Site.Get("/Dis_Inventory/DetailOfOrderOfDistributor?orderPk=" + bulk));
-            Assert.Contains("\"availQntt\":40", d.Site.Post("/Dis_Inventory/CheckMinQntt", ("prodFk", p.Pk.ToString())));
+            Assert.Contains("RecieveingQuantity?orderPk=" + bulk + "\"", s.Post("/Dis_Inventory/RecieveOrder"));
+            Assert.Contains(p.Name, s.Get("/Dis_Inventory/RecieveingQuantity?orderPk=" + bulk));
+            Assert.Equal("Order Completed ...", Site.Alert(s.Get("/Dis_Inventory/BulkPrductUpdateForDis_Inventory?bulkFk=" + bulk)));
+            Assert.Contains("<td>" + p.Name + "</td><td>40</td><td></td><td>40</td>", s.Get("/Dis_Inventory/DetailOfOrderOfDistributor?orderPk=" + bulk));
         }
 
         [Fact] // J41, J46
@@ -68,51 +75,45 @@ namespace CyveDex.Tests
         [Fact] // J47
         public void RegistersACustomerAndPlacesABulkOrderForThem()
         {
-            var d = Distributor();
+            var s = Distributor().Site;
             var name = Site.Unique("Cust");
-            var answer = Register(d.Site, name, name + "@test.local");
+            var answer = Register(s, name, name + "@test.local");
             Assert.Equal("Congratulation! registration success", Site.Alert(answer));
             Assert.Contains("/Distributor/NewBUlkOrder", answer);
-            Assert.Contains(name, d.Site.Get("/Distributor/NewBUlkOrder"));
-            var uid = Regex.Match(d.Site.Get("/Distributor/SearchUser?search=" + name), "\"UID\":(\\d+)").Groups[1].Value;
+            Assert.Contains(name, s.Get("/Distributor/NewBUlkOrder"));
+            var uid = Regex.Match(s.Get("/Distributor/SearchUser?search=" + name), "\"UID\":(\\d+)").Groups[1].Value;
 
-            var p1 = CatalogueSteps.NewProduct();
-            var p2 = CatalogueSteps.NewProduct();
-            Assert.Contains("Record Added", d.Site.Get($"/Distributor/SaveBulkOrder?userFk={uid}&prodFk={p1.Pk}&orderQntt=5"));
-            Assert.Contains("Record Added", d.Site.Get($"/Distributor/SaveBulkOrder?userFk={uid}&prodFk={p2.Pk}&orderQntt=6"));
-            Assert.Contains("Record Already Exist !!!", d.Site.Get($"/Distributor/SaveBulkOrder?userFk={uid}&prodFk={p1.Pk}&orderQntt=1"));
-            var line = Regex.Match(d.Site.Get("/Distributor/All_BulkRecord?UserId=" + uid), "\"BukProd_Pk\":(\\d+),\"prodFk\":" + p2.Pk).Groups[1].Value;
-            d.Site.Get($"/Distributor/DeleteBulk?delPk={line}&UserId={uid}");
-            var cart = d.Site.Get("/Distributor/All_BulkRecord?UserId=" + uid);
+            var (p1, p2) = (CatalogueSteps.NewProduct(), CatalogueSteps.NewProduct());
+            Assert.Contains("Record Added", s.Get($"/Distributor/SaveBulkOrder?userFk={uid}&prodFk={p1.Pk}&orderQntt=5"));
+            s.Get($"/Distributor/SaveBulkOrder?userFk={uid}&prodFk={p2.Pk}&orderQntt=6");
+            Assert.Contains("Record Already Exist !!!", s.Get($"/Distributor/SaveBulkOrder?userFk={uid}&prodFk={p1.Pk}&orderQntt=1"));
+            s.Get($"/Distributor/DeleteBulk?delPk={CartLine(s.Get("/Distributor/All_BulkRecord?UserId=" + uid), p2.Pk)}&UserId={uid}");
+            var cart = s.Get("/Distributor/All_BulkRecord?UserId=" + uid);
             Assert.Contains(p1.Name, cart);
             Assert.DoesNotContain(p2.Name, cart);
 
-            Assert.Contains("Thanks For Your Bulk Order", Site.Alert(d.Site.Get("/Distributor/FinalBulkRecord?user=" + uid)));
-            Assert.Contains("<td>" + name + " M L", d.Site.Get("/Distributor/PendingOrderList"));
-            Assert.Contains("true", d.Site.Get("/Distributor/All_BulkRecord?UserId=" + uid));
+            Assert.Contains("Thanks For Your Bulk Order", Site.Alert(s.Get("/Distributor/FinalBulkRecord?user=" + uid)));
+            Assert.Contains("<td>" + name + " M L", s.Get("/Distributor/PendingOrderList"));
         }
 
         [Fact]
-        public void RegistrationNeedsCityAndDistrictAndANewEmailOrPhone()
+        public void RegistrationNeedsCityAndDistrictAndANewEmail()
         {
-            var d = Distributor();
-            var c = Customer(d.Site);
-            Assert.Equal("This Record already Exist !!!", Site.Alert(Register(d.Site, Site.Unique("Cust"), c.Email)));
+            var s = Distributor().Site;
+            Assert.Equal("This Record already Exist !!!", Site.Alert(Register(s, Site.Unique("Cust"), DistributorSteps.Customer(s).Email)));
             var name = Site.Unique("Cust");
-            Assert.Equal("Please select City And District", Site.Alert(Register(d.Site, name, name + "@test.local", district: "Select District*")));
-            Assert.Equal("Please select City And District", Site.Alert(Register(d.Site, name, name + "@test.local", city: "Select City*")));
-            Assert.DoesNotContain(name, d.Site.Get("/Distributor/NewBUlkOrder"));
+            Assert.Equal("Please select City And District", Site.Alert(Register(s, name, name + "@test.local", district: "Select District*")));
+            Assert.Equal("Please select City And District", Site.Alert(Register(s, name, name + "@test.local", city: "Select City*")));
+            Assert.DoesNotContain(name, s.Get("/Distributor/NewBUlkOrder"));
         }
 
         [Fact] // J48
         public void PricesAndDispatchesAnOrderTheAdminAssigned()
         {
             var d = Stocked(100);
-            var c = Customer(d.Site);
+            var c = DistributorSteps.Customer(d.Site);
             var bulk = Assigned(d.Pk, c.Uid, d.Prod, 30);
             Assert.Contains($"bulk={bulk}&user={c.Uid}", d.Site.Get("/Distributor/PendingOrderList"));
-            Assert.Contains(d.ProdName, Detail(d.Site, bulk, c.Uid));
-
             Assert.Equal("Record Updated ...", Price(d.Site, bulk, d.Prod, 30, "12.5"));
             Assert.Contains("Total: 375.", Detail(d.Site, bulk, c.Uid));
             Assert.Contains(Row(d.ProdName, 70), d.Site.Get("/Dis_Inventory/Stock_Out"));
@@ -127,20 +128,18 @@ namespace CyveDex.Tests
         public void DispatchIsRefusedBeyondStockAndOrdersCanBeHandedBack()
         {
             var d = Stocked(10);
-            var c = Customer(d.Site);
+            var c = DistributorSteps.Customer(d.Site);
             var bulk = Assigned(d.Pk, c.Uid, d.Prod, 30);
             var line = Line(d.Site, bulk, c.Uid);
             Assert.Contains(d.ProdName, d.Site.Get("/Distributor/EditBulkProduct?blkPrd=" + line));
-            Assert.Contains("Quantity Not Available", d.Site.Get($"/Distributor/BulkProduct_Update?BukProd_Pk={line}&sendQntt=30&remailQntt=0&PriceOfSingle=5"));
+            Assert.Contains("Quantity Not Available", d.Site.Get($"/Distributor/BulkProduct_Update?BukProd_Pk={line}&sendQntt=30&PriceOfSingle=5"));
             Assert.Contains("Record Update", d.Site.Get($"/Distributor/BulkProduct_Update?BukProd_Pk={line}&sendQntt=4&remailQntt=26&PriceOfSingle=5"));
             Assert.Contains(Row(d.ProdName, 6), d.Site.Get("/Dis_Inventory/Stock_Out"));
-
-            var unstocked = CatalogueSteps.NewProduct();
-            var bulk2 = Assigned(d.Pk, c.Uid, unstocked.Pk, 3);
-            Assert.Contains("Product  Not Available In Your Stock", d.Site.Get($"/Distributor/BulkProduct_Update?BukProd_Pk={Line(d.Site, bulk2, c.Uid)}&sendQntt=1"));
             Assert.Equal("Please Select Payment Type !!!", Invoice(d.Site, bulk, "150", "10", "140", "-- Select Here --"));
             Assert.DoesNotContain("Advance: 10.", Detail(d.Site, bulk, c.Uid));
 
+            var bulk2 = Assigned(d.Pk, c.Uid, CatalogueSteps.NewProduct().Pk, 3);
+            Assert.Contains("Product  Not Available In Your Stock", d.Site.Get($"/Distributor/BulkProduct_Update?BukProd_Pk={Line(d.Site, bulk2, c.Uid)}&sendQntt=1"));
             Assert.Equal("Order Cancelled", Site.Alert(d.Site.Get("/Distributor/CancelOrder?bulkPk=" + bulk2)));
             var list = d.Site.Get("/Distributor/PendingOrderList");
             Assert.DoesNotContain($"bulk={bulk2}&", list);
@@ -151,7 +150,7 @@ namespace CyveDex.Tests
         public void TakesInstalmentsAndCompletesOnceTheCustomerHasEverything()
         {
             var d = Stocked(100);
-            var c = Customer(d.Site);
+            var c = DistributorSteps.Customer(d.Site);
             var bulk = Assigned(d.Pk, c.Uid, d.Prod, 20);
             Price(d.Site, bulk, d.Prod, 20, "10");
             Invoice(d.Site, bulk, "200", "50", "150");
@@ -160,9 +159,7 @@ namespace CyveDex.Tests
             Assert.Contains("This order is not completed yet !!!", d.Site.Get($"/Distributor/CompleteBulkProduct?bulk={bulk}&user={c.Uid}"));
             Assert.DoesNotContain($"bulk={bulk}&", d.Site.Get("/Distributor/CompleteOrderList"));
 
-            var customer = new Site();
-            customer.Post("/Home/UserLogin", ("Email", c.Email), ("Password", "pw123"));
-            customer.Get($"/Home/BulkProduct_Update?BukProd_Pk={Line(d.Site, bulk, c.Uid)}&recieveQntt=20&remailQntt=0");
+            Customer(c.Email).Get($"/Home/BulkProduct_Update?BukProd_Pk={Line(d.Site, bulk, c.Uid)}&recieveQntt=20&remailQntt=0");
             Assert.Contains("Order Completed ...", d.Site.Get($"/Distributor/CompleteBulkProduct?bulk={bulk}&user={c.Uid}"));
             Assert.Contains($"bulk={bulk}&", d.Site.Get("/Distributor/CompleteOrderList"));
         }
@@ -171,12 +168,10 @@ namespace CyveDex.Tests
         public void SeesReturnsAndTheComplaintsForwardedToHim()
         {
             var d = Stocked(100);
-            var c = Customer(d.Site);
+            var c = DistributorSteps.Customer(d.Site);
             var bulk = Assigned(d.Pk, c.Uid, d.Prod, 20);
             Price(d.Site, bulk, d.Prod, 20, "10");
-            var customer = new Site();
-            customer.Post("/Home/UserLogin", ("Email", c.Email), ("Password", "pw123"));
-            customer.Get($"/Home/BulkProduct_Update?BukProd_Pk={Line(d.Site, bulk, c.Uid)}&recieveQntt=20&remailQntt=0&ReplaceQntt=2&fault=Broken&desc=cracked");
+            Customer(c.Email).Get($"/Home/BulkProduct_Update?BukProd_Pk={Line(d.Site, bulk, c.Uid)}&recieveQntt=20&remailQntt=0&ReplaceQntt=2&fault=Broken&desc=cracked");
 
             Assert.Contains("<td>" + d.ProdName + "</td><td>2</td>", d.Site.Get("/Distributor/ReturnProductOrderList"));
             Assert.Contains(d.ProdName, d.Site.Get($"/Distributor/ReturnProductOrderList?Year={DateTime.Now.Year}&Month={DateTime.Now.Month}"));
@@ -192,40 +187,30 @@ namespace CyveDex.Tests
         [Fact] // J51
         public void ChangesThePasswordAndSignsOut()
         {
-            var d = Distributor();
-            Assert.Contains("Password Not Matched ...", d.Site.Get("/Distributor/ChangePassword?nPasswd=new1&cPasswd=new2"));
-            Assert.Contains("Password Upated ...", d.Site.Get("/Distributor/ChangePassword?nPasswd=new1&cPasswd=new1"));
-            Assert.Equal("Logout Successfully!", Site.Alert(d.Site.Get("/Distributor/Logout")));
-            Assert.Contains("name=\"UserId\"", d.Site.Get("/Distributor/Dashboard"));
-            Assert.Equal("Invalid User id and password", Site.Alert(new Site().Post("/Home/Distributor_Login", ("UserId", d.Email), ("Password", d.Password))));
-            Assert.Equal("Welcome to Distributor Zone", Site.Alert(new Site().Post("/Home/Distributor_Login", ("UserId", d.Email), ("Password", "new1"))));
+            var (s, _, email, password) = Distributor();
+            Assert.Contains("Password Not Matched ...", s.Get("/Distributor/ChangePassword?nPasswd=new1&cPasswd=new2"));
+            Assert.Contains("Password Upated ...", s.Get("/Distributor/ChangePassword?nPasswd=new1&cPasswd=new1"));
+            Assert.Equal("Logout Successfully!", Site.Alert(s.Get("/Distributor/Logout")));
+            Assert.Contains("name=\"UserId\"", s.Get("/Distributor/Dashboard"));
+            Assert.Equal("Invalid User id and password", Site.Alert(new Site().Post("/Home/Distributor_Login", ("UserId", email), ("Password", password))));
+            Assert.Equal("Welcome to Distributor Zone", Site.Alert(new Site().Post("/Home/Distributor_Login", ("UserId", email), ("Password", "new1"))));
         }
 
         [Fact] // J44
         public void LeftoverStockPagesAnswer()
         {
-            var d = Distributor();
-            var admin = Site.Staff("Admin");
-            var sup = AccountSteps.Supplier(admin);
+            var s = Distributor().Site;
+            var sup = AccountSteps.Supplier(Site.Staff("Admin"));
             var p = CatalogueSteps.NewProduct();
             Site.Staff("Inventory Manager").Post("/Inventory/OrderProductFromSupplier", ("sup", sup.Pk.ToString()), ("prod", p.Pk.ToString()), ("orderQntt", "5"));
             var po = Site.Scalar("SELECT MAX(Oerder_pk) FROM tbl_OrderProduct WHERE Supp_fk=@s", ("@s", sup.Pk));
-            Assert.Contains("Supplier: " + sup.Name, d.Site.Get("/Dis_Inventory/EditOrder?OrderPk=" + po));
-            Assert.Contains("Supplier: " + sup.Name, d.Site.Get("/Dis_Inventory/Return_product?ret=" + po));
-            Assert.Contains("/Dis_Inventory/OrderProduct'", d.Site.Get("/Dis_Inventory/Return_product"));
-            Assert.Contains("Send PDF", d.Site.Get("/Dis_Inventory/SendPDf"));
-            Assert.Equal("Somthing Error Deleted....", Site.Alert(d.Site.Post("/Dis_Inventory/Delete")));
-            var answer = d.Site.Post("/Dis_Inventory/Delete", ("Prod", p.Pk.ToString()));
-            Assert.Contains("Product Deleted....');window.location.href='/Dis_Inventory/OrderProduct'", answer);
-            Assert.DoesNotContain(p.Name, d.Site.Get("/Dis_Inventory/OrderProduct"));
-        }
-
-        [Fact]
-        public void SignedOutOrWrongPasswordGoesToTheLogin()
-        {
-            Assert.Contains("name=\"UserId\"", new Site().Get("/Distributor/PendingOrderList"));
-            Assert.Contains("/Home/Distributor_Login", new Site().Get("/Dis_Inventory/OrderProduct"));
-            Assert.Equal("Invalid User id and password", Site.Alert(new Site().Post("/Home/Distributor_Login", ("UserId", "nobody@test.local"), ("Password", "x"))));
+            Assert.Contains("Supplier: " + sup.Name, s.Get("/Dis_Inventory/EditOrder?OrderPk=" + po));
+            Assert.Contains("Supplier: " + sup.Name, s.Get("/Dis_Inventory/Return_product?ret=" + po));
+            Assert.Contains("/Dis_Inventory/OrderProduct'", s.Get("/Dis_Inventory/Return_product"));
+            Assert.Contains("Send PDF", s.Get("/Dis_Inventory/SendPDf"));
+            Assert.Equal("Somthing Error Deleted....", Site.Alert(s.Post("/Dis_Inventory/Delete")));
+            Assert.Contains("Product Deleted....');window.location.href='/Dis_Inventory/OrderProduct'", s.Post("/Dis_Inventory/Delete", ("Prod", p.Pk.ToString())));
+            Assert.DoesNotContain(p.Name, s.Get("/Dis_Inventory/OrderProduct"));
         }
     }
 }

@@ -12,6 +12,16 @@ namespace CyveDex.Tests
         public static string Cart(Site customer, int productPk, string button = "Add to cart", int quantity = 1) =>
             customer.Post("/Home/Cart", ("ProductFk", productPk.ToString()), ("Quantity", quantity.ToString()), ("submitBtn", button));
 
+        // Two new products (price 100) in a new category.
+        public static ((string Name, int Pk), (string Name, int Pk)) TwoProducts(Site admin)
+        {
+            var cat = CatalogueSteps.Category(admin).Pk;
+            return (CatalogueSteps.Product(admin, cat), CatalogueSteps.Product(admin, cat));
+        }
+
+        // The alert that a GET of `path` answers.
+        public static string Says(this Site site, string path) => Site.Alert(site.Get(path));
+
         // The customer's latest cart/wish-list line for a product (the pages carry it only in their links).
         public static int Line(int uid, int productPk) =>
             Convert.ToInt32(Site.Scalar("SELECT MAX(CartWishPk) FROM Tbl_CartAndWishList WHERE UserFk=@u AND ProductFk=@p", ("@u", uid), ("@p", productPk)));
@@ -64,14 +74,14 @@ namespace CyveDex.Tests
         public static string Release(int orderNo) => Site.Staff("Inventory Manager").Get("/Inventory/CompleteOrderFromInventory?orderNo=" + orderNo);
 
         // A new customer's order, assigned (for today) to a new delivery man, its stock released and delivered with a photo.
-        public static (Site Customer, int ProductPk, int OrderNo) Delivered(Site admin)
+        public static (Site Customer, int ProductPk, int OrderNo, Site Man) Delivered(Site admin)
         {
             var o = PlacedOrder();
             var man = DeliveryMan(admin);
             Assign(admin, o.OrderNo, man.Pk);
             Release(o.OrderNo);
             Deliver(man.Site, o.OrderNo, "Complete");
-            return (o.Customer.Site, o.Product.Pk, o.OrderNo);
+            return (o.Customer.Site, o.Product.Pk, o.OrderNo, man.Site);
         }
 
         // The table row of a page that holds `text`.
