@@ -33,7 +33,7 @@ namespace CyveDex.Controllers
                     month = y.Key
                 });
             var sale2 = db.Tbl_BulkInvoiceMaster
-                .Where(x=>x.IsActive == true && x.Status == "Delivered" && x.recieveDate.Value.Year==year)
+                .Where(x=>x.IsActive == true && (x.Status == "Delivered" || x.Status == "Complete") && x.recieveDate.Value.Year==year)
                 .GroupBy(x => x.recieveDate.Value.Month)
                 .Select(y => new
                 {
@@ -45,7 +45,7 @@ namespace CyveDex.Controllers
             x => new
             {
                 
-                Amount = (sale.Sum(x1=>x1.Amount)+sale2.Sum(x2=>x2.Amount))*0.18+sale.Sum(x1 => x1.Amount)+sale2.Sum(x2 => x2.Amount),
+                Amount = (x.Amount+(sale2.Where(x2=>x2.month==x.month).Sum(x2=>x2.Amount) ?? 0))*0.18+x.Amount+(sale2.Where(x2=>x2.month==x.month).Sum(x2 => x2.Amount) ?? 0),
                 month = x.month
             });
             return Json(important);
@@ -55,20 +55,20 @@ namespace CyveDex.Controllers
         {
             if (Session["UserName5"] != null)
             {
-                List<VWOrderProductMaster> data = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY=="Admin" && x.Status!="Pending").ToList();
+                List<VWOrderProductMaster> data = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY=="Admin" && x.Status!="Pending" && x.Status!="Process").ToList();
                 if (year > 0 && month > 0 && day > 0)
                 {
-                    var data1 = data.Where(x => x.Recieve_date.Value.Day == day && x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year <= year && x.IsActive == true).ToList();
+                    var data1 = data.Where(x => x.Recieve_date.Value.Day == day && x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year == year && x.IsActive == true).ToList();
                     ViewBag.data = data1;
                 }
                 else if (year > 0 && month > 0 && day == null)
                 {
-                    var data1 = data.Where(x => x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year <= year && x.IsActive == true).ToList();
+                    var data1 = data.Where(x => x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year == year && x.IsActive == true).ToList();
                     ViewBag.data = data1;
                 }
                 else if (year > 0 && month == 0 && day == 0)
                 {
-                    var data1 = data.Where(x => x.Recieve_date.Value.Year <= year && x.IsActive == true).ToList();
+                    var data1 = data.Where(x => x.Recieve_date.Value.Year == year && x.IsActive == true).ToList();
                     ViewBag.data = data1;
                 }
                 else if (year == null && month == null && day == null)

@@ -21,19 +21,19 @@ namespace CyveDex.Controllers
                 // Conditions based on the provided day, month, and year
                 if (year > 0 && month > 0 && day > 0)
                 {
-                    ViewBag.lst = lst.Where(x => x.ClosingDate.Value.Day == day &&
-                                         x.ClosingDate.Value.Month == month &&
-                                         x.ClosingDate.Value.Year == year).ToList();
+                    ViewBag.lst = lst.Where(x => x.ComplainDate.Value.Day == day &&
+                                         x.ComplainDate.Value.Month == month &&
+                                         x.ComplainDate.Value.Year == year).ToList();
                 }
                 else if (year > 0 && month > 0 && day == null)
                 {
-                    ViewBag.lst = lst.Where(x => x.ClosingDate.Value.Month == month &&
-                                         x.ClosingDate.Value.Year == year).ToList();
+                    ViewBag.lst = lst.Where(x => x.ComplainDate.Value.Month == month &&
+                                         x.ComplainDate.Value.Year == year).ToList();
                 }
                 else if (year > 0 && month == 0 && day == 0)
                 {
                     ViewBag.lst = lst.Where(x =>
-                                         x.ClosingDate.Value.Year == year).ToList();
+                                         x.ComplainDate.Value.Year == year).ToList();
                 }
 
 

@@ -4,10 +4,10 @@ using System.Text.RegularExpressions;
 
 namespace CyveDex.Tests
 {
-    // Bulk orders made through the site's own pages: the customer's order, and its way through admin, inventory and delivery.
+    // Bulk orders through the site's pages: the customer's order and its way through admin, inventory and delivery.
     public static class BulkSteps
     {
-        // n new products (stock 100, price 50) in one new category.
+        // n new products (stock 100) in a new category
         public static (string Name, int Pk)[] Products(int n)
         {
             var admin = Site.Staff("Admin");
@@ -15,7 +15,7 @@ namespace CyveDex.Tests
             return Enumerable.Range(0, n).Select(i => CatalogueSteps.Product(admin, cat, 100, 50)).ToArray();
         }
 
-        // Home/SaveBulkOrder for each line, then Home/FinalBulkRecord: the new order's BulkPk and OrderNo.
+        // Home/SaveBulkOrder per line, Home/FinalBulkRecord: the order's BulkPk and OrderNo
         public static (int Bulk, int OrderNo) Order(Site customer, int uid, params (int Prod, int Qty)[] lines)
         {
             foreach (var l in lines)
@@ -30,7 +30,7 @@ namespace CyveDex.Tests
             return (bulk, Convert.ToInt32(Site.Scalar("SELECT OrderNo FROM Tbl_BulkInvoiceMaster WHERE BulkPk=@b", ("@b", bulk))));
         }
 
-        // The admin assigns a new delivery man for today (Admin/AddDeliveryMan); he is signed in.
+        // Admin/AddDeliveryMan for today on a new delivery man: he, signed in
         public static Site Assigned(int orderNo)
         {
             var admin = Site.Staff("Admin");
@@ -39,7 +39,7 @@ namespace CyveDex.Tests
             return man.Site;
         }
 
-        // Assigned, the inventory manager releases the whole order, and the delivery man completes it with a photo: the alert.
+        // Assigned, released in full by the inventory manager, completed with a photo: the alert
         public static string Delivered((int Bulk, int OrderNo) order, int uid)
         {
             var man = Assigned(order.OrderNo);
@@ -47,14 +47,14 @@ namespace CyveDex.Tests
             return Deliver(man, order.OrderNo, "Complete");
         }
 
-        // DeliveryMaster/DeliverBulkOrder form: the alert.
+        // DeliveryMaster/DeliverBulkOrder form: the alert
         public static string Deliver(Site man, int orderNo, string status, string deldate = "", bool photo = true) =>
-            Site.Alert(man.PostFiles("/DeliveryMaster/DeliverBulkOrder", new[] { ("orderNo", orderNo.ToString()), ("status", status), ("deldate", deldate), ("remark", "note " + status) },
+            Site.Alert(man.PostFiles("/DeliveryMaster/DeliverBulkOrder", new[] { ("orderNo", orderNo.ToString()), ("status", status), ("deldate", deldate), ("remark", status) },
                 photo ? new[] { ("Image", "proof.png", Site.Png()) } : new (string, string, byte[])[0]));
 
-        // The BukProd_Pk of each line, as the customer's detail page carries them.
+        // the BukProd_Pk of each line on the customer's detail page
         public static int[] Lines(Site customer, int bulk) =>
-            Regex.Matches(customer.Get("/Home/BulkOrder_Detail?bulk=" + bulk), "name=\"BukProd_Pk\" value=\"(\\d+)\"").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+            Regex.Matches(customer.Get("/Home/BulkOrder_Detail?bulk=" + bulk), "BukProd_Pk\" value=\"(\\d+)").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToArray();
 
         public static int Stock(int prod) => Convert.ToInt32(Site.Scalar("SELECT Quantity FROM Tbl_Product WHERE ProductPk=@p", ("@p", prod)));
     }

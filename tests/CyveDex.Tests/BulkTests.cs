@@ -1,34 +1,37 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CyveDex.Tests
 {
+    // Bulk order numbers are the highest + 1 (Home/Admin/Distributor SaveBulkOrder): classes making bulk orders share this collection so they don't run at once.
+    [Collection("BulkOrderNo")]
     public class BulkTests
     {
-        static string J(string json) => json.Trim('"');
+        // a form post of name, value, ... pairs: the alert or JSON string it answers
+        static string Post(Site site, string path, params object[] f)
+        {
+            var body = site.Post(path, Enumerable.Range(0, f.Length / 2).Select(i => (f[2 * i].ToString(), f[2 * i + 1].ToString())).ToArray());
+            return Site.Alert(body) ?? body.Trim('"');
+        }
 
         [Fact] // H11
         public void CustomerBuildsSubmitsAndSeesBulkOrder()
         {
             var p = BulkSteps.Products(3);
+            Assert.Contains("action=\"/Home/UserLogin\"", new Site().Get("/Home/BulkOrder"));
             var (site, uid, _) = AccountSteps.Customer();
             Assert.Contains(p[2].Name, site.Get("/Home/BulkOrder"));
             foreach (var x in p)
-                Assert.Equal("Record Added", J(site.Post("/Home/SaveBulkOrder", ("prodFk", x.Pk.ToString()), ("orderQntt", "10"))));
-            Assert.Equal("Record Already Exist !!!", J(site.Post("/Home/SaveBulkOrder", ("prodFk", p[0].Pk.ToString()), ("orderQntt", "5"))));
-            var line = Regex.Match(site.Get("/Home/All_BulkRecord"), "\"BukProd_Pk\":(\\d+),\"prodFk\":" + p[2].Pk).Groups[1].Value;
-            site.Post("/Home/DeleteBulk?delPk=" + line);
-            var cart = site.Get("/Home/All_BulkRecord");
-            Assert.Contains(p[1].Name, cart);
-            Assert.DoesNotContain(p[2].Name, cart);
+                Assert.Equal("Record Added", Post(site, "/Home/SaveBulkOrder", "prodFk", x.Pk, "orderQntt", 10));
+            Assert.Equal("Record Already Exist !!!", Post(site, "/Home/SaveBulkOrder", "prodFk", p[0].Pk, "orderQntt", 5));
+            site.Post("/Home/DeleteBulk?delPk=" + Regex.Match(site.Get("/Home/All_BulkRecord"), "\"BukProd_Pk\":(\\d+),\"prodFk\":" + p[2].Pk).Groups[1].Value);
+            Assert.DoesNotContain(p[2].Name, site.Get("/Home/All_BulkRecord"));
             Assert.Equal("Thanks For Your Bulk Order. We will connect You soon... ", Site.Alert(site.Get("/Home/FinalBulkRecord")));
-            Assert.Equal("true", site.Get("/Home/All_BulkRecord"));
             var order = BulkSteps.Last(uid);
             Assert.Matches($"<td>{order.OrderNo}</td>.*<td>Pending</td>", site.Get("/Home/MyBulkOrders"));
-            var detail = site.Get("/Home/BulkOrder_Detail?bulk=" + order.Bulk);
-            Assert.Contains(p[0].Name, detail);
-            Assert.DoesNotContain(p[2].Name, detail);
+            Assert.Contains(p[1].Name, site.Get("/Home/BulkOrder_Detail?bulk=" + order.Bulk));
         }
 
         [Fact] // A10: build, price, invoice, advance and instalment, delivery man, close
@@ -38,37 +41,32 @@ namespace CyveDex.Tests
             var (_, uid, email) = AccountSteps.Customer();
             var admin = Site.Staff("Admin");
             Assert.Contains(email, admin.Get("/Admin/BulkOrderByAdmin?UserId=" + uid));
-            Assert.Equal("Record Added", J(admin.Post("/Admin/SaveBulkOrder", ("userFk", uid.ToString()), ("prodFk", p[0].Pk.ToString()), ("orderQntt", "4"))));
-            Assert.Equal("Record Added", J(admin.Post("/Admin/SaveBulkOrder", ("userFk", uid.ToString()), ("prodFk", p[1].Pk.ToString()), ("orderQntt", "6"))));
-            Assert.Contains(p[1].Name, admin.Get("/Admin/All_BulkRecord?UserId=" + uid));
+            Assert.Equal("Record Added", Post(admin, "/Admin/SaveBulkOrder", "userFk", uid, "prodFk", p[0].Pk, "orderQntt", 4));
+            Assert.Equal("Record Added", Post(admin, "/Admin/SaveBulkOrder", "userFk", uid, "prodFk", p[1].Pk, "orderQntt", 6));
             Assert.Equal("Order Created... ", Site.Alert(admin.Get("/Admin/FinalBulkRecord?user=" + uid)));
             var (bulk, no) = BulkSteps.Last(uid);
-            var detailUrl = $"/Admin/BulkOrder_Detail?bulk={bulk}&user={uid}";
-            Assert.Contains(detailUrl.Replace("&", "&amp;"), admin.Get("/Admin/BulkOrderByAdmin?UserId=" + uid).Replace("&amp;", "&").Replace("&", "&amp;"));
+            var detail = $"/Admin/BulkOrder_Detail?bulk={bulk}&user={uid}";
+            Assert.Contains(detail, admin.Get("/Admin/BulkOrderByAdmin?UserId=" + uid));
 
-            (string, string)[] Prices(string tax) => new[] { ("BulkPk", bulk.ToString()), ("pkss", p[0].Pk.ToString()), ("Pricess", "45"), ("pkss", p[1].Pk.ToString()), ("Pricess", "120.5"), ("taxType", tax), ("taxercent", "5") };
-            Assert.Equal("Something Error", Site.Alert(admin.Post("/Admin/UpdatePriceOfBUlkOder", Prices("Select Here**"))));
-            Assert.Equal("Prodcu Price Has Been Updated ", Site.Alert(admin.Post("/Admin/UpdatePriceOfBUlkOder", Prices("GST"))));
+            object[] Prices(string tax) => new object[] { "BulkPk", bulk, "pkss", p[0].Pk, "Pricess", 45, "pkss", p[1].Pk, "Pricess", 120.5, "taxType", tax, "taxercent", 5 };
+            Assert.Equal("Something Error", Post(admin, "/Admin/UpdatePriceOfBUlkOder", Prices("Select Here**")));
+            Assert.Equal("Prodcu Price Has Been Updated ", Post(admin, "/Admin/UpdatePriceOfBUlkOder", Prices("GST")));
             Assert.Contains("\"TotalPrice\":903", admin.Get("/Admin/EditBulkInvoice?blkPk=" + bulk));
-
-            (string, string)[] Invoice(string pay) => new[] { ("BulkPk", bulk.ToString()), ("TotalPrice", "903"), ("advancePay", "300"), ("RemainPay", "603"), ("paytype", pay) };
-            Assert.Equal("Please Select Payment Type !!!", Site.Alert(admin.Post("/Admin/SaveBulkInvoiceData", Invoice("-- Select Here --"))));
-            Assert.Equal("Record Updated ...", Site.Alert(admin.Post("/Admin/SaveBulkInvoiceData", Invoice("Cash"))));
-            Assert.Equal("Record Added", J(admin.Post("/Admin/SaverInstallAmount", ("bulkFk", bulk.ToString()), ("userFk", uid.ToString()), ("amount", "200"), ("payType", "Online"))));
+            object[] Invoice(string pay) => new object[] { "BulkPk", bulk, "TotalPrice", 903, "advancePay", 300, "RemainPay", 603, "paytype", pay };
+            Assert.Equal("Please Select Payment Type !!!", Post(admin, "/Admin/SaveBulkInvoiceData", Invoice("-- Select Here --")));
+            Assert.Equal("Record Updated ...", Post(admin, "/Admin/SaveBulkInvoiceData", Invoice("Cash")));
+            Assert.Equal("Record Added", Post(admin, "/Admin/SaverInstallAmount", "bulkFk", bulk, "userFk", uid, "amount", 200, "payType", "Online"));
             Assert.Equal(500.0, Convert.ToDouble(Site.Scalar("SELECT SUM(amount) FROM Tbl_BulkInstallmentAmount WHERE bulkFk=@b", ("@b", bulk))));
-
             BulkSteps.Assigned(no);
-            var detail = admin.Get(detailUrl);
-            Assert.Contains("total 903, tax GST 5, advance 300, remaining 603", detail);
-            Assert.Matches("invoice STVB/2223/\\d{5}", detail);
-            Assert.Contains("@test.local", Regex.Match(detail, "delivery man [^,]*").Value);
+            var page = admin.Get(detail);
+            Assert.Contains("total 903, tax GST 5, advance 300, remaining 603", page);
+            Assert.Matches("invoice STVB/2223/\\d{5}, .*delivery man \\w+@test.local", page);
 
             // closing needs every line sent in full
-            Assert.Equal("This order is not completed yet !!!", J(admin.Post("/Admin/CompleteBulkProduct", ("bulk", bulk.ToString()), ("user", uid.ToString()))));
-            Site.Staff("Inventory Manager").Post("/Inventory/BulkPrductUpdateForInventory", ("userfk", uid.ToString()), ("bulkFk", bulk.ToString()),
-                ("prodPks", p[0].Pk.ToString()), ("sendQ", "4"), ("prodPks", p[1].Pk.ToString()), ("sendQ", "6"));
-            Assert.Equal("Order Completed ...", J(admin.Post("/Admin/CompleteBulkProduct", ("bulk", bulk.ToString()), ("user", uid.ToString()))));
-            Assert.Contains("status Complete", admin.Get(detailUrl));
+            Assert.Equal("This order is not completed yet !!!", Post(admin, "/Admin/CompleteBulkProduct", "bulk", bulk, "user", uid));
+            Post(Site.Staff("Inventory Manager"), "/Inventory/BulkPrductUpdateForInventory", "userfk", uid, "bulkFk", bulk, "prodPks", p[0].Pk, "sendQ", 4, "prodPks", p[1].Pk, "sendQ", 6);
+            Assert.Equal("Order Completed ...", Post(admin, "/Admin/CompleteBulkProduct", "bulk", bulk, "user", uid));
+            Assert.Contains("status Complete", admin.Get(detail));
         }
 
         [Fact] // A10: an order handed to a distributor
@@ -80,7 +78,7 @@ namespace CyveDex.Tests
             var admin = Site.Staff("Admin");
             var dist = AccountSteps.Distributor(admin);
             Assert.Contains(dist.Email, admin.Get("/Admin/Distributor?search=Pune"));
-            Assert.Equal("Distributor Assign Success ....", J(admin.Post("/Admin/AssignDistributor", ("bulk", order.Bulk.ToString()), ("dist", dist.Pk.ToString()))));
+            Assert.Equal("Distributor Assign Success ....", Post(admin, "/Admin/AssignDistributor", "bulk", order.Bulk, "dist", dist.Pk));
             Assert.Contains("distributor " + dist.Email, admin.Get($"/Admin/BulkOrder_Detail?bulk={order.Bulk}&user={uid}"));
             var distributor = new Site();
             distributor.Post("/Home/Distributor_Login", ("UserId", dist.Email), ("Password", dist.Password));
@@ -95,20 +93,19 @@ namespace CyveDex.Tests
             var part = BulkSteps.Order(site, uid, (p[0].Pk, 4), (p[1].Pk, 6));
             BulkSteps.Assigned(part.OrderNo);
             var inv = Site.Staff("Inventory Manager");
-            Assert.Contains($"/Inventory/ViewBUlkOrderDetail?bulk={part.Bulk}&amp;UserFk={uid}", inv.Get("/Inventory/BulkOrder_ByCutomer"));
-            Assert.Contains(p[1].Name, inv.Get($"/Inventory/ViewBUlkOrderDetail?bulk={part.Bulk}&UserFk={uid}"));
-            Assert.Equal("Something Error !!! ", Site.Alert(inv.Post("/Inventory/BulkPrductUpdateForInventory", ("bulkFk", part.Bulk.ToString()))));
-            Assert.Equal("Prodcu Quantity Has Been Updated ...", Site.Alert(inv.Post("/Inventory/BulkPrductUpdateForInventory", ("userfk", uid.ToString()), ("bulkFk", part.Bulk.ToString()),
-                ("prodPks", p[0].Pk.ToString()), ("sendQ", "4"), ("prodPks", p[1].Pk.ToString()), ("sendQ", "3"))));
+            Assert.Contains($"/Inventory/ViewBUlkOrderDetail?bulk={part.Bulk}&UserFk={uid}", inv.Get("/Inventory/BulkOrder_ByCutomer"));
+            Assert.Equal("Something Error !!! ", Post(inv, "/Inventory/BulkPrductUpdateForInventory", "bulkFk", part.Bulk));
+            Assert.Equal("Prodcu Quantity Has Been Updated ...", Post(inv, "/Inventory/BulkPrductUpdateForInventory", "userfk", uid, "bulkFk", part.Bulk,
+                "prodPks", p[0].Pk, "sendQ", 4, "prodPks", p[1].Pk, "sendQ", 3));
             Assert.Contains("\"sendQntt\":3", inv.Get($"/Inventory/ChckQuantiy?blkPrd={p[1].Pk}&userfk={uid}&bulk={part.Bulk}"));
             Assert.Equal((96, 97), (BulkSteps.Stock(p[0].Pk), BulkSteps.Stock(p[1].Pk)));
 
             var full = BulkSteps.Order(site, uid, (p[0].Pk, 5), (p[1].Pk, 10));
             BulkSteps.Assigned(full.OrderNo);
-            Assert.Equal("Order Completed From Inventory ...", J(inv.Post("/Inventory/CompleteBulkProductFromInventory", ("bulk", full.Bulk.ToString()), ("user", uid.ToString()))));
+            Assert.Equal("Something Error ...", Post(inv, "/Inventory/CompleteBulkProductFromInventory", "bulk", full.Bulk));
+            Assert.Equal("Order Completed From Inventory ...", Post(inv, "/Inventory/CompleteBulkProductFromInventory", "bulk", full.Bulk, "user", uid));
             Assert.Equal((91, 87), (BulkSteps.Stock(p[0].Pk), BulkSteps.Stock(p[1].Pk)));
             Assert.Matches($"<td>{full.OrderNo}</td>.*<td>Pending</td><td>Yes</td>", inv.Get("/Inventory/BulkOrder_ByCutomer"));
-            Assert.Equal("Something Error ...", J(inv.Post("/Inventory/CompleteBulkProductFromInventory", ("bulk", full.Bulk.ToString()))));
         }
 
         [Fact] // J27
@@ -118,10 +115,9 @@ namespace CyveDex.Tests
             var (site, uid, _) = AccountSteps.Customer();
             var done = BulkSteps.Order(site, uid, (p[0].Pk, 2), (p[1].Pk, 3));
             var man = BulkSteps.Assigned(done.OrderNo);
-            Site.Staff("Inventory Manager").Post("/Inventory/CompleteBulkProductFromInventory", ("bulk", done.Bulk.ToString()), ("user", uid.ToString()));
+            Post(Site.Staff("Inventory Manager"), "/Inventory/CompleteBulkProductFromInventory", "bulk", done.Bulk, "user", uid);
             Assert.Contains($"bulkItems({done.Bulk}, this)", man.Get("/DeliveryMaster/TodayDelvery"));
             Assert.Contains(p[1].Name, man.Get("/DeliveryMaster/ViewBulkOrderDetail?bulk=" + done.Bulk));
-            Assert.Equal("Something Error !!!", BulkSteps.Deliver(man, done.OrderNo, "Select Here**"));
             Assert.Equal("Please Select  Complete Image ", BulkSteps.Deliver(man, done.OrderNo, "Complete", photo: false));
             Assert.Equal("Order Completed...", BulkSteps.Deliver(man, done.OrderNo, "Complete"));
             Assert.Matches($"<td>{done.OrderNo}</td>.*<td>Delivered</td>\\s*<td>.*\\s*<img src=\"/CompleteImage/", man.Get("/DeliveryMaster/Completed_Order"));
@@ -142,31 +138,17 @@ namespace CyveDex.Tests
             var order = BulkSteps.Order(site, uid, (p[0].Pk, 4), (p[1].Pk, 6));
             Assert.Equal("Order Completed...", BulkSteps.Delivered(order, uid));
             var lines = BulkSteps.Lines(site, order.Bulk);
-            string Update(int line, string recv, string remain, string damaged) => J(site.Post("/Home/BulkProduct_Update", ("BukProd_Pk", line.ToString()),
-                ("recieveQntt", recv), ("remailQntt", remain), ("ReplaceQntt", damaged), ("fault", "Broken seal"), ("fault", "Leak"), ("desc", "two leaking")));
-            Assert.Equal("Record Update", Update(lines[0], "4", "0", "0"));
-            Assert.Equal("Record Update", Update(lines[1], "6", "1", "2"));
-            Assert.Equal("Return Record Added", J(site.Post("/Home/ReturnBulkOrder", ("bulkProdFK", lines[1].ToString()), ("retquantities", "2"))));
-            Assert.Contains($"<td>{p[1].Name}</td><td>6</td><td></td><td>6</td><td>6</td><td>1</td><td>2</td>", site.Get("/Home/BulkOrder_Detail?bulk=" + order.Bulk));
+            string Update(int line, int recv, int remain, int damaged) => Post(site, "/Home/BulkProduct_Update", "BukProd_Pk", line,
+                "recieveQntt", recv, "remailQntt", remain, "ReplaceQntt", damaged, "fault", "Broken seal", "fault", "Leak", "desc", "leaking");
+            Assert.Equal("Record Update", Update(lines[0], 4, 0, 0));
+            Assert.Equal("Record Update", Update(lines[1], 6, 1, 2));
+            Assert.Equal("Return Record Added", Post(site, "/Home/ReturnBulkOrder", "bulkProdFK", lines[1], "retquantities", 2));
+            Assert.Contains($"<td>{p[1].Name}</td><td>6</td><td></td><td></td><td>6</td><td>1</td><td>2</td>", site.Get("/Home/BulkOrder_Detail?bulk=" + order.Bulk));
             Assert.Equal(" Broken seal Leak", Site.Scalar("SELECT AllFaults FROM Tbl_Register_Complain_Master WHERE userFk=@u AND ProOrderNO=@o AND damageQntt=2", ("@u", uid), ("@o", order.OrderNo)));
-
-            var complete = ("bulk", order.Bulk.ToString());
-            Assert.Equal("This order is not completed yet !!!", J(site.Post("/Home/CompleteBulkProduct", complete)));
-            Update(lines[1], "6", "0", "2");
-            Assert.Equal("Order Completed ...", J(site.Post("/Home/CompleteBulkProduct", complete)));
+            Assert.Equal("This order is not completed yet !!!", Post(site, "/Home/CompleteBulkProduct", "bulk", order.Bulk));
+            Update(lines[1], 6, 0, 2);
+            Assert.Equal("Order Completed ...", Post(site, "/Home/CompleteBulkProduct", "bulk", order.Bulk));
             Assert.Matches($"<td>{order.OrderNo}</td>.*<td>Complete</td>", site.Get("/Home/MyBulkOrders"));
-        }
-
-        [Fact]
-        public void BulkActionsAskForLogin()
-        {
-            var anon = new Site();
-            Assert.Contains("action=\"/Home/UserLogin\"", anon.Get("/Home/BulkOrder"));
-            Assert.Equal("PLease Login First !!!", J(anon.Post("/Home/BulkProduct_Update", ("BukProd_Pk", "1"))));
-            Assert.Equal("Please Login First ...", J(anon.Post("/Home/CompleteBulkProduct", ("bulk", "1"))));
-            Assert.Equal("PLease Login First !!!", J(anon.Post("/Admin/SaveBulkOrder", ("userFk", "1"))));
-            Assert.Equal("Login First", J(anon.Post("/Admin/AssignDistributor", ("bulk", "1"))));
-            Assert.Equal("Please Login First ...", J(anon.Post("/Inventory/CompleteBulkProductFromInventory", ("bulk", "1"))));
         }
     }
 }

@@ -72,5 +72,28 @@ namespace CyveDex.Tests
             admin.Get($"/Admin/AssignDistributor?bulk={bulk}&dist={distPk}");
             return bulk;
         }
+        // A stocked distributor, a customer he registered and the admin's order of qty for that customer assigned to him.
+        public static ((Site Site, int Pk, int Prod, string ProdName) d, (int Uid, string Name, string Email) c, int bulk) AssignedOrder(int stock, int qty)
+        {
+            var d = Stocked(stock);
+            var c = Customer(d.Site);
+            return (d, c, Assigned(d.Pk, c.Uid, d.Prod, qty));
+        }
+
+        // The detail page's "Save prices and send" form for one line: the alert.
+        public static string Price(Site d, int bulk, int prod, int send, string price) =>
+            Site.Alert(d.Post("/Distributor/SaveBUlkCustomerRecord", ("bulkFk", bulk.ToString()), ("prodPks", prod.ToString()), ("sendQ", send.ToString()), ("price", price)));
+
+        // The detail page's invoice form: the alert.
+        public static string Invoice(Site d, int bulk, string total, string advance, string remain, string paytype = "Cash") =>
+            Site.Alert(d.Post("/Distributor/SaveBulkInvoiceData", ("BulkPk", bulk.ToString()), ("TotalPrice", total), ("advancePay", advance), ("RemainPay", remain), ("paytype", paytype)));
+
+        // The customer signed in on Home/UserLogin (customers registered here have password pw123).
+        public static Site Shopper(string email)
+        {
+            var c = new Site();
+            c.Post("/Home/UserLogin", ("Email", email), ("Password", "pw123"));
+            return c;
+        }
     }
 }

@@ -6,6 +6,8 @@ namespace CyveDex.Tests
     // Retail orders made through the site's own pages: cart lines, checkout, and an order's way through admin, inventory and delivery.
     public static class RetailSteps
     {
+        static readonly object Orders = new object();
+
         public static string Day(int offset) => DateTime.Today.AddDays(offset).ToString("yyyy-MM-dd");
 
         // Home/Cart POST (the product page's form; button "Add to cart", "Wish List" or "Buy Now"): the page or alert it answers.
@@ -46,7 +48,9 @@ namespace CyveDex.Tests
             var fields = new System.Collections.Generic.List<(string, string)> { ("Addrs", address.Length > 0 ? "Others" : addr), ("CouponName", coupon) };
             fields.AddRange(address);
             customer.Post("/Home/OrderSummary", fields.ToArray());
-            var alert = Site.Alert(customer.Post("/Home/UserPayment", ("paymentType", "Cash on Delivery")));
+            string alert;
+            lock (Orders) // the site numbers an order MAX(OrderNo)+1: two checkouts at once would share a number
+                alert = Site.Alert(customer.Post("/Home/UserPayment", ("paymentType", "Cash on Delivery")));
             return (alert, int.Parse(Regex.Match(customer.Get("/Home/MyOrder"), @"OrderNo=(\d+)").Groups[1].Value));
         }
 

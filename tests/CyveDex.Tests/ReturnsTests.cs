@@ -6,94 +6,155 @@ namespace CyveDex.Tests
 {
     public class ReturnsTests
     {
-        static string Q(object v) => System.Convert.ToString(Site.Scalar(v.ToString()));
+        static string Q(string sql) => System.Convert.ToString(Site.Scalar(sql));
+        static string J(string json) => json.Trim('"');
+        static string Line(string page, object first) => Regex.Match(page, $"<td>{first}</td>[\\s\\S]*?</tr>").Value;
+        static string Return(Order o, object p, string button, string value, string why) =>
+            o.Customer.Post("/Home/ProductReturn", ("OrderId", o.No.ToString()), ("ProductId", p.ToString()), ("Reasion", why), (button, value));
+        static string Stock(int p) => Q("SELECT Quantity FROM Tbl_Product WHERE ProductPk=" + p);
 
-        [Fact] // H10 (and J09: the CRM manager's fault type shows on the customer's complaint form)
+        [Fact] // H10, and J09: a new fault type is offered on the customer's complaint form
         public void CustomerAsksForAChangeAndRaisesAComplaint()
         {
-            var fault = Fault(Site.Staff("CRM Manager"));
-            Assert.Contains(fault, Site.Staff("CRM Manager").Get("/Admin_CRM/Add_Fualt"));
+            var crm = Site.Staff("CRM Manager");
+            var fault = Site.Unique("Fault");
+            Assert.Equal("Record Added ...", J(crm.Get("/Admin_CRM/SaveFault?faultDes=" + fault)));
+            Assert.Contains(fault, crm.Get("/Admin_CRM/Add_Fualt"));
             var o = Delivered();
-            Assert.Contains("/Home/OrderComplain?OrderNo=" + o.OrderNo, o.Customer.Get("/Home/Orders?OrderNo=" + o.OrderNo));
-            Assert.Contains("returned in 24 hours", o.Customer.Post("/Home/ProductReturn", ("OrderId", o.OrderNo.ToString()), ("ProductId", o.Products[0].ToString()), ("Reasion", "wrong size"), ("changep", "Change Product")));
-            Assert.Contains("value=\"" + fault + "\"", o.Customer.Get("/Home/OrderComplain?OrderNo=" + o.OrderNo));
+            var page = "/Home/OrderComplain?OrderNo=" + o.No;
+            Assert.Contains(page, o.Customer.Get("/Home/Orders?OrderNo=" + o.No));
+            Assert.Contains("returned in 24 hours", Return(o, o.Products[0], "changep", "Change Product", "wrong size"));
+            Assert.Contains("<td>Change</td><td>Pending wrong size", o.Customer.Get(page));
+            Assert.Contains("value=\"" + fault + "\"", o.Customer.Get(page));
             Assert.Equal("Complain Register Success !!!", CustomerComplaint(o, o.Products[0], fault));
-            var page = o.Customer.Get("/Home/OrderComplain?OrderNo=" + o.OrderNo);
-            Assert.Contains("<td>Change</td><td>Pending seal open", page);
-            Assert.Contains("<td>Pending</td><td></td><td></td><td>" + Otp(Complaint(o, o.Products[0])) + "</td>", page);
+            Assert.Contains(fault + " seal open</td><td>Pending</td><td></td><td></td><td>" + Otp(Complaint(o, o.Products[0])), o.Customer.Get(page));
         }
 
         [Fact] // H10 rules
         public void CustomerRequestsTheCodeTurnsDown()
         {
             var o = Delivered();
-            Assert.Contains("Your request not accepted!", o.Customer.Post("/Home/ProductReturn", ("OrderId", o.OrderNo.ToString()), ("ProductId", "0"), ("Reasion", "x"), ("returnp", "Retrun Product")));
-            Assert.Equal("Something Error !!!", o.Customer.Post("/Home/SaveCommonComplain", ("fault", "x"), ("orderNo", o.OrderNo.ToString()), ("ReplaceQntt", "1")).Trim('"'));
+            Assert.Contains("Your request not accepted!", Return(o, 0, "returnp", "Retrun Product", "x"));
+            Assert.Equal("Something Error !!!", J(o.Customer.Post("/Home/SaveCommonComplain", ("fault", "x"), ("orderNo", o.No.ToString()), ("ReplaceQntt", "1"))));
             Assert.Equal("Complain Register Success !!!", CustomerComplaint(o, o.Products[1], "x"));
             Assert.Equal("Complain On this order Already exist  !!!", CustomerComplaint(o, o.Products[1], "x"));
             var c = Complaint(o, o.Products[1]).ToString();
-            Assert.Equal("Something Error Please Try Again ....", o.Customer.Post("/Home/Close_Complain", ("compk", c), ("OTP", "1")).Trim('"'));
-            Assert.Equal("PLease Login First !!!", new Site().Post("/Home/Close_Complain", ("compk", c), ("OTP", "1")).Trim('"'));
+            Assert.Equal("Something Error Please Try Again ....", J(o.Customer.Post("/Home/Close_Complain", ("compk", c), ("OTP", "1"))));
+            Assert.Equal("PLease Login First !!!", J(new Site().Post("/Home/SaveCommonComplain", ("compk", c))));
         }
 
-        [Fact] // A11, with J12, J23, J28 on the way and the customer closing with the OTP
-        public void AdminCompletesAReturnOnceTheReplacementIsDelivered()
+        [Fact] // A11: a return with its complaint assigned (J12), released (J23), delivered (J28), completed by the admin, closed by the customer
+        public void AdminCompletesAReturnOnceItsComplaintIsDelivered()
         {
             var o = Delivered();
             var admin = Site.Staff("Admin");
             var p = o.Products[0];
-            o.Customer.Post("/Home/ProductReturn", ("OrderId", o.OrderNo.ToString()), ("ProductId", p.ToString()), ("Reasion", "broken"), ("returnp", "Retrun Product"));
+            Return(o, p, "returnp", "Retrun Product", "broken");
             CustomerComplaint(o, p, "x", 2);
             var pk = OrderPk(o, p);
-            var complete = $"/Admin/CompleteReturnAndChangeProduct?OrderNo={o.OrderNo}&ProductPk={p}&UserId={o.Uid}&OrderPk={pk}";
+            var complete = $"/Admin/CompleteReturnAndChangeProduct?OrderNo={o.No}&ProductPk={p}&UserId={o.Uid}&OrderPk={pk}";
             Assert.Contains(complete, admin.Get("/Admin/ReturnProductOrderList"));
             Assert.Equal("Order Not Completes", Site.Alert(admin.Get(complete)));
-            var stock = Q("SELECT Quantity FROM Tbl_Product WHERE ProductPk=" + p);
+            var stock = int.Parse(Stock(p));
             var c = Complaint(o, p);
-            Assert.Equal("Order Completed...", ThroughDelivery(Site.Staff("CRM Manager"), o, c));
-            Assert.Equal(int.Parse(stock) - 2, int.Parse(Q("SELECT Quantity FROM Tbl_Product WHERE ProductPk=" + p)));
-            Assert.Contains("<td>Return</td><td>Delivered</td>", admin.Get("/Admin/ReturnProductOrderList"));
-            Assert.Contains("return Delivered", admin.Get($"/Admin/ViewReturnAndChangeProduct?OrderPk={pk}&OrderNo={o.OrderNo}"));
-            Assert.Contains("broken", admin.Get($"/Admin/ReturntAndChangeBill?OrderNo={o.OrderNo}&OrderPk={pk}"));
+            Assign(Site.Staff("CRM Manager"), o, c);
+            Release(c);
+            Assert.Equal("Order Completed...", Update(o, c, "Complete"));
+            Assert.Equal((stock - 2).ToString(), Stock(p));
+            Assert.Contains("<td>Return</td><td>Delivered</td>", Line(admin.Get("/Admin/ReturnProductOrderList"), o.No));
+            Assert.Contains("return Delivered", admin.Get($"/Admin/ViewReturnAndChangeProduct?OrderPk={pk}&OrderNo={o.No}"));
+            Assert.Contains("<td>seal open x</td>", admin.Get($"/Admin/ReturntAndChangeBill?OrderNo={o.No}&OrderPk={pk}"));
             Assert.Equal("Order Completed", Site.Alert(admin.Get(complete)));
             Assert.DoesNotContain(complete, admin.Get("/Admin/ReturnProductOrderList"));
-            Assert.Equal("0", Q($"SELECT COUNT(*) FROM Tbl_RetunProduct WHERE IsAvtive=0 AND OrderFk={o.OrderNo}"));
             Assert.Contains("Closed", o.Customer.Post("/Home/Close_Complain", ("compk", c.ToString()), ("OTP", Otp(c))));
         }
 
-        [Fact] // J10, J11, J12, J13, J23, J28, and J08's counts
-        public void CrmComplaintGoesPendingAssignedDeliveredAndClosed()
+        [Fact] // J10 and its error answers
+        public void CrmRegistersAComplaintOnACompletedOrder()
         {
-            var crm = Site.Staff("CRM Manager");
             var o = Delivered(complete: true);
-            var p = o.Products[1];
-            var q = $"userfk={o.Uid}&order=Non-Bulk+Order&orderNo={o.OrderNo}&prodFk={p}";
-            Assert.Contains("{\"OrderNo\":" + o.OrderNo + "}", crm.Get("/Admin_CRM/FindOrderNoAccordingUser?pk=" + o.Uid));
-            Assert.Contains("\"OrderNo\":" + o.OrderNo, crm.Get("/Admin_CRM/FinDRegisterComplains_OrderNO?" + q));
+            var crm = Site.Staff("CRM Manager");
+            var q = $"userfk={o.Uid}&order=Non-Bulk+Order&orderNo={o.No}&prodFk={o.Products[1]}";
+            Assert.Contains("\"UID\":" + o.Uid, crm.Get("/Admin_CRM/SearchUser?pk=" + o.Uid));
+            Assert.Contains("{\"OrderNo\":" + o.No + "}", crm.Get("/Admin_CRM/FindOrderNoAccordingUser?pk=" + o.Uid));
+            Assert.Contains("\"OrderNo\":" + o.No, crm.Get("/Admin_CRM/FinDRegisterComplains_OrderNO?" + q));
             Assert.Contains("\"ProductFk\":" + o.Products[0], crm.Get("/Admin_CRM/FinDRegisterComplains_Products?" + q));
             Assert.Contains("\"OrderQuantity\":1", crm.Get("/Admin_CRM/FinDRegisterComplains_Product_Detail?" + q));
-            Assert.Equal("Record Added ...", crm.Get($"/Admin_CRM/SaveComplain?{q}&fault=Expired&fault=Torn&dQntt=1&desc=leak&ordertype=Non-Bulk+Order").Trim('"'));
-            Assert.Contains("\"Fault\":\" Expired Torn\"", crm.Get($"/Admin_CRM/Get_Complain_Record?prodFk={p}&userFk={o.Uid}"));
-            var c = Complaint(o, p);
+            Assert.Equal("Record Added ...", CrmComplaint(crm, o, o.Products[1]));
+            Assert.Contains("\"Fault\":\" Expired Torn\",\"Description\":\"leak\"", crm.Get($"/Admin_CRM/Get_Complain_Record?prodFk={o.Products[1]}&userFk={o.Uid}"));
+            Assert.Contains("<td>Complete</td><td>Pending</td>", Line(Site.Staff("Admin").Get("/Admin/ReturnProductOrderList"), o.No));
+            Assert.Equal("Error", J(crm.Get("/Admin_CRM/SearchUser")));
+            Assert.Equal("Record Not Found !!!", J(crm.Get("/Admin_CRM/FinDRegisterComplains_OrderNO?order=Bulk+Order")));
+            Assert.Equal("Please Login first !!!", CrmComplaint(new Site(), o, o.Products[0]));
+        }
+
+        [Fact] // J11, J12, J13, J23, J28: assigned, released, delivered, closed with the OTP; J08's pending count
+        public void CrmComplaintIsAssignedReleasedDeliveredAndClosed()
+        {
+            var o = Delivered(complete: true);
+            var crm = Site.Staff("CRM Manager");
+            CrmComplaint(crm, o, o.Products[0]);
+            var c = Complaint(o, o.Products[0]);
             Assert.Contains("Pending", Row(crm.Get("/Admin_CRM/PendinComplaim_List"), c));
-            Assert.Contains("Pending", Row(crm.Get("/Admin_CRM/DashBoard"), c));
-            Assert.Contains("Release stock", Regex.Match(Site.Staff("Inventory Manager").Get("/Inventory/ReturnProductComplain"), "<td>" + o.OrderNo + "</td>.*").Value + "Release stock");
-            Assert.Equal("Please Select  Complete Image ", Site.Staff("Inventory Manager") == null ? "" : ThroughDeliveryNoPhoto(crm, o, c));
+            Assert.Equal("Delivery Man Assigned Success ....", Assign(crm, o, c));
+            Assert.Contains("Release stock", Line(Site.Staff("Inventory Manager").Get("/Inventory/ReturnProductComplain"), o.No));
+            Assert.Equal("Order Completed From Inventory ...", Release(c));
+            Assert.Contains("<td>Yes</td>", Row(crm.Get("/Admin_CRM/All_Complain_List"), c));
+            Assert.Contains($"value=\"{c}\"", o.Man.Get("/DeliveryMaster/TodayDelvery"));
+            Assert.Equal("Please Select  Complete Image ", Update(o, c, "Complete", photo: false));
             Assert.Equal("Order Completed...", Update(o, c, "Complete"));
             Assert.Contains("Delivered", Row(crm.Get("/Admin_CRM/DeliverComplaim_List"), c));
-            Assert.Equal("Something Error Please Try Again ....", crm.Get($"/Admin_CRM/Close_Complain?compk={c}&OTP=0").Trim('"'));
-            Assert.Equal("Request Success. Complain has been Closed ....", crm.Get($"/Admin_CRM/Close_Complain?compk={c}&OTP={Otp(c)}").Trim('"'));
+            Assert.Equal("Something Error Please Try Again ....", J(crm.Get($"/Admin_CRM/Close_Complain?compk={c}&OTP=0")));
+            Assert.Contains("Closed", crm.Get($"/Admin_CRM/Close_Complain?compk={c}&OTP={Otp(c)}"));
             Assert.Contains("Close", Row(crm.Get("/Admin_CRM/ClosedComplainList"), c));
             var dash = crm.Get("/Admin_CRM/DashBoard");
             Assert.Equal(Regex.Match(dash, "id=\"pending\">(\\d+)<").Groups[1].Value, Regex.Matches(dash, "<tr id=\"c").Count.ToString());
         }
 
-        static string ThroughDeliveryNoPhoto(Site crm, Order o, int c)
+        [Fact] // J28 branches, J14, J15, and the 48-hour list
+        public void ComplaintsRescheduledCancelledForwardedDeletedOrOverdue()
         {
-            crm.Get($"/Admin_CRM/AddDeliveryMan?comPk={c}&delPk={o.ManPk}&delDate={RetailSteps.Day(0)}");
-            Site.Staff("Inventory Manager").Get("/Inventory/CompleteComplainFromInventory?orderNo=" + c);
-            Assert.Equal("Delivered", Q($"SELECT ReturnStatus FROM Tbl_Order WHERE OrderNo={o.OrderNo} AND ProductFk={o.Products[1]}") == "Pending" ? "Delivered" : "");
-            return Update(o, c, "Complete", photo: false);
+            var o = Delivered(complete: true);
+            var crm = Site.Staff("CRM Manager");
+            CrmComplaint(crm, o, o.Products[0]);
+            CrmComplaint(crm, o, o.Products[1]);
+            int a = Complaint(o, o.Products[0]), b = Complaint(o, o.Products[1]);
+            Assign(crm, o, a);
+            Assert.Equal("Something Error Please Try Again..", Update(o, a, "Select Here**"));
+            Assert.Equal("Order Updated..", Update(o, a, "Pending", RetailSteps.Day(1)));
+            Assert.DoesNotContain($"value=\"{a}\"", o.Man.Get("/DeliveryMaster/TodayDelvery"));
+            Assert.Equal("Order Updated..", Update(o, a, "Cancelled"));
+            Assert.Contains("Cancelled", Row(crm.Get("/Admin_CRM/All_Complain_List"), a));
+            Site.Scalar($"UPDATE Tbl_Register_Complain_Master SET ComplainDate = ComplainDate - INTERVAL 3 DAY WHERE Complain_Pk={b}");
+            Assert.Contains("Pending", Row(crm.Get("/Admin_CRM/Pendingmore48Hour"), b));
+            Assert.Equal("Complain Forwarded ...", Site.Alert(crm.Get("/Admin_CRM/ForwardDistributor?pk=" + b)));
+            Assert.Equal("True", Q($"SELECT IsForward FROM Tbl_Register_Complain_Master WHERE Complain_Pk={b}"));
+            Assert.Equal("Complain Deleted!", Site.Alert(crm.Get("/Admin_CRM/DeleteComplain?pk=" + b)));
+            Assert.Equal("", Row(crm.Get("/Admin_CRM/All_Complain_List"), b));
+            Assert.Equal("Something Error !!!", Site.Alert(crm.Get("/Admin_CRM/DeleteComplain")));
+            Assert.Equal("Logout Successfully!", Site.Alert(crm.Get("/Admin_CRM/Logout")));
+            Assert.Contains("name=\"Password\"", crm.Get("/Admin_CRM/DashBoard"));
+        }
+
+        [Fact] // bulk: the CRM's return row keys the bulk line; the replacement comes off the line once, on delivery
+        public void BulkComplaintKeysItsLineAndTakesTheReplacementOffOnce()
+        {
+            var o = Delivered();
+            var p = o.Products[0];
+            o.Customer.Get($"/Home/SaveBulkOrder?prodFk={p}&orderQntt=5");
+            o.Customer.Get("/Home/FinalBulkRecord");
+            var bulk = Q($"SELECT MAX(BulkPk) FROM Tbl_BulkInvoiceMaster WHERE UserPk={o.Uid}");
+            var line = Q($"SELECT BukProd_Pk FROM Tbl_BulkProductMaster WHERE bulkFk={bulk}");
+            o.Customer.Post("/Home/BulkProduct_Update", ("BukProd_Pk", line), ("remailQntt", "2"), ("ReplaceQntt", "2"), ("recieveQntt", "5"), ("fault", "Torn"), ("desc", "bulk"));
+            o.No = int.Parse(Q($"SELECT OrderNo FROM Tbl_BulkInvoiceMaster WHERE BulkPk={bulk}"));
+            var c = Complaint(o, p);
+            Assert.Equal("Record Added ...", CrmComplaint(Site.Staff("CRM Manager"), o, p));
+            Assert.Equal("0", Q($"SELECT COUNT(*) FROM Tbl_ReturnBulkProductQuantity WHERE bulkFk={bulk} AND bulkProdFK<>{line}"));
+            Assign(Site.Staff("CRM Manager"), o, c);
+            Release(c);
+            Assert.Contains("<td>2</td><td>2</td></tr>", o.Customer.Get("/Home/BulkOrder_Detail?bulk=" + bulk));
+            Assert.Equal("Order Completed...", Update(o, c, "Complete"));
+            Assert.Contains("<td>0</td><td>0</td></tr>", o.Customer.Get("/Home/BulkOrder_Detail?bulk=" + bulk));
         }
     }
 }

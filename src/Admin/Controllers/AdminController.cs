@@ -80,7 +80,7 @@ namespace CyveDex.Controllers
         {
             //get All New Order List
 
-            List<Tbl_Order> NewOrderList = db.Tbl_Order.Where(x => x.IsSeen != true).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+            List<Tbl_Order> NewOrderList = db.Tbl_Order.Where(x => x.IsSeen != true).ToList();
 
             foreach (var item in NewOrderList)
             {

@@ -105,7 +105,7 @@ namespace CyveDex.Controllers
                     Sum(x => x.Amount);
                 ViewBag.pur = pur;
                 double? totsales = db.Tbl_Order.Sum(x => x.ProductPrice * x.OrderQuantity);
-                double? totsales1 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.Status=="Delivered").Sum(x => x.TotalPrice);
+                double? totsales1 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && (x.Status=="Delivered" || x.Status=="Complete")).Sum(x => x.TotalPrice);
                 double finaltotsales = 0;
                 finaltotsales = Convert.ToDouble(finaltotsales + (((totsales + totsales1) * 18) / 100));
                 ViewBag.totsales = finaltotsales + totsales + totsales1;

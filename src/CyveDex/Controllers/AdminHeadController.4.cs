@@ -23,7 +23,7 @@ namespace CyveDex.Controllers
             {
                 int adminId = Convert.ToInt32(Session["AdminId"]);
 
-                var dat = db.vw_Fund2_master.Where(x => x.FundMaster == "Admin" && x.order_no > 1000).ToList();
+                var dat = db.vw_Fund2_master.Where(x => x.FundMaster == "Admin" && x.order_no >= 1000).ToList();
 
                 var bulk = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true).GroupBy(x => x.UserPk).Select(x => x.OrderByDescending(y => y.UserPk).FirstOrDefault()).ToList();
 

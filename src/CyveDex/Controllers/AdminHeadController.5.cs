@@ -36,25 +36,25 @@ namespace CyveDex.Controllers
                 if (year > 0 && month > 0 && day>0)
                 {
                  
-                    var selectedYearMonthOrders = ord.Where(x => x.CompleteOrderDate.Value.Day == day && x.CompleteOrderDate.Value.Month == month && x.CompleteOrderDate.Value.Year == year ).ToList();
+                    var selectedYearMonthOrders = ord.Where(x => x.DeliveryDate.Value.Day == day && x.DeliveryDate.Value.Month == month && x.DeliveryDate.Value.Year == year ).ToList();
                     ViewBag.ord = selectedYearMonthOrders;
 
-                    var selectedYearMonthBluk = bulk.Where(x => x.recieveDate.Value.Day == day && x.recieveDate.Value.Month == month && x.recieveDate.Value.Year == year).ToList();
+                    var selectedYearMonthBluk = bulk.Where(x => x.DeliverDate.Value.Day == day && x.DeliverDate.Value.Month == month && x.DeliverDate.Value.Year == year).ToList();
                     ViewBag.bulk = selectedYearMonthBluk;
 
-                    var selectedYearMonthComp = comp.Where(x => x.ClosingDate.Value.Day == day && x.ClosingDate.Value.Month == month && x.ClosingDate.Value.Year == year ).ToList();
+                    var selectedYearMonthComp = comp.Where(x => x.DeliverDate.Value.Day == day && x.DeliverDate.Value.Month == month && x.DeliverDate.Value.Year == year ).ToList();
                     ViewBag.comp = selectedYearMonthComp;
 
                 }
                 else if (year > 0 && month > 0 && day==null)
                 {
-                    var selectedYearMonthOrders = ord.Where(x => x.CompleteOrderDate.Value.Month == month && x.CompleteOrderDate.Value.Year == year).ToList();
+                    var selectedYearMonthOrders = ord.Where(x => x.DeliveryDate.Value.Month == month && x.DeliveryDate.Value.Year == year).ToList();
                     ViewBag.ord = selectedYearMonthOrders;
 
-                    var selectedYearMonthBluk = bulk.Where(x => x.recieveDate.Value.Month == month && x.recieveDate.Value.Year == year).ToList();
+                    var selectedYearMonthBluk = bulk.Where(x => x.DeliverDate.Value.Month == month && x.DeliverDate.Value.Year == year).ToList();
                     ViewBag.bulk = selectedYearMonthBluk;
 
-                    var selectedYearMonthComp = comp.Where(x => x.ClosingDate.Value.Month == month && x.ClosingDate.Value.Year == year).ToList();
+                    var selectedYearMonthComp = comp.Where(x => x.DeliverDate.Value.Month == month && x.DeliverDate.Value.Year == year).ToList();
                     ViewBag.comp = selectedYearMonthComp;
                 }
                 else if (year > 0 && month == 0 && day == 0)

@@ -78,7 +78,7 @@ namespace CyveDex.Controllers
                     {
                         if (day > 0)
                         {
-                            var lv = lst.Where(x => x.ClosingDate.Value.Day == day && x.ClosingDate.Value.Month == month && x.ClosingDate.Value.Year == year).ToList();
+                            var lv = lst.Where(x => x.ComplainDate.Value.Day == day && x.ComplainDate.Value.Month == month && x.ComplainDate.Value.Year == year).ToList();
                             ViewBag.lst = lv;
                         }
                     }
@@ -90,7 +90,7 @@ namespace CyveDex.Controllers
                     {
                         if (day == null)
                         {
-                            var lv = lst.Where(x => x.ClosingDate.Value.Month == month && x.ClosingDate.Value.Year == year).ToList();
+                            var lv = lst.Where(x => x.ComplainDate.Value.Month == month && x.ComplainDate.Value.Year == year).ToList();
                             ViewBag.lst = lv;
                         }
                     }

@@ -13,10 +13,10 @@ namespace CyveDex.Controllers
             if (Session["UserName5"] != null)
             {
                 int pk = Convert.ToInt32(Session["AdminId"]);
-                var subCat = (from x in db.Tbl_Order where x.IsSeen != true group x by x.IsSeen != true into x select x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).Count();
+                var subCat = (from x in db.Tbl_Order where x.IsSeen != true group x by x.OrderNo into x select x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).Count();
                 var newusrUrerCount = (from x in db.Tbl_BulkInvoiceMaster where x.isSeen != true && x.IsActive == true select x).Count();
                 ViewBag.NewOrder = newusrUrerCount + subCat;
-                var reqData = (from x in db.VWAvialProducts where x.IsActive == true && x.availQntt < x.minQntt && x.orderBy == "Admin" && x.orderMasterFk == pk select x).ToList();
+                var reqData = (from x in db.VWAvialProducts where x.IsActive == true && x.availQntt < x.minQntt && x.orderBy == "Admin" select x).ToList();
                 ViewBag.req = reqData;
                 return View();
             }

@@ -71,7 +71,7 @@ namespace CyveDex.Controllers
             {
                 ViewBag.totalPurchases = totalPurchases;
                 int adminPk = Convert.ToInt32(Session["AdminId"]);
-                var x = db.VWOrderProductMasters.Where(y => y.IsActive == true && y.OrderBY == "Admin"&&y.Status!="Pending").ToList();
+                var x = db.VWOrderProductMasters.Where(y => y.IsActive == true && y.OrderBY == "Admin"&&y.Status!="Pending"&&y.Status!="Process").ToList();
                 if (year > 0 && month > 0 && day > 0)
                 {
                     var data = x.Where

@@ -138,7 +138,7 @@ namespace CyveDex.Controllers
                 {
                     if (Month > 0)
                     {
-                        var data1 = req.Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year).ToList();
+                        var data1 = req.Where(x => x.Order_date.Value.Month == Month && x.Order_date.Value.Year == Year).ToList();
                         ViewBag.req = data1;
 
                     }

@@ -13,16 +13,16 @@ namespace CyveDex.Controllers
             if (Session["UserName5"] != null)
             {
               
-                var list = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY == "Admin" && x.Status == " Recieved" || x.Status == "Half Recieve").OrderByDescending(x => x.Recieve_date).ToList();
+                var list = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY == "Admin" && x.Status == "Recieved" || x.Status == "Half Recieve").OrderByDescending(x => x.Recieve_date).ToList();
 
                 if (Year > 0 && Month > 0)
                 {
-                    var OrderDateRangeList = list.Where(x => x.IsActive == true && x.OrderBY == "Admin" && x.Status == " Recieved" &&(x.Recieve_date.Value.Year == Year) && (x.Recieve_date.Value.Month == Month)).ToList();
+                    var OrderDateRangeList = list.Where(x => x.IsActive == true && x.OrderBY == "Admin" && x.Status == "Recieved" &&(x.Recieve_date.Value.Year == Year) && (x.Recieve_date.Value.Month == Month)).ToList();
                     ViewBag.req = OrderDateRangeList;
                 }
                 else if (Year > 0 && Month == 0)
                 {
-                    var OrderDateRangeList = list.Where(x => x.IsActive == true && x.OrderBY == "Admin" && x.Status == " Recieved" && (x.Recieve_date.Value.Year == Year)).ToList();
+                    var OrderDateRangeList = list.Where(x => x.IsActive == true && x.OrderBY == "Admin" && x.Status == "Recieved" && (x.Recieve_date.Value.Year == Year)).ToList();
                     ViewBag.req = OrderDateRangeList;
                 }
 
