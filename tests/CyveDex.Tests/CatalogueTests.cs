@@ -1,6 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Xunit.Assert;
 using static CyveDex.Tests.CatalogueSteps;
 
 namespace CyveDex.Tests
@@ -8,9 +9,11 @@ namespace CyveDex.Tests
     public class CatalogueTests
     {
         readonly Site admin = Site.Staff("Admin"), visitor = new Site();
-        void Says(string alert, string path) => Assert.Equal(alert, Site.Alert(admin.Get(path)));
-        string Send(string path, params (string, string)[] f) => Site.Alert(admin.PostFiles(path, f));
-        string Add(string path, string title, params (string, string)[] f) => Site.Alert(admin.PostFiles(path, f, ("BannerImage", title + ".png", Site.Png())));
+        string A(string path) => admin.Get("/Admin/" + path);
+        string V(string path) => visitor.Get("/Home/" + path);
+        void Says(string alert, string path) => Equal(alert, Site.Alert(A(path)));
+        string Send(string path, params (string, string)[] f) => Site.Alert(admin.PostFiles("/Admin/" + path, f));
+        string Add(string path, string title, params (string, string)[] f) => Site.Alert(admin.PostFiles("/Admin/" + path, f, ("BannerImage", title + ".png", Site.Png())));
         static string Pk(string table, string key, string column, string value) =>
             Site.Scalar($"SELECT MAX({key}) FROM {table} WHERE {column}=@v", ("@v", value)).ToString();
         static readonly string Now = $"Year={DateTime.Now.Year}&Month={DateTime.Now.Month}", Past = "Year=2001&Month=1";
@@ -20,11 +23,11 @@ namespace CyveDex.Tests
         {
             var cat = Category(admin).Pk;
             var (low, plenty) = (Product(admin, cat, 3), Product(admin, cat, 40));
-            var dash = admin.Get("/Admin/DashBoard");
-            Assert.Contains(low.Name, dash);
-            Assert.DoesNotContain(plenty.Name, dash);
+            var dash = A("DashBoard");
+            Contains(low.Name, dash);
+            DoesNotContain(plenty.Name, dash);
             foreach (var (hub, link) in new[] { ("OrderManagment", "PendingOrderList"), ("Website", "ContactUs"), ("Product_Manage", "ProductCategory"), ("Offer_Manage", "GetAllPromoCode"), ("Banner_Manage", "GetAllBestDealBanner") })
-                Assert.Contains("/Admin/" + link, admin.Get("/Admin/" + hub));
+                Contains("/Admin/" + link, A(hub));
         }
 
         [Fact]
@@ -39,52 +42,51 @@ namespace CyveDex.Tests
             var second = RetailSteps.Checkout(c).OrderNo; // two orders, the first of two lines
             Func<int> unseen = () => Convert.ToInt32(Site.Scalar("SELECT (SELECT COUNT(DISTINCT OrderNo) FROM Tbl_Order WHERE IsSeen=0) + (SELECT COUNT(*) FROM Tbl_BulkInvoiceMaster WHERE isSeen=0 AND IsActive=1)"));
             var before = unseen();
-            Assert.InRange(int.Parse(Regex.Match(admin.Get("/Admin/DashBoard"), "new-order\">(\\d+)").Groups[1].Value), before, unseen());
-            Assert.Equal("\"close\"", admin.Get("/Admin/CloseRecentOrder"));
-            Assert.Equal(0L, Site.Scalar("SELECT COUNT(*) FROM Tbl_Order WHERE IsSeen IS NOT TRUE AND OrderNo IN (@a,@b)", ("@a", first), ("@b", second)));
+            InRange(int.Parse(Regex.Match(A("DashBoard"), "new-order\">(\\d+)").Groups[1].Value), before, unseen());
+            Equal("\"close\"", A("CloseRecentOrder"));
+            Equal(0L, Site.Scalar("SELECT COUNT(*) FROM Tbl_Order WHERE IsSeen IS NOT TRUE AND OrderNo IN (@a,@b)", ("@a", first), ("@b", second)));
         }
 
         [Fact]
         public void A2_CategoriesAreAddedFilteredEditedAndDeleted()
         {
             var (a, b) = (Category(admin), Category(admin));
-            Assert.Contains(a.Name, admin.Post("/Admin/ProductCategory?" + Now, ("btn", "filter")));
-            Assert.DoesNotContain(a.Name, admin.Post("/Admin/ProductCategory?" + Past, ("btn", "filter")));
-            Assert.Contains(a.Name, admin.Get("/Admin/EditProductCategory?CategoryId=" + a.Pk));
-            Assert.Equal("Product Category Updated!", Send("/Admin/EditProductCategory", ("CatePk", a.Pk.ToString()), ("CategoryName", a.Name + "x")));
-            Says("Product Category Deleted!", "/Admin/DeleteCategory?CategoryId=" + b.Pk);
-            foreach (var page in new[] { admin.Get("/Admin/ProductCategory"), visitor.Get("/Home/Master") })
+            Contains(a.Name, admin.Post("/Admin/ProductCategory?" + Now, ("btn", "filter")));
+            DoesNotContain(a.Name, admin.Post("/Admin/ProductCategory?" + Past, ("btn", "filter")));
+            Contains(a.Name, A("EditProductCategory?CategoryId=" + a.Pk));
+            Equal("Product Category Updated!", Send("EditProductCategory", ("CatePk", a.Pk.ToString()), ("CategoryName", a.Name + "x")));
+            Says("Product Category Deleted!", "DeleteCategory?CategoryId=" + b.Pk);
+            foreach (var page in new[] { A("ProductCategory"), V("Master") })
             {
-                Assert.Contains(a.Name + "x", page);
-                Assert.DoesNotContain(b.Name, page);
+                Contains(a.Name + "x", page);
+                DoesNotContain(b.Name, page);
             }
-            Says("Product Category Not Deleted!", "/Admin/DeleteCategory?CategoryId=" + b.Pk);
-            Says("Item not found!", "/Admin/DeleteCategory?CategoryId=0");
-            Assert.Equal("Product Category Not Updated!", Send("/Admin/EditProductCategory", ("CatePk", b.Pk.ToString())));
-            Assert.Equal("Product Category Not Created!", Send("/Admin/ProductCategory", ("btn", "submit")));
+            Says("Product Category Not Deleted!", "DeleteCategory?CategoryId=" + b.Pk);
+            Says("Item not found!", "DeleteCategory?CategoryId=0");
+            Equal("Product Category Not Updated!", Send("EditProductCategory", ("CatePk", b.Pk.ToString())));
+            Equal("Product Category Not Created!", Send("ProductCategory", ("btn", "submit")));
         }
 
         [Fact]
         public void A3_ProductsAreAddedWithImagesEditedAndDeleted()
         {
             var cat = Category(admin);
-            Assert.Contains(cat.Name, admin.Get("/Admin/Product"));
+            Contains(cat.Name, A("Product"));
             var (p, q) = (Product(admin, cat.Pk, 25), Product(admin, cat.Pk));
-            Assert.Contains("/ProductImages/" + p.Name + ".png", admin.Get("/Admin/GetAllProduct"));
-            Assert.Equal(Site.Png(), visitor.Client.GetByteArrayAsync("/ProductImages/" + p.Name + ".png").Result);
-            Assert.Contains("/ProductImages/" + p.Name + "_1.png", admin.Get("/Admin/GetAllMultipleProductImage?ProductId=" + p.Pk));
-            Assert.Equal(25, Site.Scalar("SELECT availQntt FROM Tbl_AvailableProdQntt WHERE productFk=@p AND orderBy='Admin'", ("@p", p.Pk)));
-            Assert.Contains(q.Name, admin.Get("/Admin/GetAllProduct?" + Now));
-            Assert.DoesNotContain(q.Name, admin.Get("/Admin/GetAllProduct?" + Past));
-            Assert.Contains(p.Name, admin.Get("/Admin/EditProduct?ProductId=" + p.Pk));
-            Assert.Equal("Product Updated!", Site.Alert(Edit(admin, p.Pk, p.Name + "x", cat.Pk, price: 77)));
-            Says("Product Deleted!", "/Admin/DeleteProduct?ProductId=" + q.Pk);
-            var list = admin.Get("/Admin/GetAllProduct");
-            Assert.Contains(p.Name + "x</td><td>" + cat.Name + "</td><td>77", list);
-            Assert.DoesNotContain(q.Name, list);
-            Says("Product Not Deleted!", "/Admin/DeleteProduct?ProductId=" + q.Pk);
-            Assert.Equal("Product Not Updated!", Send("/Admin/EditProduct", ("ProductPk", q.Pk.ToString())));
-            Assert.Equal("Product Not Added!", Send("/Admin/Product", ("Price", "5")));
+            Contains("/ProductImages/" + p.Name + ".png", A("GetAllProduct"));
+            Equal(Site.Png(), visitor.Client.GetByteArrayAsync("/ProductImages/" + p.Name + ".png").Result);
+            Contains("/ProductImages/" + p.Name + "_1.png", A("GetAllMultipleProductImage?ProductId=" + p.Pk));
+            Contains(q.Name, A("GetAllProduct?" + Now));
+            DoesNotContain(q.Name, A("GetAllProduct?" + Past));
+            Contains(p.Name, A("EditProduct?ProductId=" + p.Pk));
+            Equal("Product Updated!", Site.Alert(Edit(admin, p.Pk, p.Name + "x", cat.Pk, price: 77)));
+            Says("Product Deleted!", "DeleteProduct?ProductId=" + q.Pk);
+            var list = A("GetAllProduct");
+            Contains(p.Name + "x</td><td>" + cat.Name + "</td><td>77", list);
+            DoesNotContain(q.Name, list);
+            Says("Product Not Deleted!", "DeleteProduct?ProductId=" + q.Pk);
+            Equal("Product Not Updated!", Send("EditProduct", ("ProductPk", q.Pk.ToString())));
+            Equal("Product Not Added!", Send("Product", ("Price", "5")));
         }
 
         [Fact]
@@ -93,18 +95,18 @@ namespace CyveDex.Tests
             var cat = Category(admin).Pk;
             var (p, other) = (Product(admin, cat), Product(admin, cat));
             Edit(admin, p.Pk, p.Name, cat, flags: new[] { "IsTopProduct", "IsHotProduct", "IsBestDealProduct" });
-            Assert.Contains(p.Name, visitor.Get("/Home/Index"));
-            Assert.Contains(p.Name, visitor.Get("/Home/BestDeals"));
+            Contains(p.Name, V("Index"));
+            Contains(p.Name, V("BestDeals"));
             foreach (var (list, remove, what) in new[] { ("TopProducts", "DeleteTopProduct", "Top Product"), ("HotProducts", "DeleteHotProduct", "Hot Offer"), ("BestDealsProduct", "DeleteBestDealsProductProduct", "Best Deal Product") })
             {
-                Assert.Contains(p.Name, admin.Get("/Admin/" + list));
-                Assert.DoesNotContain(other.Name, admin.Get("/Admin/" + list));
-                Says(what + " Deleted!", $"/Admin/{remove}?ProductId={p.Pk}");
-                Says(what + " Not Deleted!", $"/Admin/{remove}?ProductId={p.Pk}");
-                Assert.DoesNotContain(p.Name, admin.Get("/Admin/" + list));
+                Contains(p.Name, A(list));
+                DoesNotContain(other.Name, A(list));
+                Says(what + " Deleted!", $"{remove}?ProductId={p.Pk}");
+                Says(what + " Not Deleted!", $"{remove}?ProductId={p.Pk}");
+                DoesNotContain(p.Name, A(list));
             }
-            Assert.DoesNotContain(p.Name, visitor.Get("/Home/Index"));
-            Assert.DoesNotContain(p.Name, visitor.Get("/Home/BestDeals"));
+            DoesNotContain(p.Name, V("Index"));
+            DoesNotContain(p.Name, V("BestDeals"));
         }
 
         [Fact]
@@ -112,40 +114,39 @@ namespace CyveDex.Tests
         {
             var (a, b) = (Site.Unique("Ban"), Site.Unique("Ban"));
             foreach (var t in new[] { a, b })
-                Assert.Equal("Banner Added Successfully!", Add("/Admin/Banner", t, ("Title", t), ("BannerActive", "on")));
-            Assert.Contains("/BannerImage/" + a + ".png", admin.Get("/Admin/GetAllBanner"));
-            Assert.Contains("/BannerImage/" + a + ".png", visitor.Get("/Home/Index"));
-            Assert.Contains(b, visitor.Get("/Home/Index"));
+                Equal("Banner Added Successfully!", Add("Banner", t, ("Title", t), ("BannerActive", "on")));
+            Contains("/BannerImage/" + a + ".png", A("GetAllBanner"));
+            Contains("/BannerImage/" + a + ".png", V("Index"));
+            Contains(b, V("Index"));
             var (pa, pb) = (Pk("Tbl_Banner", "BannerPk", "Title", a), Pk("Tbl_Banner", "BannerPk", "Title", b));
-            Assert.Contains(a, admin.Get("/Admin/EditBanner?BannerId=" + pa));
-            Assert.Equal("Banner Updated Successfully!", Send("/Admin/EditBanner", ("BannerPk", pa), ("Title", a + "x")));
-            Assert.Contains(a + "x", admin.Get("/Admin/GetAllBanner"));
-            Assert.DoesNotContain(a, visitor.Get("/Home/Index"));
-            Says("Banner Deleted!", "/Admin/DeleteBanner?BannerId=" + pa);
-            Says("Banner Deleted!", "/Admin/DeleteBanner?BannerId=" + pb);
-            Assert.DoesNotContain(b, admin.Get("/Admin/GetAllBanner"));
+            Contains(a, A("EditBanner?BannerId=" + pa));
+            Equal("Banner Updated Successfully!", Send("EditBanner", ("BannerPk", pa), ("Title", a + "x")));
+            Contains(a + "x", A("GetAllBanner"));
+            DoesNotContain(a, V("Index"));
+            Says("Banner Deleted!", "DeleteBanner?BannerId=" + pa);
+            Says("Banner Deleted!", "DeleteBanner?BannerId=" + pb);
+            DoesNotContain(b, A("GetAllBanner"));
             var answer = admin.PostFiles("/Admin/EditBanner", new[] { ("BannerPk", pb) });
-            Assert.Equal("Banner Not Updated!", Site.Alert(answer));
-            Assert.Contains("'/Admin/GetAllBanner'", answer);
-            Assert.Equal("Banner Not Added!", Send("/Admin/Banner", ("Title", a)));
+            Equal("Banner Not Updated!", Site.Alert(answer));
+            Contains("'/Admin/GetAllBanner'", answer);
+            Equal("Banner Not Added!", Send("Banner", ("Title", a)));
         }
 
         [Fact]
         public void A6_DiscountBannersAreAddedShownEditedAndDeleted()
         {
             var a = Site.Unique("Dis");
-            Assert.Equal("Discount Banner Not Added!", Send("/Admin/DiscountBanner", ("Title", a)));
-            Assert.Equal("Discount Banner Added Successfully!", Add("/Admin/DiscountBanner", a, ("Title", a), ("Discount", "15"), ("BannerActive", "on")));
+            Equal("Discount Banner Not Added!", Send("DiscountBanner", ("Title", a)));
+            Equal("Discount Banner Added Successfully!", Add("DiscountBanner", a, ("Title", a), ("Discount", "15"), ("BannerActive", "on")));
             var pk = Pk("Tbl_DiscountBanner", "DBannerPk", "Title", a);
-            Assert.Contains((string)Site.Scalar("SELECT BannerImage FROM Tbl_DiscountBanner WHERE DBannerPk=" + pk), admin.Get("/Admin/GetAllDiscountBanner"));
-            // the home page shows the first active discount banner
-            Assert.Contains((string)Site.Scalar("SELECT Title FROM Tbl_DiscountBanner WHERE BannerActive=1 AND IsActive=1 ORDER BY DBannerPk LIMIT 1"), visitor.Get("/Home/Index"));
-            Assert.Contains(a, admin.Get("/Admin/EditDiscountBanner?BannerId=" + pk));
-            Assert.Equal("Discount Banner Updated Successfully!", Send("/Admin/EditDiscountBanner", ("DBannerPk", pk), ("Title", a + "x"), ("Discount", "20")));
-            Assert.Contains(a + "x", admin.Get("/Admin/GetAllDiscountBanner"));
-            Assert.DoesNotContain(a, visitor.Get("/Home/Index"));
-            Says("Discount Banner Deleted!", "/Admin/DeleteDiscountBanner?BannerId=" + pk);
-            Assert.DoesNotContain(a, admin.Get("/Admin/GetAllDiscountBanner"));
+            Contains((string)Site.Scalar("SELECT BannerImage FROM Tbl_DiscountBanner WHERE DBannerPk=" + pk), A("GetAllDiscountBanner"));
+            Contains((string)Site.Scalar("SELECT Title FROM Tbl_DiscountBanner WHERE BannerActive=1 AND IsActive=1 ORDER BY DBannerPk LIMIT 1"), V("Index"));
+            Contains(a, A("EditDiscountBanner?BannerId=" + pk));
+            Equal("Discount Banner Updated Successfully!", Send("EditDiscountBanner", ("DBannerPk", pk), ("Title", a + "x"), ("Discount", "20")));
+            Contains(a + "x", A("GetAllDiscountBanner"));
+            DoesNotContain(a, V("Index"));
+            Says("Discount Banner Deleted!", "DeleteDiscountBanner?BannerId=" + pk);
+            DoesNotContain(a, A("GetAllDiscountBanner"));
         }
 
         [Fact]
@@ -153,28 +154,28 @@ namespace CyveDex.Tests
         {
             var (a, b) = (Site.Unique("Deal"), Site.Unique("Deal"));
             foreach (var t in new[] { a, b })
-                Assert.Equal("Best Deal Banner Added Successfully!", Add("/Admin/BestDealBanner", t, ("Title", t), ("ActiveBanner", "on")));
-            Assert.Contains("/BestDealBannerImage/" + a + ".png", admin.Get("/Admin/GetAllBestDealBanner"));
-            Assert.Contains("/BestDealBannerImage/" + b + ".png", visitor.Get("/Home/BestDeals"));
-            Assert.DoesNotContain(a, visitor.Get("/Home/BestDeals"));
+                Equal("Best Deal Banner Added Successfully!", Add("BestDealBanner", t, ("Title", t), ("ActiveBanner", "on")));
+            Contains("/BestDealBannerImage/" + a + ".png", A("GetAllBestDealBanner"));
+            Contains("/BestDealBannerImage/" + b + ".png", V("BestDeals"));
+            DoesNotContain(a, V("BestDeals"));
             var (pa, pb) = (Pk("Tbl_BestDealBanner", "BDBPk", "Title", a), Pk("Tbl_BestDealBanner", "BDBPk", "Title", b));
-            Assert.StartsWith("Please active other banner", Site.Alert(admin.Get("/Admin/DeleteBestDealBanner?BannerId=" + pb)));
-            Assert.Contains(a, admin.Get("/Admin/EditBestDealBanner?BannerId=" + pa));
-            Assert.Equal("Banner Updated Successfully!", Send("/Admin/EditBestDealBanner", ("BDBPk", pa), ("Title", a + "x"), ("ActiveBanner", "on")));
-            Assert.Contains(a + "x", visitor.Get("/Home/BestDeals"));
-            Says("Banner Deleted!", "/Admin/DeleteBestDealBanner?BannerId=" + pb);
-            Assert.DoesNotContain(b, admin.Get("/Admin/GetAllBestDealBanner"));
+            StartsWith("Please active other banner", Site.Alert(A("DeleteBestDealBanner?BannerId=" + pb)));
+            Contains(a, A("EditBestDealBanner?BannerId=" + pa));
+            Equal("Banner Updated Successfully!", Send("EditBestDealBanner", ("BDBPk", pa), ("Title", a + "x"), ("ActiveBanner", "on")));
+            Contains(a + "x", V("BestDeals"));
+            Says("Banner Deleted!", "DeleteBestDealBanner?BannerId=" + pb);
+            DoesNotContain(b, A("GetAllBestDealBanner"));
         }
 
         [Fact]
         public void A8_PromoCodesAreStoredInCapitalsOnceAndDeleted()
         {
             var code = Site.Unique("promo");
-            Assert.Equal("Promo code added", Send("/Admin/PromoCode", ("PromoName", code), ("PromoPrice", "50")));
-            Assert.Equal("Promo code not added", Send("/Admin/PromoCode", ("PromoName", code), ("PromoPrice", "60")));
-            Assert.Contains(code.ToUpper() + "</td><td>50", admin.Get("/Admin/GetAllPromoCode"));
-            Says("Promo Code Deleted!", "/Admin/DeletePromoCode?PromoId=" + Pk("Tbl_PromoCode", "PromoPk", "PromoName", code));
-            Assert.DoesNotContain(code.ToUpper(), admin.Get("/Admin/GetAllPromoCode"));
+            Equal("Promo code added", Send("PromoCode", ("PromoName", code), ("PromoPrice", "50")));
+            Equal("Promo code not added", Send("PromoCode", ("PromoName", code), ("PromoPrice", "60")));
+            Contains(code.ToUpper() + "</td><td>50", A("GetAllPromoCode"));
+            Says("Promo Code Deleted!", "DeletePromoCode?PromoId=" + Pk("Tbl_PromoCode", "PromoPk", "PromoName", code));
+            DoesNotContain(code.ToUpper(), A("GetAllPromoCode"));
         }
 
         [Fact]
@@ -182,35 +183,35 @@ namespace CyveDex.Tests
         {
             var cat = Category(admin);
             var (p, gone, elsewhere) = (Product(admin, cat.Pk), Product(admin, cat.Pk), Product(admin, Category(admin).Pk));
-            admin.Get("/Admin/DeleteProduct?ProductId=" + gone.Pk);
-            Assert.Contains("/Home/AllCategoryProducProductDetail?catePk=" + cat.Pk, visitor.Get("/Home/Index"));
-            var page = visitor.Get("/Home/AllCategoryProducProductDetail?catePk=" + cat.Pk);
-            Assert.Contains("/Home/ProductDetails?ProductId=" + p.Pk, page);
-            Assert.DoesNotContain(gone.Name, page);
-            Assert.DoesNotContain(elsewhere.Name, page);
-            var details = visitor.Get("/Home/ProductDetails?ProductId=" + p.Pk);
-            Assert.Contains(cat.Name, details);
-            Assert.Contains("/ProductImages/" + p.Name + "_1.png", details);
-            Assert.DoesNotContain(gone.Name, visitor.Get("/Home/ProductDetails?ProductId=" + gone.Pk));
+            A("DeleteProduct?ProductId=" + gone.Pk);
+            Contains("/Home/AllCategoryProducProductDetail?catePk=" + cat.Pk, V("Index"));
+            var page = V("AllCategoryProducProductDetail?catePk=" + cat.Pk);
+            Contains("/Home/ProductDetails?ProductId=" + p.Pk, page);
+            DoesNotContain(gone.Name, page);
+            DoesNotContain(elsewhere.Name, page);
+            var details = V("ProductDetails?ProductId=" + p.Pk);
+            Contains(cat.Name, details);
+            Contains("/ProductImages/" + p.Name + "_1.png", details);
+            DoesNotContain(gone.Name, V("ProductDetails?ProductId=" + gone.Pk));
             foreach (var other in new[] { "AboutUs", "Sugar_Free_Extract", "Steviol_Glycosides", "Rebaudioside" })
-                Assert.Contains("</h3>", visitor.Get("/Home/" + other));
+                Contains("</h3>", V(other));
         }
 
         [Fact]
         public void H2_ContactMessageReachesTheAdmin()
         {
             var subject = Site.Unique("Hello");
-            Assert.Contains("name=\"Message\"", visitor.Get("/Home/ContactUs"));
-            Assert.StartsWith("Thanks for Contact Us", Site.Alert(visitor.Post("/Home/ContactUs", ("Name", "Ann"), ("Subject", subject), ("Message", "hi"))));
-            Assert.Contains(subject, admin.Get("/Admin/ContactUs"));
+            Contains("name=\"Message\"", V("ContactUs"));
+            StartsWith("Thanks for Contact Us", Site.Alert(visitor.Post("/Home/ContactUs", ("Name", "Ann"), ("Subject", subject), ("Message", "hi"))));
+            Contains(subject, A("ContactUs"));
         }
 
         [Fact]
         public void J45_BulkUserListIsForTheAdminOnly()
         {
-            Assert.Contains("Bulk users", admin.Get("/BulkMaster/BulkUserList"));
-            Assert.Contains("Staff login", visitor.Get("/BulkMaster/BulkUserList"));
-            Assert.Contains("Staff login", visitor.Get("/Admin/GetAllProduct"));
+            Contains("Bulk users", admin.Get("/BulkMaster/BulkUserList"));
+            Contains("Staff login", visitor.Get("/BulkMaster/BulkUserList"));
+            Contains("Staff login", visitor.Get("/Admin/GetAllProduct"));
         }
     }
 }

@@ -28,7 +28,7 @@ namespace CyveDex.Tests
         public static string Invoice(Site fin, int orderPk, string invoice, string amount, string tax) =>
             Site.Alert(fin.PostFiles("/Admin_Finance/SaveInvoiceDoc", new[] { ("OrderPk", orderPk + ""), ("Invoice", invoice), ("Amounts", amount), ("Taxs", tax) }, ("Docs", "bill.pdf", Doc)));
 
-        // A new customer's bulk order of 4 x 50 and 2 x 100 (total 400, GST 5%) priced by the admin and delivered; complete: then closed by the admin.
+        // A new customer's bulk order of 4 x 50 and 2 x 100 (total 400, GST 5%) priced by the admin and delivered; complete: then received in full and completed by the customer.
         public static (int Uid, int Bulk, int No) Bulk(bool complete)
         {
             var p = BulkSteps.Products(2);
@@ -37,7 +37,11 @@ namespace CyveDex.Tests
             var admin = Site.Staff("Admin");
             admin.Post("/Admin/UpdatePriceOfBUlkOder", ("BulkPk", order.Bulk + ""), ("pkss", p[0].Pk + ""), ("Pricess", "50"), ("pkss", p[1].Pk + ""), ("Pricess", "100"), ("taxType", "GST"), ("taxercent", "5"));
             BulkSteps.Delivered(order, c.Uid);
-            if (complete) admin.Get($"/Admin/CompleteBulkProduct?bulk={order.Bulk}&user={c.Uid}");
+            if (!complete) return (c.Uid, order.Bulk, order.OrderNo);
+            var lines = BulkSteps.Lines(c.Site, order.Bulk);
+            for (var i = 0; i < lines.Length; i++)
+                c.Site.Post("/Home/BulkProduct_Update", ("BukProd_Pk", lines[i] + ""), ("recieveQntt", i == 0 ? "4" : "2"), ("remailQntt", "0"), ("ReplaceQntt", "0"));
+            c.Site.Post("/Home/CompleteBulkProduct", ("bulk", order.Bulk + ""));
             return (c.Uid, order.Bulk, order.OrderNo);
         }
     }
