@@ -6,7 +6,6 @@ using Xunit;
 namespace CyveDex.Tests
 {
     // Bulk order numbers are the highest + 1 (Home/Admin/Distributor SaveBulkOrder): classes making bulk orders share this collection so they don't run at once.
-    [Collection("BulkOrderNo")]
     public class BulkTests
     {
         // a form post of name, value, ... pairs: the alert or JSON string it answers

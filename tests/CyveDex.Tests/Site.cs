@@ -6,6 +6,9 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using MySql.Data.MySqlClient;
 
+// Order numbers are the highest so far plus one, so two checkouts at once would share a number: one test at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace CyveDex.Tests
 {
     // One signed-in (or anonymous) browser on the running site: its own cookies, plain GETs and form posts.
