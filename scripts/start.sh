@@ -11,6 +11,8 @@ command -v mono >/dev/null || need+=(mono-complete)
 command -v fastcgi-mono-server4 >/dev/null || need+=(mono-fastcgi-server4)
 command -v nginx >/dev/null || need+=(nginx-light)
 command -v mariadbd >/dev/null || need+=(mariadb-server)
+command -v curl >/dev/null || need+=(curl)
+command -v pkill >/dev/null || need+=(procps)
 if [ ${#need[@]} -gt 0 ]; then
   apt-get update -qq
   apt-get install -y -qq "${need[@]}" >/dev/null
