@@ -19,6 +19,7 @@ namespace CyveDex.Tests
             Assert.Equal("Record Added ...", c.Site.Says("/Home/MoveToWishlist?WishId=" + line));
             Assert.DoesNotContain(a.Name, c.Site.Get("/Home/Cart"));
             Assert.Contains(a.Name, c.Site.Get("/Home/WishList"));
+            Assert.Contains("Cart (1)", c.Site.Follow(c.Site.Get("/Home/MoveToWishlist?WishId=" + line))); // already there: back to /Home/cart
             Assert.Equal("Record Added ...", c.Site.Says("/Home/MoveTocart?WishId=" + line));
             Assert.DoesNotContain(a.Name, c.Site.Get("/Home/WishList"));
             foreach (var op in new[] { "Plus", "Plus", "Minus" })

@@ -92,6 +92,9 @@ namespace CyveDex.Tests
             return m.Success ? m.Groups[1].Value : null;
         }
 
+        // Opens the page that a Content answer's window.location.href sends the browser to.
+        public string Follow(string answer) => Get(Regex.Match(answer, @"window\.location\.href\s*=\s*'([^']*)'").Groups[1].Value);
+
         public static object Scalar(string sql, params (string, object)[] args)
         {
             using (var connection = new MySqlConnection(Db))
