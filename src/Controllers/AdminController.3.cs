@@ -235,6 +235,9 @@ namespace CyveDex.Controllers
                 ins.cdate = Convert.ToDateTime(DateTime.Now, cult);
                 db.Tbl_BulkInstallmentAmount.Add(ins);
                 db.SaveChanges();
+                var getInv = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == ins.userFk && x.BulkPk == ins.bulkFk).FirstOrDefault();
+                getInv.RemainPay = getInv.RemainPay - ins.amount;
+                db.SaveChanges();
                 var adc = "Record Added";
                 return Json(adc, JsonRequestBehavior.AllowGet);
             }

@@ -245,7 +245,7 @@ namespace CyveDex.Controllers
                     {
                         Invoice = customer.Invoice,
                         Date = customer.CompleteOrderDate,
-                        Amount = Convert.ToDouble(customer.ProductPrice),
+                        Amount = Convert.ToDouble(customer.ProductPrice * customer.OrderQuantity),
                         Tax = Convert.ToDouble(customer.TaxPersent),
                         Customer = customer.Name,
                         OrderNo = Convert.ToInt32(customer.OrderNo),
@@ -293,7 +293,7 @@ namespace CyveDex.Controllers
                 var list = (from x in lsts
                             select new
                             {
-                                x.Date,
+                                Date = Convert.ToDateTime(x.Date).ToShortDateString(),
                                 x.OrderNo,
                                 x.Invoice,
                                 x.Amount,
@@ -350,10 +350,10 @@ namespace CyveDex.Controllers
                 var list = (from x in prolst.Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year).ToList()
                             select new
                             {
-                                x.SupOrderNo,
+                                SupOrderNo = Convert.ToInt32(x.SupOrderNo),
                                 x.Invoice,
-                                x.Amount,
-                                Tax = (x.Amount * x.TaxOfOrder) / 100,
+                                Amount = Convert.ToDouble(x.Amount),
+                                Tax = Convert.ToDouble((x.Amount * x.TaxOfOrder) / 100),
                                 Amountwith_Tax = Convert.ToDouble((x.Amount + ((x.Amount * x.TaxOfOrder) / 100))),
                                 Recieve_date = Convert.ToDateTime(x.Recieve_date).ToShortDateString(),
                                 x.suppliername

@@ -3,7 +3,7 @@
 // extends when it can (WHERE, ORDER BY, LIMIT, GROUP BY on the same level) and wraps as a derived table
 // when it cannot. Sorts stay on the outer level, because MariaDB drops ORDER BY in a derived table without LIMIT.
 // APPLY (MariaDB has no LATERAL) is supported when its right side yields at most one row: each of its
-// columns becomes a correlated scalar subquery.
+// columns becomes a correlated scalar subquery, all sorted alike with ties broken by every column, so that they read one whole row.
 using System;
 using System.Collections.Generic;
 using System.Data.Entity.Core.Common.CommandTrees;
@@ -220,6 +220,7 @@ namespace MariaDb.EntityFramework
             var r = Rel(e.Apply.Expression);
             if (r.Offset != null || r.Distinct || !(r.Limit == "1" || r.GroupBy == ""))
                 throw new NotSupportedException("MariaDb.EntityFramework: APPLY is supported only with at most one row on its right side.");
+            if (r.Limit == "1") r.OrderBy = (r.OrderBy == null ? "" : r.OrderBy + ", ") + string.Join(", ", Leaves(r.Out));
             var s = new Sel
             {
                 From = left.From,

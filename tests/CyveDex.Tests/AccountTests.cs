@@ -36,6 +36,7 @@ namespace CyveDex.Tests
             var name = Unique("Name");
             Assert.Equal("Profile Updated!", Alert(site.PostFiles("/Home/UserProfile", Address("ProfileLane", ("UserId", uid.ToString()), ("Name", name), ("Email", email)),
                 ("Profile", name + ".png", Png()))));
+            Assert.Equal("Email Id! Allready existed", Alert(site.Post("/Home/UserProfile", ("UserId", uid.ToString()), ("Name", name), ("Email", AccountSteps.Customer().Email))));
             var profile = site.Get("/Home/UserProfile");
             Assert.Contains("value=\"" + name + "\"", profile);
             Assert.Contains("/UserProfileImages/" + name + ".png", profile);
@@ -130,6 +131,13 @@ namespace CyveDex.Tests
             var admin = Staff("Admin");
             Assert.Equal("Logout Successfully!", Alert(admin.Get("/Admin/Logout")));
             Assert.Contains("action=\"/Home/AdminLogin\"", admin.Get("/Admin/RegisterUserList"));
+            foreach (var (role, home) in new[] { ("Finance Manager", "/Admin_Finance/DashBoard"), ("Inventory Manager", "/Inventory/In_DashBoard") })
+            {
+                var site = Staff(role);
+                var logout = System.Text.RegularExpressions.Regex.Match(site.Get(home), "href=\"(/\\w+/Logout)\"").Groups[1].Value; // the menu's link
+                Assert.Equal("Logout Successfully!", Alert(site.Get(logout)));
+                Assert.DoesNotContain(logout, site.Get(home));
+            }
         }
     }
 }

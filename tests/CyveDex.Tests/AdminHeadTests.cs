@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 using static CyveDex.Tests.RetailSteps;
@@ -13,11 +14,17 @@ namespace CyveDex.Tests
         static readonly string Now = $"?year={Y}&month={M}&day={D}", Other = $"?year={Y}&month={M % 12 + 1}";
 
         string Page(string action, string query = "") => head.Get("/AdminHead/" + action + query);
-        void Lists(string text, string action, bool filtered = true)
+        void Lists(string text, string action, bool filtered = true, bool byYear = false)
         {
             Assert.Contains(text, Page(action, filtered ? Now : ""));
             if (filtered) Assert.DoesNotContain(text, Page(action, Other));
+            if (!byYear) return;
+            Assert.Contains(text, ByYear(action, Y));
+            Assert.DoesNotContain(text, ByYear(action, Y - 1));
         }
+        // the page's filter form with only the year typed in: its day and month keep their defaults
+        string ByYear(string action, int year) =>
+            Page(action, "?year=" + year + string.Concat(Regex.Matches(Page(action), "name=\"(day|month)\" value=\"(\\d*)\"").Cast<Match>().Select(m => $"&{m.Groups[1]}={m.Groups[2]}")));
         static string Fig(string page, string id) => Regex.Match(page, $"id=\"{id}\">([^<]*)<").Groups[1].Value;
         static string Tr(object first) => $"<tr><td>{first}</td>";
         static string RowOf(string page, object first) => Regex.Match(page, Regex.Escape(Tr(first)) + ".*?</tr>", RegexOptions.Singleline).Value;
@@ -73,7 +80,7 @@ namespace CyveDex.Tests
         {
             var fin = Site.Staff("Finance Manager");
             var po = FinanceSteps.ReceivedPo();
-            Lists($"{Tr(po.No)}<td>{po.Sup}</td><td>Recieved</td>", "purchaseList");
+            Lists($"{Tr(po.No)}<td>{po.Sup}</td><td>Recieved</td>", "purchaseList", byYear: true);
             Assert.DoesNotContain(Tr(po.No), Page("purchaseList", $"?year={Y + 1}&month={M}&day={D}"));
             fin.Get($"/Admin_Finance/SavePaidSuppAmount?supfk={po.SupPk}&amn=321&payMode=Cash&Desc=part");
             Assert.Contains("<td>321</td><td>Cash</td>", Row(Page("TotalPurchaseRecord", Now), po.Sup));
@@ -104,12 +111,12 @@ namespace CyveDex.Tests
             Assert.Contains(low.Name + ": 4 available, minimum 10", Page("Stock_Out", "?prd=" + low.Pk));
             Assert.Contains(ok.Name + "</td><td>40</td>", Page("Stock_In"));
             var po = FinanceSteps.ReceivedPo(20);
-            Lists($"{Tr(po.No)}<td>{po.Sup}</td><td>Recieved</td>", "RecieveOrder");
+            Lists($"{Tr(po.No)}<td>{po.Sup}</td><td>Recieved</td>", "RecieveOrder", byYear: true);
             var inv = Site.Staff("Inventory Manager");
             var line = Regex.Match(inv.Get("/Inventory/EditOrder?OrderPk=" + po.Pk), "name=\"ordprodPk\" value=\"(\\d+)\"").Groups[1].Value;
             inv.Post("/Inventory/Return_product", ("ret", po.Pk + ""), ("ordprodPk", line), ("ReturnQuantity", "5"), ("Returndate", Day(0)));
             Lists(Tr(po.No), "ReturnProductList");
-            Lists(Tr(Delivered(Site.Staff("Admin")).OrderNo), "ManageInventory");
+            Lists(Tr(Delivered(Site.Staff("Admin")).OrderNo), "ManageInventory", byYear: true);
         }
 
         [Fact] // AH6, AH7: a complaint while pending and once delivered; the purchase and sale reports
@@ -132,8 +139,14 @@ namespace CyveDex.Tests
             Assert.Contains("Delivered", Has("DeliverComplaim_List", Now));
             Assert.Equal("", Has("PendinComplaim_List"));
             Assert.Contains(Tr(o.No), Page("SaleProductReport"));
+            var bulk = Tr(FinanceSteps.Bulk(false).No);
+            Assert.Contains(bulk, ByYear("SaleProductReport", Y));
+            Assert.DoesNotContain(bulk, ByYear("SaleProductReport", Y - 1));
             var po = FinanceSteps.ReceivedPo();
-            Lists($"{Tr(po.No)}<td>{po.Sup}</td><td>Recieved</td>", "Purchase_Product_Report");
+            Lists($"{Tr(po.No)}<td>{po.Sup}</td><td>Recieved</td>", "Purchase_Product_Report", byYear: true);
+            var gone = FinanceSteps.ReceivedPo(status: "Half Recieve");
+            Site.Staff("Inventory Manager").Get("/Inventory/Delete?orderPk=" + gone.Pk);
+            Assert.DoesNotContain(Tr(gone.No), Page("Purchase_Product_Report")); // deleted
             Assert.Contains("/AdminHead/Purchase_Product_Report\"", Page("ReportDashboard"));
         }
 

@@ -58,7 +58,7 @@ namespace CyveDex.Tests
             Assert.Equal(500.0, Convert.ToDouble(Site.Scalar("SELECT SUM(amount) FROM Tbl_BulkInstallmentAmount WHERE bulkFk=@b", ("@b", bulk))));
             BulkSteps.Assigned(no);
             var page = admin.Get(detail);
-            Assert.Contains("total 903, tax GST 5, advance 300, remaining 603", page);
+            Assert.Contains("total 903, tax GST 5, advance 300, remaining 403", page); // the instalment of 200 lowers the remaining
             Assert.Matches("invoice STVB/2223/\\d{5}, .*delivery man \\w+@test.local", page);
 
             // closing needs every line sent in full
@@ -105,6 +105,14 @@ namespace CyveDex.Tests
             Assert.Equal("Order Completed From Inventory ...", Post(inv, "/Inventory/CompleteBulkProductFromInventory", "bulk", full.Bulk, "user", uid));
             Assert.Equal((91, 87), (BulkSteps.Stock(p[0].Pk), BulkSteps.Stock(p[1].Pk)));
             Assert.Matches($"<td>{full.OrderNo}</td>.*<td>Pending</td><td>Yes</td>", inv.Get("/Inventory/BulkOrder_ByCutomer"));
+            Assert.Equal("Order Completed ...", Post(Site.Staff("Admin"), "/Admin/CompleteBulkProduct", "bulk", full.Bulk, "user", uid)); // released whole: every line sent
+
+            // a distributor's own order: the detail page's form posts the distributor as the owner
+            var d = DistributorSteps.Distributor();
+            var own = DistributorSteps.Order(d.Site, d.Pk, p[0].Pk, 8);
+            var owner = Regex.Match(inv.Get($"/Inventory/ViewBUlkOrderDetail?bulk={own}&UserFk=&distFk={d.Pk}"), "name=\"userfk\" value=\"(\\d*)\"").Groups[1].Value;
+            Assert.Equal("Prodcu Quantity Has Been Updated ...", Post(inv, "/Inventory/BulkPrductUpdateForInventory", "userfk", owner, "bulkFk", own, "prodPks", p[0].Pk, "sendQ", 5));
+            Assert.Equal(86, BulkSteps.Stock(p[0].Pk));
         }
 
         [Fact] // J27
@@ -142,7 +150,7 @@ namespace CyveDex.Tests
             Assert.Equal("Record Update", Update(lines[0], 4, 0, 0));
             Assert.Equal("Record Update", Update(lines[1], 6, 1, 2));
             Assert.Equal("Return Record Added", Post(site, "/Home/ReturnBulkOrder", "bulkProdFK", lines[1], "retquantities", 2));
-            Assert.Contains($"<td>{p[1].Name}</td><td>6</td><td></td><td></td><td>6</td><td>1</td><td>2</td>", site.Get("/Home/BulkOrder_Detail?bulk=" + order.Bulk));
+            Assert.Contains($"<td>{p[1].Name}</td><td>6</td><td></td><td>6</td><td>6</td><td>1</td><td>2</td>", site.Get("/Home/BulkOrder_Detail?bulk=" + order.Bulk));
             Assert.Equal(" Broken seal Leak", Site.Scalar("SELECT AllFaults FROM Tbl_Register_Complain_Master WHERE userFk=@u AND ProOrderNO=@o AND damageQntt=2", ("@u", uid), ("@o", order.OrderNo)));
             Assert.Equal("This order is not completed yet !!!", Post(site, "/Home/CompleteBulkProduct", "bulk", order.Bulk));
             Update(lines[1], 6, 0, 2);

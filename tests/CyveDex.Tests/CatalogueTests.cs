@@ -27,7 +27,12 @@ namespace CyveDex.Tests
             Contains(low.Name, dash);
             DoesNotContain(plenty.Name, dash);
             foreach (var (hub, link) in new[] { ("OrderManagment", "PendingOrderList"), ("Website", "ContactUs"), ("Product_Manage", "ProductCategory"), ("Offer_Manage", "GetAllPromoCode"), ("Banner_Manage", "GetAllBestDealBanner") })
-                Contains("/Admin/" + link, A(hub));
+            {
+                var page = A(hub);
+                Contains("/Admin/" + link, page);
+                foreach (Match m in Regex.Matches(page.Substring(page.IndexOf("</header>")), "href=\"(/[^\"]+)\""))
+                    Contains("<title>", admin.Get(m.Groups[1].Value)); // each link opens a page
+            }
         }
 
         [Fact]
@@ -162,6 +167,11 @@ namespace CyveDex.Tests
             StartsWith("Please active other banner", Site.Alert(A("DeleteBestDealBanner?BannerId=" + pb)));
             Contains(a, A("EditBestDealBanner?BannerId=" + pa));
             Equal("Banner Updated Successfully!", Send("EditBestDealBanner", ("BDBPk", pa), ("Title", a + "x"), ("ActiveBanner", "on")));
+            Contains(a + "x", V("BestDeals"));
+            var c = Site.Unique("Deal"); // an inactive banner added and saved, and one without an image, leave the live one
+            Equal("Best Deal Banner Added Successfully!", Add("BestDealBanner", c, ("Title", c)));
+            Equal("Banner Updated Successfully!", Send("EditBestDealBanner", ("BDBPk", Pk("Tbl_BestDealBanner", "BDBPk", "Title", c)), ("Title", c)));
+            Equal("Best Deal Banner Not Added!", Send("BestDealBanner", ("Title", c), ("ActiveBanner", "on")));
             Contains(a + "x", V("BestDeals"));
             Says("Banner Deleted!", "DeleteBestDealBanner?BannerId=" + pb);
             DoesNotContain(b, A("GetAllBestDealBanner"));

@@ -9,8 +9,8 @@ namespace CyveDex.Tests
     {
         public static readonly byte[] Doc = Encoding.ASCII.GetBytes("scanned bill");
 
-        // A new supplier's order of qty of a new product, finalised and received in full by the inventory manager.
-        public static (string Sup, int SupPk, int Pk, int No, string Prod) ReceivedPo(int qty = 5)
+        // A new supplier's order of qty of a new product, finalised and received in full by the inventory manager (with that status).
+        public static (string Sup, int SupPk, int Pk, int No, string Prod) ReceivedPo(int qty = 5, string status = "Recieved")
         {
             var admin = Site.Staff("Admin");
             var sup = AccountSteps.Supplier(admin);
@@ -20,7 +20,7 @@ namespace CyveDex.Tests
             inv.Get("/Inventory/FinalSuplierOrder");
             var pk = Convert.ToInt32(Site.Scalar("SELECT MAX(Oerder_pk) FROM tbl_OrderProduct WHERE Supp_fk=@s", ("@s", sup.Pk)));
             var line = Regex.Match(inv.Get("/Inventory/EditOrder?OrderPk=" + pk), "name=\"ordprodPk\" value=\"(\\d+)\"").Groups[1].Value;
-            inv.Post("/Inventory/EditOrder", ("ordprodPk", line), ("RecieveQuantity", qty + ""), ("RecieveDate", RetailSteps.Day(0)), ("Status", "Recieved"));
+            inv.Post("/Inventory/EditOrder", ("ordprodPk", line), ("RecieveQuantity", qty + ""), ("RecieveDate", RetailSteps.Day(0)), ("Status", status));
             return (sup.Name, sup.Pk, pk, Convert.ToInt32(Site.Scalar("SELECT SupOrderNo FROM tbl_OrderProduct WHERE Oerder_pk=" + pk)), prod.Name);
         }
 

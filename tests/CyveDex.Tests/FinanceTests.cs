@@ -67,14 +67,25 @@ namespace CyveDex.Tests
             Assert.Equal("", Row(Get($"PurchasePayment?month={M}&year=1999"), po.No));
         }
 
-        [Fact] // J33
+        [Fact] // J33: one row per bulk customer (here with two invoices of different statuses) and for the distributors' own orders
         public void SalesReceived()
         {
             var o = ReturnsSteps.Delivered();
             var b = Bulk(false);
+            var admin = Site.Staff("Admin");
+            admin.Get($"/Admin/SaveBulkOrder?userFk={b.Uid}&prodFk={BulkSteps.Products(1)[0].Pk}&orderQntt=3");
+            admin.Get("/Admin/FinalBulkRecord?user=" + b.Uid);
+            var d = DistributorSteps.Distributor();
+            DistributorSteps.Order(d.Site, d.Pk, BulkSteps.Products(1)[0].Pk, 2);
             var page = Get("PurchaseRecieved");
             Assert.Contains("<td>Delivered</td><td>Paid</td>", Row(page, o.No));
-            Assert.Matches($"STVB/2223/\\d+</td><td>400</td><td>Delivered</td>[\\s\\S]*UserId={b.Uid}\"", Row(page, b.No));
+            foreach (var (link, owner) in new[] { ($"UserId={b.Uid}", $"UserPk={b.Uid}"), ("Disfk=\\d+", "UserPk IS NULL") })
+            {
+                var m = Regex.Match(page, $"<tr><td>(\\d+)</td><td>([^<]*)</td><td>([^<]*)</td><td>([^<]*)</td><td>([^<]*)</td>\\s*<td><a href=\"/Admin_Finance/BulkOrderUserPayDetail\\?{link}\"");
+                string Db(string column) => Convert.ToString(Site.Scalar($"SELECT {column} FROM VWBulkInvoiceMaster WHERE IsActive=1 AND {owner} AND OrderNo=@n", ("@n", m.Groups[1].Value)), InvariantCulture);
+                Assert.Equal(new[] { Db("IFNULL(Name, distCustname)"), Db("Invoice"), Db("TotalPrice"), Db("Status") }, new[] { m.Groups[2].Value, m.Groups[3].Value, m.Groups[4].Value, m.Groups[5].Value });
+                Assert.NotEqual("", m.Groups[2].Value); // the customer's or the distributor's name
+            }
         }
 
         [Fact] // J34
@@ -171,7 +182,7 @@ namespace CyveDex.Tests
         public void ReportsAndExports()
         {
             var po = ReceivedPo();
-            var o = ReturnsSteps.Delivered();
+            var o = ReturnsSteps.Delivered(quantity: 2);
             ReturnsSteps.CustomerComplaint(o, o.Products[0], "Leak");
             Invoice(fin, po.Pk, "INV" + po.No, "1000", "18");
             string R(string path) => fin.Get("/Admin_Report/" + path);
@@ -183,8 +194,8 @@ namespace CyveDex.Tests
             Assert.Contains($"<td>{o.No}</td><td>Test Q User</td>", R("SaleReturnReport"));
 
             var anyone = new Site();
-            Assert.Contains($"<td>{o.No}</td>", anyone.Get("/Admin_Report/ExportExcel?" + ym));
-            Assert.Matches($"<td>INV{po.No}</td>(<td>[^<]*</td>)*?<td>1180</td>", anyone.Get("/Admin_Report/ExportExcelOfPurchase?" + ym));
+            Assert.Matches($"<td>[^<]*{Y}[^<]*</td><td>{o.No}</td><td>[^<]*</td><td>200</td>", anyone.Get("/Admin_Report/ExportExcel?" + ym)); // date; 2 x 100
+            Assert.Contains($"<td>{po.No}</td><td>INV{po.No}</td><td>1000</td><td>180</td><td>1180</td>", anyone.Get("/Admin_Report/ExportExcelOfPurchase?" + ym));
             Assert.Equal("", anyone.Get("/Admin_Report/ExportExcel?Month=" + M));
             var xlsx = anyone.Client.GetByteArrayAsync("/Admin_Report/Export?" + ym).Result;
             Assert.Equal("PK", System.Text.Encoding.ASCII.GetString(xlsx, 0, 2));

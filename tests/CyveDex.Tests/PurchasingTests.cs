@@ -72,7 +72,10 @@ namespace CyveDex.Tests
             Assert.Equal("Process", Row(a).Status);
             Assert.Equal("Process", Row(b).Status);
             Assert.NotEqual(Row(a).Pk, Row(b).Pk);
+            var open = inv.Get("/Inventory/All_ProductSupRecord");
+            foreach (var s in new[] { a, b }) Assert.Contains("\"OrderFk\":" + Row(s).Pk + ",", open); // every open order's lines
             inv.Get("/Inventory/FinalSuplierOrder");
+            Assert.Equal(("Pending", "Pending"), (Row(a).Status, Row(b).Status));
             inv.Get("/Inventory/Delete?orderPk=" + Row(a).Pk);
         }
 

@@ -107,6 +107,7 @@ namespace CyveDex.Tests
             Assert.Contains("Something Error", admin.Get($"/Admin/AddDeliveryMan?Order={o.OrderNo}&delDate={Day(0)}"));
             Assert.Contains("Delivery Man Assigned Success", Assign(admin, o.OrderNo, man.Pk));
             Assert.Contains(man.Email, Row(admin.Get("/Admin/PendingOrderList?orderStatus=Pending"), key));
+            Assert.Equal("Order Not Completes", admin.Says("/Admin/CompleteOrder?CompleteOrderNo=" + o.OrderNo)); // not delivered yet
             Release(o.OrderNo);
             Deliver(man.Site, o.OrderNo, "Complete");
             Assert.Contains("/CompleteImage/", Row(admin.Get("/Admin/DeliverdList?orderStatus=Delivered"), key));

@@ -8,13 +8,13 @@ namespace CyveDex.Tests
     {
         public class Order { public Site Customer, Man; public int Uid, No, ManPk; public int[] Products; }
 
-        // A new customer's order of two new products, delivered today by a new delivery man; complete: the admin completes it too.
-        public static Order Delivered(bool complete = false)
+        // A new customer's order of two new products (quantity of the first), delivered today by a new delivery man; complete: the admin completes it too.
+        public static Order Delivered(bool complete = false, int quantity = 1)
         {
             var admin = Site.Staff("Admin");
             var (a, b) = RetailSteps.TwoProducts(admin);
             var c = AccountSteps.Customer();
-            RetailSteps.Cart(c.Site, a.Pk);
+            RetailSteps.Cart(c.Site, a.Pk, quantity: quantity);
             RetailSteps.Cart(c.Site, b.Pk);
             var no = RetailSteps.Checkout(c.Site).OrderNo;
             var man = RetailSteps.DeliveryMan(admin);

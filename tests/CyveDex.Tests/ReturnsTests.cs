@@ -46,7 +46,7 @@ namespace CyveDex.Tests
         [Fact] // A11: a return with its complaint assigned (J12), released (J23), delivered (J28), completed by the admin, closed by the customer
         public void AdminCompletesAReturnOnceItsComplaintIsDelivered()
         {
-            var o = Delivered();
+            var o = Delivered(quantity: 2);
             var admin = Site.Staff("Admin");
             var p = o.Products[0];
             Return(o, p, "returnp", "Retrun Product", "broken");
@@ -62,7 +62,9 @@ namespace CyveDex.Tests
             Assert.Equal("Order Completed...", Update(o, c, "Complete"));
             Assert.Equal((stock - 2).ToString(), Stock(p));
             Assert.Contains("<td>Return</td><td>Delivered</td>", Line(admin.Get("/Admin/ReturnProductOrderList"), o.No));
-            Assert.Contains("return Delivered", admin.Get($"/Admin/ViewReturnAndChangeProduct?OrderPk={pk}&OrderNo={o.No}"));
+            var view = admin.Get($"/Admin/ViewReturnAndChangeProduct?OrderPk={pk}&OrderNo={o.No}");
+            Assert.Contains("return Delivered", view);
+            Assert.Contains("Total: 200", view); // 2 x 100
             Assert.Contains("<td>seal open x</td>", admin.Get($"/Admin/ReturntAndChangeBill?OrderNo={o.No}&OrderPk={pk}"));
             Assert.Equal("Order Completed", Site.Alert(admin.Get(complete)));
             Assert.DoesNotContain(complete, admin.Get("/Admin/ReturnProductOrderList"));

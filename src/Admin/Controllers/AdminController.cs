@@ -106,7 +106,7 @@ namespace CyveDex.Controllers
         {
             List<Tbl_Order> AllOrderList = db.Tbl_Order.Where(x => x.OrderStatus == "Delivered" && x.OrderNo == CompleteOrderNo).ToList();
 
-            if (AllOrderList != null)
+            if (AllOrderList.Count > 0)
             {
                 foreach (var item in AllOrderList)
                 {

@@ -60,9 +60,9 @@ namespace CyveDex.Controllers
                 else if (year > 0 && month == 0 && day == 0)
                 {
 
-                    ViewBag.ord = ord;
-                    ViewBag.bulk = bulk;
-                    ViewBag.comp = comp;
+                    ViewBag.ord = ord.Where(x => x.DeliveryDate.Value.Year == year).ToList();
+                    ViewBag.bulk = bulk.Where(x => x.DeliverDate.Value.Year == year).ToList();
+                    ViewBag.comp = comp.Where(x => x.DeliverDate.Value.Year == year).ToList();
                 }
                 else if (year == 0 && month == 0 && day == 0)
                 {

@@ -180,9 +180,8 @@ namespace CyveDex.Controllers
         {
             if (Session["UserName3"] != null)
             {
-                var ordNo = db.tbl_OrderProduct.Max(x => x.SupOrderNo);
-                var ord = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Status == "Process" && x.SupOrderNo==ordNo).FirstOrDefault();
-                if (ord != null)
+                var ords = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Status == "Process").ToList();
+                foreach (var ord in ords)
                 {
                     ord.Status = "Pending";
                     db.SaveChanges();
@@ -201,9 +200,9 @@ namespace CyveDex.Controllers
         {
             if (Session["UserName3"] != null)
             {
-                var NO = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Status=="Process").Max(x=>x.SupOrderNo);
+                var NO = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Status=="Process").Select(x=>x.SupOrderNo).ToList();
 
-                var Data = db.VwOrderProdFromSupplierMasters.Where(x => x.IsActive == true && x.OrderNOs == NO).ToList();
+                var Data = db.VwOrderProdFromSupplierMasters.Where(x => x.IsActive == true && NO.Contains(x.OrderNOs)).ToList();
                 return Json(Data, JsonRequestBehavior.AllowGet);
             }
             else
@@ -689,6 +688,7 @@ namespace CyveDex.Controllers
                     {
                         var prodPlus = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == item.prodFk && x.orderBy=="Admin").FirstOrDefault();
                         prodPlus.availQntt = prodPlus.availQntt - item.orderQntt;
+                        item.sendQntt = item.orderQntt;
                         db.SaveChanges();
 
 
@@ -712,6 +712,7 @@ namespace CyveDex.Controllers
                     {
                         var prodPlus = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == item.prodFk && x.orderBy=="Admin").FirstOrDefault();
                         prodPlus.availQntt = prodPlus.availQntt - item.orderQntt;
+                        item.sendQntt = item.orderQntt;
                         db.SaveChanges();
 
 

@@ -148,7 +148,7 @@ namespace CyveDex.Controllers
                     if (Month == 0)
                     {
                         
-                        ViewBag.req = req;
+                        ViewBag.req = req.Where(x => x.Order_date.Value.Year == Year).ToList();
 
                     }
                 }

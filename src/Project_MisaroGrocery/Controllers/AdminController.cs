@@ -55,7 +55,7 @@ namespace CyveDex.Controllers
             Tbl_BestDealBanner newSalesBanner = new Tbl_BestDealBanner();
 
             var ext = db.Tbl_BestDealBanner.Where(x => x.IsActive == true && x.ActiveBanner == true).SingleOrDefault();
-            if (ext != null)
+            if (ext != null && BannerImage != null && ActiveBanner != null)
             {
                 ext.ActiveBanner = false;
                 db.SaveChanges();
@@ -138,14 +138,14 @@ namespace CyveDex.Controllers
         {
             int BannerId = Convert.ToInt32(BDBPk);
 
+            var data = db.Tbl_BestDealBanner.Where(x => x.IsActive == true && x.BDBPk == BannerId).SingleOrDefault();
             var ext = db.Tbl_BestDealBanner.Where(x => x.IsActive == true && x.ActiveBanner == true).SingleOrDefault();
-            if (ext != null)
+            if (ext != null && data != null && ActiveBanner != null)
             {
                 ext.ActiveBanner = false;
                 db.SaveChanges();
             }
 
-            var data = db.Tbl_BestDealBanner.Where(x => x.IsActive == true && x.BDBPk == BannerId).SingleOrDefault();
             if (data != null)
             {
                 string NewUrl = "";

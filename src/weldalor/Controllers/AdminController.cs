@@ -19,7 +19,7 @@ namespace CyveDex.Controllers
                 var total_amount = 0.0;
                 foreach (var item in data3)
                 {
-                    total_amount = Convert.ToDouble(total_amount + item.ProductPrice);
+                    total_amount = Convert.ToDouble(total_amount + item.ProductPrice * item.OrderQuantity);
                 }
 
                 ViewBag.TotalAmount = total_amount;

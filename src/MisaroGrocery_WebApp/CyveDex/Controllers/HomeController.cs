@@ -61,7 +61,7 @@ namespace CyveDex.Controllers
             var emailCheck = db.Tbl_Registration.Where(x => x.Email == user.Email).ToList();
             if (data != null)
             {
-                if (emailCheck.Count > 1)
+                if (emailCheck.Any(x => x.UID != Id))
                 {
                     return Content("<script>alert('Email Id! Allready existed');window.location.href='/Home/UserProfile'</script>");
                 }

@@ -13,7 +13,7 @@ namespace CyveDex.Controllers
             if (Session["UserName5"] != null)
             {
               
-                var list = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY == "Admin" && x.Status == "Recieved" || x.Status == "Half Recieve").OrderByDescending(x => x.Recieve_date).ToList();
+                var list = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.OrderBY == "Admin" && (x.Status == "Recieved" || x.Status == "Half Recieve")).OrderByDescending(x => x.Recieve_date).ToList();
 
                 if (Year > 0 && Month > 0)
                 {
@@ -76,7 +76,7 @@ namespace CyveDex.Controllers
                      .ToList();
                  
                     ViewBag.PendingOrderList = reqlist;
-                    ViewBag.bulk = billing;
+                    ViewBag.bulk = billing.Where(x => x.cDate.Value.Year == Year).ToList();
                 }
 
               
