@@ -72,11 +72,10 @@ namespace CyveDex.Tests
         {
             var o = ReturnsSteps.Delivered();
             var b = Bulk(false);
-            var admin = Site.Staff("Admin");
-            admin.Get($"/Admin/SaveBulkOrder?userFk={b.Uid}&prodFk={BulkSteps.Products(1)[0].Pk}&orderQntt=3");
-            admin.Get("/Admin/FinalBulkRecord?user=" + b.Uid);
+            var prod = BulkSteps.Products(1)[0].Pk;
             var d = DistributorSteps.Distributor();
-            DistributorSteps.Order(d.Site, d.Pk, BulkSteps.Products(1)[0].Pk, 2);
+            DistributorSteps.Assigned(d.Pk, b.Uid, prod, 3); // the customer's second bulk order, not yet priced
+            DistributorSteps.Order(d.Site, d.Pk, prod, 2);
             var page = Get("PurchaseRecieved");
             Assert.Contains("<td>Delivered</td><td>Paid</td>", Row(page, o.No));
             foreach (var (link, owner) in new[] { ($"UserId={b.Uid}", $"UserPk={b.Uid}"), ("Disfk=\\d+", "UserPk IS NULL") })
