@@ -17,6 +17,8 @@ namespace CyveDex.Controllers
         public ActionResult EditBanner(Tbl_Banner banner, HttpPostedFileBase BannerImage, string BannerPk, string BannerActive)
         {
             
+            if (this.Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
+            if (BannerImage != null && BannerImage.ContentLength > 0 && !UploadType.IsImage(BannerImage)) return Content("<script>alert('Banner Not Updated!');window.location.href='/Admin/GetAllBanner'</script>");
             int BannerId = Convert.ToInt32(BannerPk);
             var BList = (from x in db.Tbl_Banner
                          where x.IsActive == true && x.BannerPk == BannerId
@@ -206,6 +208,8 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult DiscountBanner(Tbl_DiscountBanner banner, HttpPostedFileBase BannerImage, string BannerActive)
         {
+            if (this.Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
+            if (BannerImage != null && BannerImage.ContentLength > 0 && !UploadType.IsImage(BannerImage)) return Content("<script>alert('Discount Banner Not Added!');window.location.href='/Admin/GetAllDiscountBanner'</script>");
             var DList = new Tbl_DiscountBanner();
 
             if (BannerImage != null)
@@ -282,6 +286,8 @@ namespace CyveDex.Controllers
         public ActionResult EditDiscountBanner(Tbl_DiscountBanner banner, HttpPostedFileBase BannerImage, string DBannerPk, string BannerActive)
         {
 
+            if (this.Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
+            if (BannerImage != null && BannerImage.ContentLength > 0 && !UploadType.IsImage(BannerImage)) return Content("<script>alert('Discount Banner Not Updated!');window.location.href='/Admin/GetAllDiscountBanner'</script>");
             int BannerId = Convert.ToInt32(DBannerPk);
             var BList = (from x in db.Tbl_DiscountBanner
                          where x.IsActive == true && x.DBannerPk == BannerId
@@ -347,6 +353,7 @@ namespace CyveDex.Controllers
 
         public ActionResult ContactUs(int? Year,int? Month)
         {
+            if (this.Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
             if (Year > 0 && Month > 0)
             {
                 var ContactList = (from x in db.Tbl_ContactUs

@@ -22,6 +22,7 @@ namespace CyveDex.Controllers
       
         public JsonResult EditBulkProduct(int? blkProductFk, int? bulkFk , int? userfk)
         {
+            if (Session["UserName"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
             var blk = db.VWBulkProdMasters.Where(x => x.isaCative == true && x.prodFk == blkProductFk && x.userFk == userfk && x.bulkFk == bulkFk).FirstOrDefault();
             return Json(blk, JsonRequestBehavior.AllowGet);
         }
@@ -136,6 +137,7 @@ namespace CyveDex.Controllers
         }
         public JsonResult DeleteBulk(int? delPk , int? UserId)
         {
+            if (Session["UserName"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
             var delt = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true).ToList().Where(x => x.userFk == UserId && x.BukProd_Pk == delPk).FirstOrDefault();
             delt.isaCative = false;
             db.SaveChanges();

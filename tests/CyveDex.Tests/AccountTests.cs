@@ -72,6 +72,7 @@ namespace CyveDex.Tests
             Assert.Contains(friend + "</td><td>hello", admin.Get("/Admin/ContactUs"));
             Assert.Contains(friend, admin.Get(Now("/Admin/ContactUs")));
             Assert.DoesNotContain(friend, admin.Get("/Admin/ContactUs?Year=2001&Month=1"));
+            Assert.DoesNotContain(friend, new Site().Get("/Admin/ContactUs"));
         }
 
         [Fact] // A12
@@ -125,9 +126,11 @@ namespace CyveDex.Tests
             Assert.Contains("value=\"" + email + "\"", page);
             var id = System.Text.RegularExpressions.Regex.Match(page, "name=\"AdminId\" value=\"(\\d+)\"").Groups[1].Value;
             Assert.Equal("Your Password Changed", Alert(staff.Post("/Admin/ChangeAdminPassword", ("AdminId", id), ("Email", email), ("Password2", "new123"))));
+            Assert.Contains("action=\"/Home/AdminLogin\"", staff.Post("/Admin/ChangeAdminPassword", ("AdminId", id), ("Email", email), ("Password2", "x"))); // signed out
+            Assert.Equal("Password Not Changed", Alert(Staff("Finance Manager").Post("/Admin/ChangeAdminPassword", ("AdminId", id), ("Email", email), ("Password2", "x"))));
             Assert.Equal("Invalid User id and password", StaffLogin("Inventory Manager", email, "old123"));
             Assert.Equal("Welcome to Inventory Zone", StaffLogin("Inventory Manager", email, "new123"));
-            Assert.Contains("window.location.href='/Admin/ChangeAdminPassword'", staff.Post("/Admin/ChangeAdminPassword", ("AdminId", "0"), ("Password2", "x")));
+            Assert.Contains("window.location.href='/Admin/ChangeAdminPassword'", StaffAs("Inventory Manager", email, "new123").Post("/Admin/ChangeAdminPassword", ("AdminId", "0"), ("Password2", "x")));
             var admin = Staff("Admin");
             Assert.Equal("Logout Successfully!", Alert(admin.Get("/Admin/Logout")));
             Assert.Contains("action=\"/Home/AdminLogin\"", admin.Get("/Admin/RegisterUserList"));

@@ -44,6 +44,10 @@ namespace CyveDex.Tests
             Assert.Equal("Record Added", Post(admin, "/Admin/SaveBulkOrder", "userFk", uid, "prodFk", p[1].Pk, "orderQntt", 6));
             Assert.Equal("Order Created... ", Site.Alert(admin.Get("/Admin/FinalBulkRecord?user=" + uid)));
             var (bulk, no) = BulkSteps.Last(uid);
+            var line = Site.Scalar("SELECT BukProd_Pk FROM Tbl_BulkProductMaster WHERE bulkFk=@b AND prodFk=@p", ("@b", bulk), ("@p", p[0].Pk)).ToString();
+            Assert.Equal("PLease Login First !!!", Post(new Site(), "/Admin/DeleteBulk", "delPk", line, "UserId", uid));
+            Assert.Equal("PLease Login First !!!", Post(new Site(), "/Admin/EditBulkProduct", "blkProductFk", p[0].Pk, "bulkFk", bulk, "userfk", uid));
+            Assert.Contains("\"orderQntt\":4", admin.Post("/Admin/EditBulkProduct", ("blkProductFk", p[0].Pk.ToString()), ("bulkFk", bulk.ToString()), ("userfk", uid.ToString())));
             var detail = $"/Admin/BulkOrder_Detail?bulk={bulk}&user={uid}";
             Assert.Contains(detail, admin.Get("/Admin/BulkOrderByAdmin?UserId=" + uid));
 

@@ -183,9 +183,35 @@ namespace CyveDex.Tests
             var code = Site.Unique("promo");
             Equal("Promo code added", Send("PromoCode", ("PromoName", code), ("PromoPrice", "50")));
             Equal("Promo code not added", Send("PromoCode", ("PromoName", code), ("PromoPrice", "60")));
+            Equal("Promo code not added", Send("PromoCode", ("PromoPrice", "60"))); // no name
             Contains(code.ToUpper() + "</td><td>50", A("GetAllPromoCode"));
             Says("Promo Code Deleted!", "DeletePromoCode?PromoId=" + Pk("Tbl_PromoCode", "PromoPk", "PromoName", code));
             DoesNotContain(code.ToUpper(), A("GetAllPromoCode"));
+        }
+
+        [Fact]
+        public void A9_CatalogueChangesNeedTheAdminAndUploadsArePictures()
+        {
+            var (cat, t, x) = (Category(admin), Site.Unique("Keep"), Site.Unique("Anon"));
+            var p = Product(admin, cat.Pk);
+            foreach (var b in new[] { "Banner", "DiscountBanner", "BestDealBanner" })
+                Add(b, t, ("Title", t));
+            var (c, n) = (cat.Pk.ToString(), p.Pk.ToString());
+            var posts = new[] { ("Product", "ProductName", "CateFk", c), ("EditProduct", "ProductName", "ProductPk", n),
+                ("Banner", "Title", "Description", "d"), ("EditBanner", "Title", "BannerPk", Pk("Tbl_Banner", "BannerPk", "Title", t)),
+                ("DiscountBanner", "Title", "Description", "d"), ("EditDiscountBanner", "Title", "DBannerPk", Pk("Tbl_DiscountBanner", "DBannerPk", "Title", t)),
+                ("BestDealBanner", "Title", "Description", "d"), ("EditBestDealBanner", "Title", "BDBPk", Pk("Tbl_BestDealBanner", "BDBPk", "Title", t)),
+                ("ProductCategory", "CategoryName", "btn", "submit"), ("EditProductCategory", "CategoryName", "CatePk", c), ("PromoCode", "PromoName", "PromoPrice", "5") };
+            string Post(Site s, int i, string file) => s.PostFiles("/Admin/" + posts[i].Item1, new[] { (posts[i].Item2, x), (posts[i].Item3, posts[i].Item4) },
+                ("ProductImage", x + file, new byte[] { 65 }), ("BannerImage", x + file, new byte[] { 65 }));
+            for (var i = 0; i < posts.Length; i++)
+                Contains("action=\"/Home/AdminLogin\"", Post(visitor, i, ".png"));
+            Contains("action=\"/Home/AdminLogin\"", visitor.Get("/Admin/DeleteCategory?CategoryId=" + c));
+            for (var i = 0; i < 8; i++) // a text file is no picture
+                Matches("Not (Added|Updated)!", Site.Alert(Post(admin, i, ".txt")));
+            Equal(0L, Site.Scalar("SELECT (SELECT COUNT(*) FROM Tbl_ProductCategory WHERE CategoryName=@x OR CatePk=@c AND IsActive=0) + (SELECT COUNT(*) FROM Tbl_Product WHERE ProductName=@x)"
+                + " + (SELECT COUNT(*) FROM Tbl_Banner WHERE Title=@x) + (SELECT COUNT(*) FROM Tbl_DiscountBanner WHERE Title=@x) + (SELECT COUNT(*) FROM Tbl_BestDealBanner WHERE Title=@x)"
+                + " + (SELECT COUNT(*) FROM Tbl_PromoCode WHERE PromoName=@x)", ("@x", x), ("@c", c)));
         }
 
         [Fact]

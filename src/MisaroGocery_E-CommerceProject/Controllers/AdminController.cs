@@ -56,6 +56,7 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult ProductCategory(Tbl_ProductCategory category,string btn, int? Year, int? Month)
         {
+            if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
             Tbl_ProductCategory objtbl = new Tbl_ProductCategory();
             if(btn == "submit")
             {
@@ -97,6 +98,7 @@ namespace CyveDex.Controllers
 
         public ActionResult DeleteCategory(int? CategoryId)
         {
+            if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
             if(CategoryId > 0)
             {
                 Tbl_ProductCategory cat = db.Tbl_ProductCategory.Where(x => x.CatePk == CategoryId && x.IsActive == true).SingleOrDefault();
@@ -127,6 +129,7 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult EditProductCategory(Tbl_ProductCategory category, string CatePk)
         {
+            if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
             int catpk = Convert.ToInt32(CatePk);
             Tbl_ProductCategory objtC = db.Tbl_ProductCategory.Where(x => x.IsActive == true && x.CatePk == catpk).SingleOrDefault();
             if (objtC != null)
@@ -162,6 +165,8 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult Product(Tbl_Product product, HttpPostedFileBase ProductImage, Tbl_ProductMultipleImages PMImages, HttpPostedFileBase ProductImage1, HttpPostedFileBase ProductImage2, HttpPostedFileBase ProductImage3, HttpPostedFileBase ProductImage4)
         {
+            if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
+            if (new[] { ProductImage, ProductImage1, ProductImage2, ProductImage3, ProductImage4 }.Any(f => f != null && f.ContentLength > 0 && !UploadType.IsImage(f))) return Content("<script>alert('Product Not Added!');window.location.href='/Admin/Product'</script>");
             Tbl_Product objtbl = new Tbl_Product();
             string path = "";
             string path1 = "";

@@ -25,10 +25,11 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult ChangeAdminPassword(string Password2, string AdminId, string Email)
         {
+            if (Session["UserName"] == null && Session["UserName2"] == null && Session["UserName3"] == null && Session["UserName4"] == null) return RedirectToAction("AdminLogin", "Home");
             int Id = Convert.ToInt32(AdminId);
             var ext = db.Tbl_AdminLogin.Where(x => x.IsActive == true && x.AdminIdPk == Id).SingleOrDefault();
 
-            if (ext != null)
+            if (ext != null && ext.AdminIdPk == Convert.ToInt32(Session["AdminId"]))
             {
                 ext.Password = Password2;
                 ext.Email = Email;
@@ -52,6 +53,8 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult BestDealBanner(Tbl_BestDealBanner banner, HttpPostedFileBase BannerImage, string ActiveBanner)
         {
+            if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
+            if (BannerImage != null && BannerImage.ContentLength > 0 && !UploadType.IsImage(BannerImage)) return Content("<script>alert('Best Deal Banner Not Added!');window.location.href='/Admin/GetAllBestDealBanner'</script>");
             Tbl_BestDealBanner newSalesBanner = new Tbl_BestDealBanner();
 
             var ext = db.Tbl_BestDealBanner.Where(x => x.IsActive == true && x.ActiveBanner == true).SingleOrDefault();
@@ -136,6 +139,8 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult EditBestDealBanner(Tbl_BestDealBanner banner, HttpPostedFileBase BannerImage, string BDBPk, string ActiveBanner)
         {
+            if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
+            if (BannerImage != null && BannerImage.ContentLength > 0 && !UploadType.IsImage(BannerImage)) return Content("<script>alert('Banner Not Updated!');window.location.href='/Admin/GetAllBestDealBanner'</script>");
             int BannerId = Convert.ToInt32(BDBPk);
 
             var data = db.Tbl_BestDealBanner.Where(x => x.IsActive == true && x.BDBPk == BannerId).SingleOrDefault();
@@ -212,8 +217,9 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult PromoCode(Tbl_PromoCode promo)
         {
+            if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
             Tbl_PromoCode newCode = new Tbl_PromoCode();
-            if (db.Tbl_PromoCode.Where(x => x.PromoName == promo.PromoName && x.IsActive == true).ToList().Count == 0)
+            if (promo.PromoName != null && db.Tbl_PromoCode.Where(x => x.PromoName == promo.PromoName && x.IsActive == true).ToList().Count == 0)
             {
                 newCode.PromoName = promo.PromoName.ToUpper();
                 newCode.PromoPrice = promo.PromoPrice;
