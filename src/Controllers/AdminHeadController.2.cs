@@ -10,6 +10,7 @@ namespace CyveDex.Controllers
     {
         public JsonResult GetPurchasePaymentDetailsByYear(int? year)
         {
+            if (Session["UserName5"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
             var purchase = db.VWOrderProductMasters
                 .Where(x => x.Recieve_date.Value.Year == year)
                 .GroupBy(x => x.Recieve_date.Value.Month)
@@ -24,6 +25,7 @@ namespace CyveDex.Controllers
 
         public JsonResult GetSalePaymentDetailsByYear(int? year)
         {
+            if (Session["UserName5"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
             var sale = db.Tbl_Order
                 .Where(x => x.CompleteOrderDate.Value.Year==year)
                 .GroupBy(x => x.CompleteOrderDate.Value.Month)
@@ -41,12 +43,12 @@ namespace CyveDex.Controllers
                     month = y.Key
                 });
 
-            var important = sale.Select(
+            var important = sale.Concat(sale2).GroupBy(x => x.month).Select(
             x => new
             {
                 
-                Amount = (x.Amount+(sale2.Where(x2=>x2.month==x.month).Sum(x2=>x2.Amount) ?? 0))*0.18+x.Amount+(sale2.Where(x2=>x2.month==x.month).Sum(x2 => x2.Amount) ?? 0),
-                month = x.month
+                Amount = x.Sum(x2 => x2.Amount)*0.18+x.Sum(x2 => x2.Amount),
+                month = x.Key
             });
             return Json(important);
         }

@@ -58,6 +58,10 @@ namespace CyveDex.Controllers
                     List<VWSupplierPayMaster> data = container.Where(x => x.PayDate.Value.Month == month && x.PayDate.Value.Year == year).ToList();
                     ViewBag.data = data;
                 }
+                if (year > 0 && month == 0 && day == 0)
+                {
+                    ViewBag.data = container.Where(x => x.PayDate.Value.Year == year).ToList();
+                }
                 if (year == 0 && month == 0 && day == 0)
                 {
                     ViewBag.data = container;

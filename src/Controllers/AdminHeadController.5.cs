@@ -40,6 +40,7 @@ namespace CyveDex.Controllers
 
         public ActionResult ChangePassword(int? pk,string Email,string nPasswd)
         {
+            if (Session["UserName5"] == null || pk != (Session["AdminId"] as int?)) return RedirectToAction("AdminLogin", "Home");
             var ds = db.Tbl_AdminLogin.Where(x => x.AdminIdPk == pk).FirstOrDefault();
             ds.Password = nPasswd;
             ds.Email = Email;

@@ -136,7 +136,7 @@ namespace CyveDex.Controllers
 
             var list1 = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
 
-            var Total_Send_BulkInvoice = db.VWBulkInvoiceMasters.Where(x => (x.IsActive == true && x.Status == "Complete" || x.Status == "Delivered")).OrderByDescending(x => x.cDate).ToList();
+            var Total_Send_BulkInvoice = db.VWBulkInvoiceMasters.Where(x => (x.IsActive == true && (x.Status == "Complete" || x.Status == "Delivered"))).OrderByDescending(x => x.cDate).ToList();
 
             if (Session["UserName2"] != null)
             {
@@ -232,6 +232,7 @@ namespace CyveDex.Controllers
 
         public void ExportExcel(int? Day, int? Month, int? Year)
         {
+            if (Session["UserName2"] == null) { Response.Redirect("/Home/AdminLogin", false); return; }
             if (Month.HasValue && Year.HasValue)
             {
                 List<ExportToExcelOf_SaleRecord> lsts = new List<ExportToExcelOf_SaleRecord>();
@@ -338,6 +339,7 @@ namespace CyveDex.Controllers
 
         public void ExportExcelOfPurchase( int? Month, int? Year)
         {
+            if (Session["UserName2"] == null) { Response.Redirect("/Home/AdminLogin", false); return; }
 
             var prolst = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.Invoice != null && x.Invoice != "").ToList();
 
@@ -386,6 +388,7 @@ namespace CyveDex.Controllers
 
         public FileResult Export(int? Month, int? Year)
         {
+            if (Session["UserName2"] == null) { Response.Redirect("/Home/AdminLogin", false); return null; }
 
             DataTable dt = new DataTable("Grid");
             dt.Columns.AddRange(new DataColumn[] { new DataColumn("Sr No"),

@@ -52,6 +52,11 @@ namespace CyveDex.Tests
             Cart(d.Customer, CatalogueSteps.NewProduct().Pk);
             var no = Checkout(d.Customer).OrderNo;
             Lists(Tr(no), "PendingOrderLis");
+            var b = FinanceSteps.Bulk(false);
+            Site.Scalar("UPDATE Tbl_BulkInvoiceMaster SET Status='Distributor' WHERE BulkPk=" + b.Bulk);
+            Assert.Contains(Tr(b.No), Page("PendingOrderLis"));
+            Site.Scalar("UPDATE Tbl_BulkInvoiceMaster SET IsActive=0 WHERE BulkPk=" + b.Bulk);
+            Assert.DoesNotContain(Tr(b.No), Page("PendingOrderLis")); // inactive
             d.Customer.Get("/Home/CancelOrder?OrderNo=" + no);
             Lists(Tr(no), "CancelOrderList");
             Assert.DoesNotContain(Tr(no), Page("PendingOrderLis"));
@@ -84,6 +89,7 @@ namespace CyveDex.Tests
             Assert.DoesNotContain(Tr(po.No), Page("purchaseList", $"?year={Y + 1}&month={M}&day={D}"));
             fin.Get($"/Admin_Finance/SavePaidSuppAmount?supfk={po.SupPk}&amn=321&payMode=Cash&Desc=part");
             Assert.Contains("<td>321</td><td>Cash</td>", Row(Page("TotalPurchaseRecord", Now), po.Sup));
+            Assert.Contains("<td>321</td><td>Cash</td>", Row(ByYear("TotalPurchaseRecord", Y), po.Sup));
             Assert.Contains($"/AdminHead/totalPaidToSupplier?SupPk={po.SupPk}\"", Page("PaidPayToSupplierList"));
             var acc = Page("totalPaidToSupplier", "?SupPk=" + po.SupPk);
             Assert.Contains("<td>321</td>", acc);
@@ -91,6 +97,8 @@ namespace CyveDex.Tests
             var o = PlacedOrder();
             fin.Post("/Admin_Finance/SaveAddFund", ("order_no", o.OrderNo + ""), ("cust_FK", o.Customer.Uid + ""), ("fund_type", "Cash"), ("PayMode", "Full"), ("amount", "77"), ("transferdate", Day(0)));
             Assert.Contains("<td>77</td>", RowOf(Page("TotalSaleRecord", Now), o.OrderNo));
+            Assert.Contains("<td>77</td>", RowOf(ByYear("TotalSaleRecord", Y), o.OrderNo));
+            Assert.Equal("", RowOf(ByYear("TotalSaleRecord", Y - 1), o.OrderNo));
             Lists(Tr(o.OrderNo), "SaleList");
             Assert.Contains("<td>77</td><td>Cash</td><td>Full</td>", Page("BulkOrderUserPayDetail", "?UserId=" + o.Customer.Uid));
             var bulk = FinanceSteps.Bulk(true);
@@ -133,15 +141,20 @@ namespace CyveDex.Tests
                 Assert.Contains("Pending", Has(a, Now));
                 Assert.Equal("", Has(a, Other));
             }
+            Assert.Contains("Pending", ReturnsSteps.Row(ByYear("All_Complain_List", Y), c));
             ReturnsSteps.Assign(crm, o, c);
             ReturnsSteps.Release(c);
             ReturnsSteps.Update(o, c, "Complete");
             Assert.Contains("Delivered", Has("DeliverComplaim_List", Now));
             Assert.Equal("", Has("PendinComplaim_List"));
             Assert.Contains(Tr(o.No), Page("SaleProductReport"));
-            var bulk = Tr(FinanceSteps.Bulk(false).No);
+            var b = FinanceSteps.Bulk(false);
+            var bulk = Tr(b.No);
             Assert.Contains(bulk, ByYear("SaleProductReport", Y));
             Assert.DoesNotContain(bulk, ByYear("SaleProductReport", Y - 1));
+            Site.Scalar("UPDATE Tbl_BulkInvoiceMaster SET IsActive=0 WHERE BulkPk=" + b.Bulk);
+            Assert.DoesNotContain(bulk, Page("SaleProductReport")); // inactive
+            Assert.DoesNotContain(bulk, Site.Staff("Finance Manager").Get("/Admin_Report/SaleProductReport"));
             var po = FinanceSteps.ReceivedPo();
             Lists($"{Tr(po.No)}<td>{po.Sup}</td><td>Recieved</td>", "Purchase_Product_Report", byYear: true);
             var gone = FinanceSteps.ReceivedPo(status: "Half Recieve");
@@ -157,6 +170,9 @@ namespace CyveDex.Tests
             Site.Scalar("INSERT INTO Tbl_AdminLogin (AdminType, Email, IsActive, Name, Password) VALUES ('Admin Head', @e, 1, 'Head', 'old123')", ("@e", email));
             var me = Site.StaffAs("Admin Head", email, "old123");
             var pk = Regex.Match(me.Get("/AdminHead/Admin_DashBoard"), "name=\"pk\" value=\"(\\d+)\"").Groups[1].Value;
+            foreach (var other in new[] { new Site(), head }) // not signed in; another admin head
+                Assert.Null(Site.Alert(other.Post("/AdminHead/ChangePassword", ("pk", pk), ("Email", email), ("nPasswd", "x"))));
+            Assert.Equal("Welcome to Admin Head  Zone", Login("old123"));
             Assert.Equal("Your Password Changed", Site.Alert(me.Post("/AdminHead/ChangePassword", ("pk", pk), ("Email", email), ("nPasswd", "new123"))));
             string Login(string pw) => Site.Alert(new Site().Post("/Home/AdminLogin", ("UserId", email), ("Password", pw), ("user", "Admin Head")));
             Assert.Equal("Invalid User id and password", Login("old123"));
@@ -170,10 +186,11 @@ namespace CyveDex.Tests
             var y = new Random().Next(1000, 1900);
             for (var m = 1; m <= 2; m++)
                 Site.Scalar($"UPDATE Tbl_Order SET CompleteOrderDate='{y}-0{m}-15' WHERE OrderNo=@o AND ProductFk=@p", ("@o", o.No), ("@p", o.Products[m - 1]));
-            var chart = head.Post("/AdminHead/GetSalePaymentDetailsByYear?year=" + y);
-            for (var m = 1; m <= 2; m++)
-                Assert.Equal(Convert.ToDouble(Site.Scalar($"SELECT 1.18*SUM(ProductPrice*OrderQuantity) FROM Tbl_Order WHERE YEAR(CompleteOrderDate)={y} AND MONTH(CompleteOrderDate)={m}")),
-                    double.Parse(Regex.Match(chart, "\"Amount\":([^,]+),\"month\":" + m + "}").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture), 2);
+            Site.Scalar($"UPDATE Tbl_BulkInvoiceMaster SET recieveDate='{y}-03-15' WHERE BulkPk=" + FinanceSteps.Bulk(false).Bulk); // a month of bulk sales only
+            foreach (var chart in new[] { head.Post("/AdminHead/GetSalePaymentDetailsByYear?year=" + y), Site.Staff("Finance Manager").Post("/Admin_Finance/GetSalePaymentDetailsByYear?year=" + y) })
+                for (var m = 1; m <= 3; m++)
+                    Assert.Equal(Convert.ToDouble(Site.Scalar($"SELECT 1.18*((SELECT IFNULL(SUM(ProductPrice*OrderQuantity),0) FROM Tbl_Order WHERE YEAR(CompleteOrderDate)={y} AND MONTH(CompleteOrderDate)={m}) + (SELECT IFNULL(SUM(TotalPrice),0) FROM Tbl_BulkInvoiceMaster WHERE IsActive=1 AND Status IN ('Delivered','Complete') AND YEAR(recieveDate)={y} AND MONTH(recieveDate)={m}))")),
+                        double.Parse(Regex.Match(Regex.Match(chart, "{[^}]*\"month\":" + m + "[,}][^}]*").Value, "\"Amount\":([^,}]+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture), 2);
             Assert.Equal("[]", head.Post("/AdminHead/GetSalePaymentDetailsByYear?year=999"));
         }
 
@@ -191,6 +208,8 @@ namespace CyveDex.Tests
             Assert.Contains("action=\"/Home/AdminLogin\"", new Site().Get("/AdminHead/FinanceDashboard"));
             Assert.Contains("action=\"/Home/AdminLogin\"", Site.Staff("Finance Manager").Get("/AdminHead/DashBoard"));
             Assert.Equal("Please Login...", Site.Alert(new Site().Get("/AdminHead/Stock_In")));
+            foreach (var a in new[] { "GetPurchasePaymentDetailsByYear", "GetSalePaymentDetailsByYear" })
+                Assert.Equal("\"PLease Login First !!!\"", new Site().Post($"/AdminHead/{a}?year={Y}"));
         }
     }
 }

@@ -60,6 +60,8 @@ namespace CyveDex.Tests
             Assert.Contains($"\"suppliername\":\"{po.Sup}\"", Get("purchasePayDetail?orderNo=" + po.No));
             Assert.Contains("\"recieveQntt\":5,", Get("purchasePayDetail?orderPK=" + po.Pk));
             Assert.Equal("Something Error !!!", Invoice(fin, po.Pk, "INV" + po.No, "", "18"));
+            Assert.Equal("Something Error !!!", Site.Alert(fin.PostFiles("/Admin_Finance/SaveInvoiceDoc", new[] { ("OrderPk", po.Pk + ""), ("Invoice", "X"), ("Amounts", "1"), ("Taxs", "1") }, ("Docs", "bill.txt", Doc))));
+            Assert.Null(Invoice(new Site(), po.Pk, "X", "1", "1")); // not signed in: the sign-in page
             Assert.Equal("Record Update ....", Invoice(fin, po.Pk, "INV" + po.No, "1000", "18"));
             var row = Row(Get($"PurchasePayment?day={D}&month={M}&year={Y}"), po.No);
             Assert.Contains($"<td>INV{po.No}</td><td>1000</td><td>18</td>", row);
@@ -103,6 +105,7 @@ namespace CyveDex.Tests
         public void CustomerPaymentOncePerOrder()
         {
             var o = ReturnsSteps.Delivered();
+            Assert.Equal("\"PLease Login First !!!\"", new Site().Post("/Admin_Finance/SaveAddFund", ("order_no", o.No + ""), ("cust_FK", o.Uid + ""), ("fund_type", "Cash"), ("amount", "1")));
             Assert.Equal("Payment detail successfully added", Fund(o.No, o.Uid, "750", "Online Transaction", ("transactid", "TX" + o.No)));
             Assert.Equal("This Order No. Already Exist. ! Please Add Another Order No.", Fund(o.No, o.Uid, "750", "Cash"));
             Assert.Equal("An order No. Or User  Does Not Exist.", Fund(5, 0, "1", "Cash", ("DistFk", "0")));
@@ -119,12 +122,14 @@ namespace CyveDex.Tests
             var sup = AccountSteps.Supplier(Site.Staff("Admin"));
             string Save(object pk, object no, int amount) => Json($"SavePurchaseExpense?PurchaseExpensePk={pk}&orderNo={no}&supllierFk={sup.Pk}&ExpenseType=Freight&ExAmount={amount}&Remark=truck");
             Assert.Equal("Expense Record Saved ...", Save(0, o.No, 120));
+            Assert.Equal("\"PLease Login First !!!\"", new Site().Get($"/Admin_Finance/SavePurchaseExpense?PurchaseExpensePk=0&orderNo={o.No}&ExAmount=1"));
             Assert.Equal("This Order No. Already Exist. ! Please Add Another Order No ...", Save(0, o.No, 90));
             Assert.Equal("An Order No Does Not Exist...", Save(0, 999999, 90));
             var pk = Regex.Match(Row(Get("PurchaseExpense"), o.No), @"edit\((\d+)\)").Groups[1].Value;
             Assert.Contains("\"ExAmount\":120,", Get("PurchaseExpense?pk=" + pk));
             Assert.Equal("Expense Record Saved ...", Save(pk, o.No, 150));
             Assert.Contains($"<td>{sup.Name}</td><td>Freight</td><td>150</td>", Row(Get("PurchaseExpense"), o.No));
+            Assert.Equal("\"PLease Login First !!!\"", new Site().Get("/Admin_Finance/Delete?purchaseExpense=" + pk));
             Assert.Equal("Record Deleted ...", Json("Delete?purchaseExpense=" + pk));
             Assert.Equal("", Row(Get("PurchaseExpense"), o.No));
         }
@@ -154,6 +159,7 @@ namespace CyveDex.Tests
             Invoice(fin, po.Pk, "INV" + po.No, "800", "5");
             string Pay(string amount) => Json($"SavePaidSuppAmount?supfk={po.SupPk}&amn={amount}&payMode=Cash&Desc=part");
             Assert.Equal("Something Error ...", Pay(""));
+            Assert.Equal("\"PLease Login First !!!\"", new Site().Get($"/Admin_Finance/SavePaidSuppAmount?supfk={po.SupPk}&amn=9&payMode=Cash"));
             Assert.Equal("Record Added ...", Pay("500"));
             Assert.Equal("Record Added ...", Pay("300"));
             var link = $"SupPk={po.SupPk}\">{po.Sup}</a></td><td>";
@@ -192,7 +198,9 @@ namespace CyveDex.Tests
             Assert.Contains("<td>Delivered</td>", Row(R("SaleProductReport"), o.No));
             Assert.Contains($"<td>{o.No}</td><td>Test Q User</td>", R("SaleReturnReport"));
 
-            var anyone = new Site();
+            var anyone = fin;
+            foreach (var a in new[] { "ExportExcel", "ExportExcelOfPurchase", "Export" })
+                Assert.Contains("action=\"/Home/AdminLogin\"", new Site().Get($"/Admin_Report/{a}?" + ym));
             Assert.Matches($"<td>[^<]*{Y}[^<]*</td><td>{o.No}</td><td>[^<]*</td><td>200</td>", anyone.Get("/Admin_Report/ExportExcel?" + ym)); // date; 2 x 100
             Assert.Contains($"<td>{po.No}</td><td>INV{po.No}</td><td>1000</td><td>180</td><td>1180</td>", anyone.Get("/Admin_Report/ExportExcelOfPurchase?" + ym));
             Assert.Equal("", anyone.Get("/Admin_Report/ExportExcel?Month=" + M));

@@ -94,6 +94,10 @@ namespace CyveDex.Controllers
                             ViewBag.lst = lv;
                         }
                     }
+                    if (month == 0 && day == 0)
+                    {
+                        ViewBag.lst = lst.Where(x => x.ComplainDate.Value.Year == year).ToList();
+                    }
                 }
 
 

@@ -29,23 +29,26 @@ namespace CyveDex.Controllers
         }
         public JsonResult GetPurchasePaymentDetailsByYear(int? year)
         {
+            if (Session["UserName2"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
             var reponse = db.VWOrderProductMasters.Where(x => x.Recieve_date.Value.Year == year).
                 GroupBy(x => x.Recieve_date.Value.Month).Select(y => new { Amount = y.Sum(p => p.Amount), month = y.Key }).ToList();
             return Json(reponse);
         }
         public JsonResult GetSalePaymentDetailsByYear(int? year)
         {
+            if (Session["UserName2"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
             var sale = db.Tbl_Order.Where(x => x.CompleteOrderDate.Value.Year == year).
                 GroupBy(x => x.CompleteOrderDate.Value.Month).Select(y => new { Amount = y.Sum(p => p.ProductPrice * p.OrderQuantity), month = y.Key });
             var sale2 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && (x.Status == "Delivered" || x.Status == "Complete") && x.recieveDate.Value.Year == year).
  GroupBy(x => x.recieveDate.Value.Month).Select(y => new { Amount = y.Sum(p => p.TotalPrice), month = y.Key });
-            var response = sale.Select(y => new {
-                y.month,
-                Amount = ((y.Amount) + (sale2.Where(x => x.month == y.month).Sum(x => x.Amount) ?? 0))+ ((((y.Amount) + (sale2.Where(x => x.month == y.month).Sum(x => x.Amount) ?? 0)) *(0.18)))});
+            var response = sale.Concat(sale2).GroupBy(x => x.month).Select(y => new {
+                month = y.Key,
+                Amount = (y.Sum(x => x.Amount))+ ((y.Sum(x => x.Amount)) *(0.18))});
             return Json(response);
         }
         public JsonResult GetTaxsAmountByYear(int? Year)
         {
+            if (Session["UserName2"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
             double run = 0;
             foreach (var item in db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && (x.Status == "Delivered" || x.Status == "Complete") && x.recieveDate.Value.Year == Year).ToList())
             {
@@ -106,6 +109,7 @@ namespace CyveDex.Controllers
         }
         public JsonResult purchasePayDetail(int? orderNo, int? orderPK)
         {
+            if (Session["UserName2"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
             if (orderNo != null && orderPK == null)
             {
                 var data = db.VWOrderProductMasters.Where(x => x.IsActive == true && x.SupOrderNo == orderNo && x.OrderBY == "Admin" && x.Status != "Pending").FirstOrDefault();
@@ -121,11 +125,13 @@ namespace CyveDex.Controllers
         }
         public ActionResult SaveInvoiceDoc(string Invoice, float? Amounts, HttpPostedFileBase Docs, int? OrderPk, double? Taxs)
         {
+            if (Session["UserName2"] == null) return RedirectToAction("AdminLogin", "Home");
             if (Invoice != null && Amounts != null && Taxs != null && OrderPk != null)
             {
                 var data = db.tbl_OrderProduct.Where(x => x.IsActive == true && x.Oerder_pk == OrderPk).FirstOrDefault();
                 if (Docs != null)
                 {
+                    if (!UploadType.IsDocument(Docs)) return Content("<script>alert('Something Error !!!');window.location.href='/Admin_Finance/PurchasePayment'</script>");
                     Guid New_ProductPik = Guid.NewGuid();
                     var FileName = "Invoice_Of" + data.SupOrderNo + "_" + New_ProductPik.ToString() + System.IO.Path.GetExtension(Docs.FileName);
                     var Path = System.IO.Path.Combine(Server.MapPath("/CompleteImage/"), FileName);
@@ -338,6 +344,7 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult SaveAddFund(Models.PaymentMaster rec)
         {
+            if (Session["UserName2"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
             int pk = Convert.ToInt32(Session["AdminId"]);
             var paymentMaster = new Models.PaymentMaster();
             int oredrno = Convert.ToInt32(rec.order_no);
@@ -413,6 +420,7 @@ namespace CyveDex.Controllers
         }
         public JsonResult SavePurchaseExpense(Tbl_PurchaseExpenses pr)
         {
+            if (Session["UserName2"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
             string sve = "";
             if (pr.PurchaseExpensePk == 0)
             {
@@ -477,6 +485,7 @@ namespace CyveDex.Controllers
         }
         public ActionResult Delete(int? purchaseExpense, int? SaleExpsense)
         {
+            if (Session["UserName2"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
             if (purchaseExpense != null)
             {
                 var data = db.Tbl_PurchaseExpenses.Where(x => x.IsActive == true && x.PurchaseExpensePk == purchaseExpense).FirstOrDefault();
@@ -521,6 +530,7 @@ namespace CyveDex.Controllers
         }
         public JsonResult SaveSaleExpense(Tbl_SaleExpenses sp)
         {
+            if (Session["UserName2"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
             string sve = "";
             if (sp.SaleExPk == 0)
             {
@@ -597,6 +607,7 @@ namespace CyveDex.Controllers
 
         public JsonResult SavePaidSuppAmount(float? amn, int? supfk, string Desc, string transId, string cheqNo, string payMode)
         {
+            if (Session["UserName2"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
 
             if (amn != null && supfk != null)
             {
@@ -657,6 +668,7 @@ namespace CyveDex.Controllers
 
         public JsonResult PaymentDetail(int? UserId, int? DistFk)
         {
+            if (Session["UserName2"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
             if (UserId != null)
             {
                 var res = db.vw_Fund2_master.Where(x => x.FundMaster == "Admin" && x.cust_FK == UserId).ToList();

@@ -31,6 +31,10 @@ namespace CyveDex.Controllers
                         ViewBag.data = data1;
 
                     }
+                    if (month == 0 && day == 0)
+                    {
+                        ViewBag.data = data.Where(x => x.transferdate.Value.Year == year).ToList();
+                    }
                 }
                 if (year == 0 && month == 0 && day == 0)
                 {

@@ -15,7 +15,7 @@ namespace CyveDex.Controllers
             ViewBag.del = del;
             
             var or = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
-            var bulkcheck = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Pending" || x.Status == "Distributor" && x.Status != "").OrderByDescending(x => x.cDate).ToList();
+            var bulkcheck = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && (x.Status == "Pending" || x.Status == "Distributor" && x.Status != "")).OrderByDescending(x => x.cDate).ToList();
 
             if (Session["UserName5"] != null)
             {

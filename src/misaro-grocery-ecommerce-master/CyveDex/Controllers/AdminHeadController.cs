@@ -52,7 +52,7 @@ namespace CyveDex.Controllers
         {
             ViewBag.del = db.Tbl_DeliveryManMaster.Where(x => x.IsActive == true).ToList();
             var list = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
-            var billing = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Complete" || x.Status == "Delivered").OrderByDescending(x => x.cDate).ToList();
+            var billing = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && (x.Status == "Complete" || x.Status == "Delivered")).OrderByDescending(x => x.cDate).ToList();
             if (Session["UserName5"] != null)
             {
 
