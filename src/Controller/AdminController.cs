@@ -18,6 +18,7 @@ namespace CyveDex.Controllers
     {
         public ActionResult Bill(int? ViewOrderNo, int? bulk, int? user)
         {
+            if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
             byte[] qrCode;
             List<View_OrderList> obj4 = db.View_OrderList.Where(x => x.OrderNo == ViewOrderNo).ToList();
             var obj1 = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.BulkPk == bulk).ToList();

@@ -98,6 +98,7 @@ namespace CyveDex.Controllers
 
         public JsonResult FinDRegisterComplains_OrderNO(int? userfk, string order)
         {
+            if (Session["UserName4"] == null) return Json("Please Login first !!!", JsonRequestBehavior.AllowGet);
             if (userfk != null && order == "Bulk Order")
             {
                 var ds = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == userfk && x.DistributorFk == null).ToList();
@@ -117,6 +118,7 @@ namespace CyveDex.Controllers
 
         public JsonResult FinDRegisterComplains_Products(int? userfk, string order, int? orderNo)
         {
+            if (Session["UserName4"] == null) return Json("Please Login first !!!", JsonRequestBehavior.AllowGet);
             if (userfk != null && orderNo != null && orderNo < 1000)
             {
                 var res = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == userfk && x.DistributorFk == null && x.OrderNo == orderNo).FirstOrDefault();
@@ -137,6 +139,7 @@ namespace CyveDex.Controllers
 
         public JsonResult FinDRegisterComplains_Product_Detail(int? userfk, string order, int? orderNo, int? prodFk)
         {
+            if (Session["UserName4"] == null) return Json("Please Login first !!!", JsonRequestBehavior.AllowGet);
             if (userfk != null && orderNo != null && orderNo < 1000)
             {
                 var res = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == userfk && x.DistributorFk == null && x.OrderNo == orderNo).FirstOrDefault();
@@ -157,6 +160,7 @@ namespace CyveDex.Controllers
 
         public JsonResult Get_Complain_Record(int? prodFk, int? userFk)
         {
+            if (Session["UserName4"] == null) return Json("Please Login first !!!", JsonRequestBehavior.AllowGet);
             if (prodFk != null)
             {
                 int adpk = Convert.ToInt32(Session["AdminId"]);
@@ -282,6 +286,7 @@ namespace CyveDex.Controllers
 
         public JsonResult FindOrderNoAccordingUser(int? pk)
         {
+            if (Session["UserName4"] == null) return Json("Please Login first !!!", JsonRequestBehavior.AllowGet);
             var list = new List<FindOrderNo>();
             var order = db.Tbl_Order.Where(x => x.UserFk == pk && x.OrderStatus != "Pending").ToList();
             if (order.Count != 0)
@@ -404,6 +409,7 @@ namespace CyveDex.Controllers
 
         public JsonResult AddDeliveryMan(int? comPk, int? delPk, string delDate, int? Order)
         {
+            if (Session["UserName4"] == null) return Json("Please Login first !!!", JsonRequestBehavior.AllowGet);
             if (delPk != null && comPk != null && Order == null)
             {
                 var dt = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == comPk).FirstOrDefault();
@@ -479,6 +485,7 @@ namespace CyveDex.Controllers
 
         public ActionResult DeleteComplain(int? pk)
         {
+            if (Session["UserName4"] == null) return RedirectToAction("AdminLogin", "Home");
             if (pk != null)
             {
                 var res = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == pk).FirstOrDefault();
@@ -492,6 +499,7 @@ namespace CyveDex.Controllers
 
         public ActionResult ForwardDistributor(int? pk)
         {
+            if (Session["UserName4"] == null) return RedirectToAction("AdminLogin", "Home");
             if (pk != null)
             {
                 var ds = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.Complain_Pk == pk).FirstOrDefault();

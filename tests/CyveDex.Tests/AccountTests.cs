@@ -90,6 +90,12 @@ namespace CyveDex.Tests
             Assert.Contains("Supplier Updated...');window.location.href='/Admin/AddSupplier'", edited);
             Assert.Contains(s.Name + "E", admin.Get("/Admin/AddSupplier"));
             Assert.Equal("Please Login...", Alert(new Site().Get("/Admin/AddSupplier")));
+            var (who, phone) = (Unique("anon") + "@test.local", AccountSteps.Phone());
+            foreach (var page in new[] { "/Admin/AddSupplier", "/Admin/Add_Distributor", "/Admin/Add_Delivery_Man" })
+                Assert.Contains("name=\"Password\"", new Site().Post(page, ("suppliername", who), ("suppliermobile", phone), ("emailOfDist", who), ("contactNoofDist", phone), ("DeliveryManPk", "0"), ("delEmail", who), ("DelPhone", phone)));
+            Assert.Equal("Please choose an image for the profile picture ...", Alert(admin.PostFiles("/Admin/Add_Distributor", new[] { ("emailOfDist", who), ("contactNoofDist", phone) }, ("profile", "d.txt", Png()))));
+            Assert.Equal("Please choose an image for the profile picture ...", Alert(admin.PostFiles("/Admin/Add_Delivery_Man", new[] { ("DeliveryManPk", m.Pk.ToString()), ("delEmail", m.Email), ("DelPhone", m.Password) }, ("profile", "d.txt", Png()))));
+            Assert.Null(Scalar("SELECT dist_pk FROM Tbl_Distributor WHERE emailOfDist=@e", ("@e", who)));
         }
 
         [Fact]

@@ -105,12 +105,15 @@ namespace CyveDex.Tests
             var man = DeliveryMan(admin);
             var key = "ViewOrderNo=" + o.OrderNo + "\"";
             Assert.Contains("Something Error", admin.Get($"/Admin/AddDeliveryMan?Order={o.OrderNo}&delDate={Day(0)}"));
+            var anon = new Site(); // signed out: no delivery man, completion or bill
+            Assert.Equal("\"Login First\"", anon.Get($"/Admin/AddDeliveryMan?Order={o.OrderNo}&delPk={man.Pk}&delDate={Day(0)}"));
             Assert.Contains("Delivery Man Assigned Success", Assign(admin, o.OrderNo, man.Pk));
             Assert.Contains(man.Email, Row(admin.Get("/Admin/PendingOrderList?orderStatus=Pending"), key));
             Assert.Equal("Order Not Completes", admin.Says("/Admin/CompleteOrder?CompleteOrderNo=" + o.OrderNo)); // not delivered yet
             Release(o.OrderNo);
             Deliver(man.Site, o.OrderNo, "Complete");
             Assert.Contains("/CompleteImage/", Row(admin.Get("/Admin/DeliverdList?orderStatus=Delivered"), key));
+            Assert.Contains("name=\"Password\"", anon.Get("/Admin/CompleteOrder?CompleteOrderNo=" + o.OrderNo));
             var done = admin.Get("/Admin/CompleteOrder?CompleteOrderNo=" + o.OrderNo);
             Assert.Equal("Order Completed", Site.Alert(done));
             Assert.Contains("<td>Complete</td>", Row(admin.Get(Regex.Match(done, "href='([^']*)'").Groups[1].Value), key));
@@ -120,6 +123,7 @@ namespace CyveDex.Tests
             Assert.Contains("<h3>Invoice DAS/22-23/", bill);
             Assert.Contains("<td>GST 18%</td><td colspan=\"3\">36</td>", bill);
             Assert.Contains("data:image/png;base64,iVBOR", bill);
+            Assert.Contains("name=\"Password\"", anon.Get("/Admin/Bill?" + key.TrimEnd('"')));
         }
 
         [Fact] // J21

@@ -66,6 +66,7 @@ namespace CyveDex.Tests
             Assert.Contains("return Delivered", view);
             Assert.Contains("Total: 200", view); // 2 x 100
             Assert.Contains("<td>seal open x</td>", admin.Get($"/Admin/ReturntAndChangeBill?OrderNo={o.No}&OrderPk={pk}"));
+            Assert.Contains("name=\"Password\"", new Site().Get(complete));
             Assert.Equal("Order Completed", Site.Alert(admin.Get(complete)));
             Assert.DoesNotContain(complete, admin.Get("/Admin/ReturnProductOrderList"));
             Assert.Contains("Closed", o.Customer.Post("/Home/Close_Complain", ("compk", c.ToString()), ("OTP", Otp(c))));
@@ -82,6 +83,8 @@ namespace CyveDex.Tests
             Assert.Contains("\"OrderNo\":" + o.No, crm.Get("/Admin_CRM/FinDRegisterComplains_OrderNO?" + q));
             Assert.Contains("\"ProductFk\":" + o.Products[0], crm.Get("/Admin_CRM/FinDRegisterComplains_Products?" + q));
             Assert.Contains("\"OrderQuantity\":1", crm.Get("/Admin_CRM/FinDRegisterComplains_Product_Detail?" + q));
+            foreach (var a in new[] { "FinDRegisterComplains_OrderNO", "FinDRegisterComplains_Products", "FinDRegisterComplains_Product_Detail", "FindOrderNoAccordingUser", "Get_Complain_Record" })
+                Assert.Equal("Please Login first !!!", J(new Site().Get($"/Admin_CRM/{a}?pk={o.Uid}&" + q)));
             Assert.Equal("Record Added ...", CrmComplaint(crm, o, o.Products[1]));
             Assert.Contains("\"Fault\":\" Expired Torn\",\"Description\":\"leak\"", crm.Get($"/Admin_CRM/Get_Complain_Record?prodFk={o.Products[1]}&userFk={o.Uid}"));
             Assert.Contains("<td>Complete</td><td>Pending</td>", Line(Site.Staff("Admin").Get("/Admin/ReturnProductOrderList"), o.No));
@@ -98,6 +101,7 @@ namespace CyveDex.Tests
             CrmComplaint(crm, o, o.Products[0]);
             var c = Complaint(o, o.Products[0]);
             Assert.Contains("Pending", Row(crm.Get("/Admin_CRM/PendinComplaim_List"), c));
+            Assert.Equal("Please Login first !!!", Assign(new Site(), o, c));
             Assert.Equal("Delivery Man Assigned Success ....", Assign(crm, o, c));
             Assert.Contains("Release stock", Line(Site.Staff("Inventory Manager").Get("/Inventory/ReturnProductComplain"), o.No));
             Assert.Equal("Order Completed From Inventory ...", Release(c));
@@ -129,6 +133,8 @@ namespace CyveDex.Tests
             Assert.Contains("Cancelled", Row(crm.Get("/Admin_CRM/All_Complain_List"), a));
             Site.Scalar($"UPDATE Tbl_Register_Complain_Master SET ComplainDate = ComplainDate - INTERVAL 3 DAY WHERE Complain_Pk={b}");
             Assert.Contains("Pending", Row(crm.Get("/Admin_CRM/Pendingmore48Hour"), b));
+            Assert.Contains("name=\"Password\"", new Site().Get("/Admin_CRM/ForwardDistributor?pk=" + b));
+            Assert.Contains("name=\"Password\"", new Site().Get("/Admin_CRM/DeleteComplain?pk=" + b));
             Assert.Equal("Complain Forwarded ...", Site.Alert(crm.Get("/Admin_CRM/ForwardDistributor?pk=" + b)));
             Assert.Equal("True", Q($"SELECT IsForward FROM Tbl_Register_Complain_Master WHERE Complain_Pk={b}"));
             Assert.Equal("Complain Deleted!", Site.Alert(crm.Get("/Admin_CRM/DeleteComplain?pk=" + b)));

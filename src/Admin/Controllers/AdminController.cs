@@ -104,6 +104,7 @@ namespace CyveDex.Controllers
 
         public ActionResult CompleteOrder(int? CompleteOrderNo)
         {
+            if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
             List<Tbl_Order> AllOrderList = db.Tbl_Order.Where(x => x.OrderStatus == "Delivered" && x.OrderNo == CompleteOrderNo).ToList();
 
             if (AllOrderList.Count > 0)

@@ -80,6 +80,7 @@ namespace CyveDex.Controllers
 
         public ActionResult CompleteReturnAndChangeProduct(int? OrderNo, int? ProductPk, int? UserId, int? OrderPk)
         {
+            if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
             var returnOrder = db.Tbl_Order.Where(x => x.OrderNo == OrderNo).ToList().Where(x => (x.OrderStatus == "Change" || x.OrderStatus == "Return") && x.OrderNo == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId && x.ReturnStatus == "Delivered" && x.OrderPk == OrderPk).SingleOrDefault();
 
             var RetunOrder = db.Tbl_RetunProduct.Where(x => x.IsAvtive == false && x.OrderFk == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId).SingleOrDefault();

@@ -24,6 +24,7 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult Add_Distributor(string dist_pk, Tbl_Distributor ds, HttpPostedFileBase profile)
         {
+            if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
 
             if (dist_pk == null)
             {
@@ -37,6 +38,7 @@ namespace CyveDex.Controllers
                 Tbl_Distributor dist = new Tbl_Distributor();
                 if (profile != null)
                 {
+                    if (!UploadType.IsImage(profile)) return Content("<script>alert('Please choose an image for the profile picture ...');window.location.href='/Admin/Add_Distributor'</script>");
                     Guid guid = Guid.NewGuid();
                     string file_name = "Profile_Pic" + guid.ToString() + Path.GetExtension(profile.FileName);
                     string File_Path = Path.Combine(Server.MapPath("/AllDocs/"), file_name);
@@ -59,6 +61,7 @@ namespace CyveDex.Controllers
                 Tbl_Distributor dist = db.Tbl_Distributor.Where(x => x.IsActive == true && x.dist_pk == pk).FirstOrDefault();
                 if (profile != null)
                 {
+                    if (!UploadType.IsImage(profile)) return Content("<script>alert('Please choose an image for the profile picture ...');window.location.href='/Admin/Add_Distributor'</script>");
                     Guid guid = Guid.NewGuid();
                     string file_name = "Profile_Pic" + guid.ToString() + Path.GetExtension(profile.FileName);
                     string File_Path = Path.Combine(Server.MapPath("/AllDocs/"), file_name);
@@ -179,6 +182,7 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult Add_Delivery_Man(Tbl_DeliveryManMaster dm, HttpPostedFileBase profile)
         {
+            if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
 
             if (dm.DeliveryManPk == 0)
             {
@@ -192,6 +196,7 @@ namespace CyveDex.Controllers
                 Tbl_DeliveryManMaster dist = new Tbl_DeliveryManMaster();
                 if (profile != null)
                 {
+                    if (!UploadType.IsImage(profile)) return Content("<script>alert('Please choose an image for the profile picture ...');window.location.href='/Admin/Add_Delivery_Man'</script>");
                     Guid guid = Guid.NewGuid();
                     string file_name = "Profile_Pic" + guid.ToString() + Path.GetExtension(profile.FileName);
                     string File_Path = Path.Combine(Server.MapPath("/AllDocs/"), file_name);
@@ -215,6 +220,7 @@ namespace CyveDex.Controllers
                 Tbl_DeliveryManMaster dist = db.Tbl_DeliveryManMaster.Where(x => x.IsActive == true && x.DeliveryManPk == dm.DeliveryManPk).FirstOrDefault();
                 if (profile != null)
                 {
+                    if (!UploadType.IsImage(profile)) return Content("<script>alert('Please choose an image for the profile picture ...');window.location.href='/Admin/Add_Delivery_Man'</script>");
                     Guid guid = Guid.NewGuid();
                     string file_name = "Profile_Pic" + guid.ToString() + Path.GetExtension(profile.FileName);
                     string File_Path = Path.Combine(Server.MapPath("/AllDocs/"), file_name);
@@ -239,6 +245,7 @@ namespace CyveDex.Controllers
 
         public JsonResult AddDeliveryMan(int? comPk, int? delPk, string delDate,int? Order)
         {
+            if (Session["UserName"] == null) return Json("Login First", JsonRequestBehavior.AllowGet);
             if (delPk != null && comPk==null && Order!=null)
             {
                 if (Order >= 1000)
@@ -300,6 +307,7 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult AddSupplier(SupplierMaster sp, string supk)
         {
+            if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
             int editPk;
             int.TryParse(supk, out editPk);
 
