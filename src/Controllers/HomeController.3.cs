@@ -14,7 +14,7 @@ namespace CyveDex.Controllers
         public ActionResult UserPayment(string paymentType,Tbl_Order order)
         {
             var UserId = int.Parse(Session["UID"].ToString());
-            string CouponName = TempData["Coupon"].ToString();
+            string CouponName = Convert.ToString(TempData["Coupon"]);
             Tbl_Order data= new Tbl_Order();
 
 
@@ -27,7 +27,7 @@ namespace CyveDex.Controllers
             int PromoDiscount = 0;
             int PromoPk = 0;
 
-            if (CouponAmount != null)
+            if (CouponAmount != null && !usePromo.Any(x => x.IsUsePromo == true && x.PromoFk == CouponAmount.PromoPk && x.UserFk == UserId))
             {
                 PromoDiscount = int.Parse(CouponAmount.PromoPrice.ToString());
                 PromoPk = int.Parse(CouponAmount.PromoPk.ToString());
@@ -84,6 +84,11 @@ namespace CyveDex.Controllers
                             UsedPromo.IsUsePromo = true;
                             db.SaveChanges();
                         }
+                        else
+                        {
+                            db.Tbl_UsePromoCode.Add(new Tbl_UsePromoCode { UserFk = UserId, PromoFk = PromoPk, IsUsePromo = true, CreatedDate = Convert.ToDateTime(DateTime.Now, cult), IsActive = true });
+                            db.SaveChanges();
+                        }
                     }
 
                 Response.Write("<script>alert('Thankyou for shopping with us you product will be delivered withen 24 hours.');window.location.href='/Home/Index'</script>");
@@ -97,8 +102,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult CartQuantityPlus(Tbl_CartAndWishList obj)
         {
-            var CheckData = db.Tbl_CartAndWishList.Where(x => x.CartWishPk == obj.CartWishPk && x.IsCart == true).FirstOrDefault();
-            var Stock = db.View_CartAndWishList.Where(x => x.IsCart == true && x.CartWishPk == obj.CartWishPk).FirstOrDefault().TotalNoOfProduct;
+            if (Session["Email"] == null) return RedirectToAction("Login", "Home");
+            var UserId = int.Parse(Session["UID"].ToString());
+            var CheckData = db.Tbl_CartAndWishList.Where(x => x.CartWishPk == obj.CartWishPk && x.IsCart == true && x.UserFk == UserId).FirstOrDefault();
+            var Stock = db.View_CartAndWishList.Where(x => x.IsCart == true && x.CartWishPk == obj.CartWishPk && x.UserFk == UserId).FirstOrDefault()?.TotalNoOfProduct;
             if(CheckData!=null)
             {
                 if (CheckData.Quantity < Stock)
@@ -118,9 +125,11 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult CartQuantityMinus(Tbl_CartAndWishList obj)
         {
-            var CheckData = db.Tbl_CartAndWishList.Where(x => x.CartWishPk == obj.CartWishPk && x.IsCart == true).FirstOrDefault();
+            if (Session["Email"] == null) return RedirectToAction("Login", "Home");
+            var UserId = int.Parse(Session["UID"].ToString());
+            var CheckData = db.Tbl_CartAndWishList.Where(x => x.CartWishPk == obj.CartWishPk && x.IsCart == true && x.UserFk == UserId).FirstOrDefault();
 
-            if (CheckData.Quantity > 1)
+            if (CheckData != null && CheckData.Quantity > 1)
             {
                 CheckData.Quantity = CheckData.Quantity - 1;
                 db.SaveChanges();
@@ -147,9 +156,10 @@ namespace CyveDex.Controllers
         {
             if (Session["Email"] != null)
             {
+                var UserId = int.Parse(Session["UID"].ToString());
                 if (AddId > 0)
                 {
-                    var removeAddress = db.Tbl_Address.Where(x => x.AddPk == AddId && x.IsActive == true).FirstOrDefault();
+                    var removeAddress = db.Tbl_Address.Where(x => x.AddPk == AddId && x.IsActive == true && x.UserFk == UserId).FirstOrDefault();
 
                     if(removeAddress!=null)
                     { 
@@ -230,7 +240,8 @@ namespace CyveDex.Controllers
         {
             if (Session["Email"] != null)
             {
-                ViewBag.UserAddress = db.Tbl_Address.Where(x => x.AddPk == AddId && x.IsActive == true).FirstOrDefault();
+                var UserId = int.Parse(Session["UID"].ToString());
+                ViewBag.UserAddress = db.Tbl_Address.Where(x => x.AddPk == AddId && x.IsActive == true && x.UserFk == UserId).FirstOrDefault();
                 return View();
             }
             return RedirectToAction("Login", "Home");
@@ -239,8 +250,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult UpdateUserAddress(String AddPk, Tbl_Address add)
         {
+            if (Session["Email"] == null) return RedirectToAction("Login", "Home");
+            var UserId = int.Parse(Session["UID"].ToString());
             int AddressId = Convert.ToInt32(AddPk);
-            var Data = db.Tbl_Address.Where(x => x.AddPk == AddressId && x.IsActive == true).FirstOrDefault();
+            var Data = db.Tbl_Address.Where(x => x.AddPk == AddressId && x.IsActive == true && x.UserFk == UserId).FirstOrDefault();
             if(Data!=null)
             {
                 Data.District = add.District;

@@ -45,7 +45,7 @@ namespace CyveDex.Controllers
                 ViewBag.prod = Orderlist;
                 var flt = db.Tbl_Add_Fault.Where(x => x.IsActive == true).ToList();
                 ViewBag.flt = flt;
-                var comp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.ProOrderNO == OrderNo).ToList();
+                var comp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.ProOrderNO == OrderNo && x.userFk == UserId).ToList();
                 ViewBag.comp = comp;
                 return View();
             }

@@ -196,7 +196,8 @@ namespace CyveDex.Controllers
         public ActionResult ChangePassword(string Password2, string UserId)
         {
             int Id = Convert.ToInt32(UserId);
-            var Details = db.Tbl_Registration.Where(x => x.IsActive == true && x.UID == Id).FirstOrDefault();
+            int SessionId = Convert.ToInt32(Session["UID"]);
+            var Details = db.Tbl_Registration.Where(x => x.IsActive == true && x.UID == Id && x.UID == SessionId).FirstOrDefault();
             if (Details != null)
             {
                 Details.Password = Password2;

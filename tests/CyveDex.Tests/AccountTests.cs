@@ -20,6 +20,7 @@ namespace CyveDex.Tests
             Assert.Contains("Hello Test Q User", site.Get("/Home/Index"));
             Assert.Contains("value=\"" + uid + "\"", site.Get("/Home/ChangePassword"));
             Assert.Equal("Your Password Changed", Alert(site.Post("/Home/ChangePassword", ("UserId", uid.ToString()), ("Password2", "new123"))));
+            Assert.Equal("Password Not Changed", Alert(new Site().Post("/Home/ChangePassword", ("UserId", uid.ToString()), ("Password2", "x")))); // only the signed-in user's own
             Assert.Equal("Please check your Email and Password!", Alert(site.Post("/Home/UserLogin", ("Email", email), ("Password", "old123"))));
             Assert.Equal("Welcome to user zone", Alert(site.Post("/Home/UserLogin", ("Email", email), ("Password", "new123"))));
             Assert.Equal("Logout Successfully!", Alert(site.Get("/Home/UserLogout")));
@@ -37,6 +38,8 @@ namespace CyveDex.Tests
             Assert.Equal("Profile Updated!", Alert(site.PostFiles("/Home/UserProfile", Address("ProfileLane", ("UserId", uid.ToString()), ("Name", name), ("Email", email)),
                 ("Profile", name + ".png", Png()))));
             Assert.Equal("Email Id! Allready existed", Alert(site.Post("/Home/UserProfile", ("UserId", uid.ToString()), ("Name", name), ("Email", AccountSteps.Customer().Email))));
+            Assert.DoesNotContain("Profile Updated!", new Site().Post("/Home/UserProfile", ("UserId", uid.ToString()), ("Name", "x"), ("Email", email))); // not signed in
+            Assert.Equal("Profile Not Updated!", Alert(site.PostFiles("/Home/UserProfile", new[] { ("UserId", uid.ToString()), ("Name", name), ("Email", email) }, ("Profile", "notes.txt", new byte[] { 65 }))));
             var profile = site.Get("/Home/UserProfile");
             Assert.Contains("value=\"" + name + "\"", profile);
             Assert.Contains("/UserProfileImages/" + name + ".png", profile);
@@ -44,6 +47,10 @@ namespace CyveDex.Tests
             var list = site.Get("/Home/AllUserAddress");
             Assert.True(list.Contains("Main Road") && list.Contains("ProfileLane") && list.Contains("NewLane")); // sign-up, profile and new address
             var add = Scalar("SELECT AddPk FROM Tbl_Address WHERE UserFk=@u AND Locality='NewLane'", ("@u", uid)).ToString();
+            var other = AccountSteps.Customer().Site; // another customer's edit and delete links find no address
+            Assert.DoesNotContain("NewLane", other.Client.GetAsync("/Home/UpdateUserAddress?AddId=" + add).Result.Content.ReadAsStringAsync().Result);
+            Assert.Equal("Address not updated", Alert(other.Post("/Home/UpdateUserAddress", Address("x", ("AddPk", add)))));
+            Assert.Equal("Address not remove", Alert(other.Get("/Home/DeleteUserAddress?AddId=" + add)));
             Assert.Contains("value=\"NewLane\"", site.Get("/Home/UpdateUserAddress?AddId=" + add));
             Assert.Equal("Address updated", Alert(site.Post("/Home/UpdateUserAddress", Address("EditedLane", ("AddPk", add)))));
             Assert.Contains("EditedLane", site.Get("/Home/AllUserAddress"));

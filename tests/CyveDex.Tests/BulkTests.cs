@@ -147,6 +147,9 @@ namespace CyveDex.Tests
             var lines = BulkSteps.Lines(site, order.Bulk);
             string Update(int line, int recv, int remain, int damaged) => Post(site, "/Home/BulkProduct_Update", "BukProd_Pk", line,
                 "recieveQntt", recv, "remailQntt", remain, "ReplaceQntt", damaged, "fault", "Broken seal", "fault", "Leak", "desc", "leaking");
+            var other = AccountSteps.Customer().Site; // another customer's updates reach none of the lines
+            Assert.Equal("Something Error !!!", Post(other, "/Home/BulkProduct_Update", "BukProd_Pk", lines[0], "recieveQntt", 1));
+            Assert.Equal("This order is not completed yet !!!", Post(other, "/Home/CompleteBulkProduct", "bulk", order.Bulk));
             Assert.Equal("Record Update", Update(lines[0], 4, 0, 0));
             Assert.Equal("Record Update", Update(lines[1], 6, 1, 2));
             Assert.Equal("Return Record Added", Post(site, "/Home/ReturnBulkOrder", "bulkProdFK", lines[1], "retquantities", 2));

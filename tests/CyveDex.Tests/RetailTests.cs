@@ -24,6 +24,7 @@ namespace CyveDex.Tests
             Assert.DoesNotContain(a.Name, c.Site.Get("/Home/WishList"));
             foreach (var op in new[] { "Plus", "Plus", "Minus" })
                 c.Site.Post("/Home/CartQuantity" + op, ("CartWishPk", line.ToString()));
+            AccountSteps.Customer().Site.Post("/Home/CartQuantityPlus", ("CartWishPk", line.ToString())); // not another customer's line
             Assert.Contains("</button> 2 <button", Row(c.Site.Get("/Home/Cart"), a.Name));
             Assert.Equal("Item remove from the cart", c.Site.Says("/Home/RemoveCartItem?CartId=" + line));
             Assert.Contains("Cart (1)", c.Site.Get("/Home/Cart"));
@@ -77,6 +78,14 @@ namespace CyveDex.Tests
             Assert.Contains("7, Lake View, Thane, Mumbai 400601", page);
             Assert.Contains("Promo code  (0 off)", page);
             Assert.DoesNotContain(a.Name, page);
+            Cart(c.Site, b.Pk); // the payment form sent again, without the checkout form's promo code
+            Assert.StartsWith("Thankyou for shopping", Site.Alert(c.Site.Post("/Home/UserPayment", ("paymentType", "Cash on Delivery"))));
+            Cart(c.Site, b.Pk);
+            Assert.Contains("(0 off)", c.Site.Get("/Home/Orders?OrderNo=" + Checkout(c.Site, promo).OrderNo)); // used before
+            var d = AccountSteps.Customer().Site; // typed in, never applied: used all the same
+            Cart(d, a.Pk);
+            Assert.Contains("(30 off)", d.Get("/Home/Orders?OrderNo=" + Checkout(d, promo).OrderNo));
+            Assert.Equal("Sorry, you have already availed this offer!", Promo(d, promo));
         }
 
         [Fact] // H9

@@ -36,6 +36,10 @@ namespace CyveDex.Tests
             var o = Delivered();
             Assert.Contains("Your request not accepted!", Return(o, 0, "returnp", "Retrun Product", "x"));
             Assert.Equal("Something Error !!!", J(o.Customer.Post("/Home/SaveCommonComplain", ("fault", "x"), ("orderNo", o.No.ToString()), ("ReplaceQntt", "1"))));
+            var other = AccountSteps.Customer().Site; // another customer reaches none of the order's lines
+            Assert.DoesNotContain("value=\"" + o.Products[1] + "\"", other.Client.GetAsync("/Home/OrderComplain?OrderNo=" + o.No).Result.Content.ReadAsStringAsync().Result);
+            Assert.DoesNotContain("OrderPk", other.Get($"/Home/EditBulkProduct?OrderNo={o.No}&blkPrd={o.Products[1]}&userFk={o.Uid}"));
+            Assert.Equal("Something Error !!!", J(other.Post("/Home/SaveCommonComplain", ("fault", "x"), ("orderPk", OrderPk(o, o.Products[1])), ("ReplaceQntt", "1"), ("orderNo", o.No.ToString()))));
             Assert.Equal("Complain Register Success !!!", CustomerComplaint(o, o.Products[1], "x"));
             Assert.Equal("Complain On this order Already exist  !!!", CustomerComplaint(o, o.Products[1], "x"));
             var c = Complaint(o, o.Products[1]).ToString();

@@ -257,7 +257,7 @@ namespace CyveDex.Controllers
 
                 int UserId = int.Parse(Session["UID"].ToString());
 
-                var onwer = db.View_OrderList.Where(x => x.OrderNo == OrderNo).ToList();
+                var onwer = db.View_OrderList.Where(x => x.OrderNo == OrderNo && x.UserFk == UserId).ToList();
 
                 var Fetch_Owner = onwer.Where(x=>x.OrderNo==OrderNo).FirstOrDefault();
 
@@ -272,7 +272,7 @@ namespace CyveDex.Controllers
 
                 ViewBag.flt = flt;
 
-                var comp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.ProOrderNO == OrderNo).ToList();
+                var comp = db.VWProductComplainMasters.Where(x => x.IsAsctive == true && x.ProOrderNO == OrderNo && x.userFk == UserId).ToList();
 
 
                 ViewBag.comp = comp;

@@ -24,12 +24,12 @@ namespace CyveDex.Controllers
                 int User_Id = int.Parse(Session["UID"].ToString());
                 if (!OrderNo.HasValue)
                 {
-                    var data = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList().Where(x => x.isaCative == true && x.prodFk == blkPrd && x.bulkFk == bulkFk && x.userFk == userFk).FirstOrDefault();
+                    var data = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList().Where(x => x.isaCative == true && x.prodFk == blkPrd && x.bulkFk == bulkFk && x.userFk == User_Id).FirstOrDefault();
                     return Json(data,JsonRequestBehavior.AllowGet);
                 }
                 else if (OrderNo.HasValue)
                 {
-                    var data = db.View_OrderList.Where(x => x.OrderNo == OrderNo && x.ProductFk == blkPrd && x.UserFk == userFk).FirstOrDefault() ;
+                    var data = db.View_OrderList.Where(x => x.OrderNo == OrderNo && x.ProductFk == blkPrd && x.UserFk == User_Id).FirstOrDefault() ;
                     return Json(data, JsonRequestBehavior.AllowGet);
                 }
                 else
@@ -48,7 +48,9 @@ namespace CyveDex.Controllers
         {
             if (Session["Email"] != null)
             {
-                var data = db.Tbl_BulkProductMaster.Where(x=> x.BukProd_Pk == BukProd_Pk &&x.isaCative == true).FirstOrDefault();
+                int user = int.Parse(Session["UID"].ToString());
+                var data = db.Tbl_BulkProductMaster.Where(x=> x.BukProd_Pk == BukProd_Pk &&x.isaCative == true && x.userFk == user).FirstOrDefault();
+                if (data == null) return Json("Something Error !!!", JsonRequestBehavior.AllowGet);
                 data.remailQntt = remailQntt;
                 data.ReplaceQntt = ReplaceQntt;
                 data.recieveQntt = recieveQntt;
@@ -136,7 +138,9 @@ namespace CyveDex.Controllers
                 if(orderPk.HasValue && ReplaceQntt.HasValue)
                 {
                      string msg = "";
-                    var order = db.Tbl_Order.Where(x => x.OrderNo == orderNo && x.OrderPk == orderPk).FirstOrDefault();
+                    int user = int.Parse(Session["UID"].ToString());
+                    var order = db.Tbl_Order.Where(x => x.OrderNo == orderNo && x.OrderPk == orderPk && x.UserFk == user).FirstOrDefault();
+                    if (order == null) return Json("Something Error !!!", JsonRequestBehavior.AllowGet);
                     int maxRowCompId = Convert.ToInt32(db.Tbl_Register_Complain_Master.Max(x => x.complainNo));
                     var rowVefi = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.userFk == order.UserFk && x.ProOrderNO == order.OrderNo && x.prodfk == order.ProductFk && x.Status == "Pending").FirstOrDefault();
                     if (rowVefi != null)
@@ -240,7 +244,8 @@ namespace CyveDex.Controllers
                 }
                 if (!bulkDt)
                 {
-                    var cmp = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.BulkPk == bulk).FirstOrDefault();
+                    var cmp = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.BulkPk == bulk && x.UserPk == user).FirstOrDefault();
+                    if (cmp == null) return Json("This order is not completed yet !!!", JsonRequestBehavior.AllowGet);
                     cmp.Status = "Complete";
                     cmp.recieveDate = Convert.ToDateTime(DateTime.Now, cult);
                     db.SaveChanges();

@@ -56,8 +56,10 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult UserProfile(Tbl_Registration user, HttpPostedFileBase Profile, string UserId, Tbl_Address add)
         {
+            if (Session["Email"] == null) return RedirectToAction("Index", "Home");
             int Id = Convert.ToInt32(UserId);
-            var data = db.Tbl_Registration.Where(x => x.IsActive == true && x.UID == Id).FirstOrDefault();
+            int SessionId = Convert.ToInt32(Session["UID"]);
+            var data = db.Tbl_Registration.Where(x => x.IsActive == true && x.UID == Id && x.UID == SessionId).FirstOrDefault();
             var emailCheck = db.Tbl_Registration.Where(x => x.Email == user.Email).ToList();
             if (data != null)
             {
@@ -70,6 +72,7 @@ namespace CyveDex.Controllers
                     var pic = "";
                     if (Profile != null && Profile.ContentLength > 0)
                     {
+                        if (!UploadType.IsImage(Profile)) return Content("<script>alert('Profile Not Updated!');window.location.href='/Home/UserProfile'</script>");
                         string fileName = Path.GetFileName(Profile.FileName);
                         string path = Path.Combine(Server.MapPath("/UserProfileImages/"), fileName);
                         pic = "/UserProfileImages/" + fileName;
