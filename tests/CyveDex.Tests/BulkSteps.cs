@@ -48,9 +48,9 @@ namespace CyveDex.Tests
         }
 
         // DeliveryMaster/DeliverBulkOrder form: the alert
-        public static string Deliver(Site man, int orderNo, string status, string deldate = "", bool photo = true) =>
+        public static string Deliver(Site man, int orderNo, string status, string deldate = "", bool photo = true, string file = "proof.png") =>
             Site.Alert(man.PostFiles("/DeliveryMaster/DeliverBulkOrder", new[] { ("orderNo", orderNo.ToString()), ("status", status), ("deldate", deldate), ("remark", status) },
-                photo ? new[] { ("Image", "proof.png", Site.Png()) } : new (string, string, byte[])[0]));
+                photo ? new[] { ("Image", file, Site.Png()) } : new (string, string, byte[])[0]));
 
         // the BukProd_Pk of each line on the customer's detail page
         public static int[] Lines(Site customer, int bulk) =>

@@ -94,6 +94,7 @@ namespace CyveDex.Tests
             var inv = Site.Staff("Inventory Manager");
             Assert.Contains($"/Inventory/ViewBUlkOrderDetail?bulk={part.Bulk}&UserFk={uid}", inv.Get("/Inventory/BulkOrder_ByCutomer"));
             Assert.Equal("Something Error !!! ", Post(inv, "/Inventory/BulkPrductUpdateForInventory", "bulkFk", part.Bulk));
+            Assert.Equal("Please Login...", Post(new Site(), "/Inventory/BulkPrductUpdateForInventory", "userfk", uid, "bulkFk", part.Bulk, "prodPks", p[0].Pk, "sendQ", 4));
             Assert.Equal("Prodcu Quantity Has Been Updated ...", Post(inv, "/Inventory/BulkPrductUpdateForInventory", "userfk", uid, "bulkFk", part.Bulk,
                 "prodPks", p[0].Pk, "sendQ", 4, "prodPks", p[1].Pk, "sendQ", 3));
             Assert.Contains("\"sendQntt\":3", inv.Get($"/Inventory/ChckQuantiy?blkPrd={p[1].Pk}&userfk={uid}&bulk={part.Bulk}"));
@@ -125,7 +126,9 @@ namespace CyveDex.Tests
             Post(Site.Staff("Inventory Manager"), "/Inventory/CompleteBulkProductFromInventory", "bulk", done.Bulk, "user", uid);
             Assert.Contains($"bulkItems({done.Bulk}, this)", man.Get("/DeliveryMaster/TodayDelvery"));
             Assert.Contains(p[1].Name, man.Get("/DeliveryMaster/ViewBulkOrderDetail?bulk=" + done.Bulk));
+            Assert.DoesNotContain(p[1].Name, new Site().Get("/DeliveryMaster/ViewBulkOrderDetail?bulk=" + done.Bulk));
             Assert.Equal("Please Select  Complete Image ", BulkSteps.Deliver(man, done.OrderNo, "Complete", photo: false));
+            Assert.Equal("Please Select  Complete Image ", BulkSteps.Deliver(man, done.OrderNo, "Complete", file: "proof.txt"));
             Assert.Equal("Order Completed...", BulkSteps.Deliver(man, done.OrderNo, "Complete"));
             Assert.Matches($"<td>{done.OrderNo}</td>.*<td>Delivered</td>\\s*<td>.*\\s*<img src=\"/CompleteImage/", man.Get("/DeliveryMaster/Completed_Order"));
 

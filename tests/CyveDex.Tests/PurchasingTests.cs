@@ -67,6 +67,7 @@ namespace CyveDex.Tests
         {
             var (a, b, p) = (NewSupplier(), NewSupplier(), NewProduct(50));
             Assert.Equal("\"Something Error !!!\"", AddLine(a, p, ""));
+            Assert.Equal("\"Please Login First ...\"", new Site().Post("/Inventory/OrderProductFromSupplier", ("sup", a.Pk + ""), ("prod", p.Pk + ""), ("orderQntt", "3")));
             AddLine(a, p, "3");
             AddLine(b, p, "5");
             Assert.Equal("Process", Row(a).Status);
@@ -91,6 +92,7 @@ namespace CyveDex.Tests
             var l2 = Line(inv.Get("/Inventory/EditOrder?OrderPk=" + o2), p2.Name);
 
             Assert.Equal("Max Than Order Quantity. Please Enetr right quantity...", Receive(l1, 25, "Recieved"));
+            Assert.Equal("Please Login...", Site.Alert(new Site().Post("/Inventory/EditOrder", ("ordprodPk", l1), ("RecieveQuantity", "8"), ("RecieveDate", Today), ("Status", "Half Recieve"))));
             Assert.Contains(Stock(p1.Name, 3), inv.Get("/Inventory/In_DashbOard"));
 
             Assert.Equal("Product Updated...", Receive(l1, 8, "Half Recieve"));
@@ -111,6 +113,7 @@ namespace CyveDex.Tests
             var line = Line(inv.Get("/Inventory/EditOrder?OrderPk=" + o), p.Name);
             Receive(line, 20, "Recieved");
             Assert.Equal("Enter Return  Date Or Quantity !!!", Site.Alert(inv.Post("/Inventory/Return_product", ("ret", o), ("ordprodPk", line), ("ReturnQuantity", ""), ("Returndate", ""))));
+            Assert.Equal("Please Login...", Site.Alert(new Site().Post("/Inventory/Return_product", ("ret", o), ("ordprodPk", line), ("ReturnQuantity", "15"), ("Returndate", Today))));
             Assert.Equal("Return Product Updated...", Site.Alert(inv.Post("/Inventory/Return_product", ("ret", o), ("ordprodPk", line), ("ReturnQuantity", "15"), ("Returndate", Today))));
             Assert.Contains(Stock(p.Name, 8), inv.Get("/Inventory/Stock_Out"));
             Assert.Contains("<td>20</td><td>5</td><td>15</td>", inv.Get("/Inventory/Return_product?ret=" + o));
@@ -139,6 +142,8 @@ namespace CyveDex.Tests
             var o = Order(sup, p, 2);
             Assert.Equal("Order Deleted....", Site.Alert(inv.Get("/Inventory/Delete?orderPk=" + o)));
             Assert.DoesNotContain("orderPk=" + o + "\"", inv.Get("/Inventory/OrderProduct"));
+            Assert.Equal("Please Login...", Site.Alert(new Site().Get("/Inventory/Delete?sup=" + sup.Pk)));
+            Assert.Contains(sup.Name, inv.Get("/Inventory/OrderProduct"));
             Assert.Contains("/Inventory/OrderProduct", inv.Get("/Inventory/Delete?sup=" + sup.Pk));
             Assert.Equal("Product Deleted....", Site.Alert(inv.Get("/Inventory/Delete?Prod=" + p.Pk)));
             var page = inv.Get("/Inventory/OrderProduct");

@@ -92,8 +92,8 @@ namespace CyveDex.Tests
         public static string Row(string page, string text) => Regex.Match(page, "<tr>(?:(?!<tr>)[\\s\\S])*?" + Regex.Escape(text) + "[\\s\\S]*?</tr>").Value;
 
         // DeliveryMaster/DeliverCommonOrder form: the alert.
-        public static string Deliver(Site man, int orderNo, string status, string deldate = "", bool photo = true) =>
+        public static string Deliver(Site man, int orderNo, string status, string deldate = "", bool photo = true, string file = "proof.png") =>
             Site.Alert(man.PostFiles("/DeliveryMaster/DeliverCommonOrder", new[] { ("orderNo", orderNo.ToString()), ("status", status), ("deldate", deldate), ("remark", "note " + status) },
-                photo ? new[] { ("Image", "proof.png", Site.Png()) } : new (string, string, byte[])[0]));
+                photo ? new[] { ("Image", file, Site.Png()) } : new (string, string, byte[])[0]));
     }
 }

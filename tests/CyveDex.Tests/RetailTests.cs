@@ -131,6 +131,7 @@ namespace CyveDex.Tests
             Assert.DoesNotContain("release(" + o.OrderNo + ")", inv.Get("/Inventory/ManageInventory"));
             Assign(admin, o.OrderNo, DeliveryMan(admin).Pk);
             Assert.Contains("release(" + o.OrderNo + ")", inv.Get("/Inventory/ManageInventory"));
+            Assert.Equal("\"Please Login First ...\"", new Site().Get("/Inventory/CompleteOrderFromInventory?orderNo=" + o.OrderNo));
             Assert.Equal("\"Order Completed From Inventory ...\"", inv.Get("/Inventory/CompleteOrderFromInventory?orderNo=" + o.OrderNo));
             var row = Row(inv.Get("/Inventory/ManageInventory"), "<td>" + o.OrderNo + "</td>");
             Assert.Contains("DAS/22-23/", row);
@@ -153,6 +154,8 @@ namespace CyveDex.Tests
             Assert.Equal(orders[1].OrderNo + "", Listed("TomorrowDelivery"));
             Assert.Equal(orders[2].OrderNo + "", Listed("OldDelivery"));
             Assert.Contains(orders[0].Product.Name, man.Site.Get("/DeliveryMaster/ViewOrderDetail?order=" + orders[0].OrderNo));
+            Assert.DoesNotContain(orders[0].Product.Name, new Site().Get("/DeliveryMaster/ViewOrderDetail?order=" + orders[0].OrderNo));
+            Assert.Equal("[]", DeliveryMan(admin).Site.Get("/DeliveryMaster/ViewOrderDetail?order=" + orders[0].OrderNo));
         }
 
         [Fact] // J26
@@ -165,6 +168,8 @@ namespace CyveDex.Tests
                 Assign(admin, x.OrderNo, man.Pk);
             Assert.Equal("Something Error !!!", Deliver(man.Site, o[0].OrderNo, "Select Here**"));
             Assert.Equal("Please Select  Complete Image ", Deliver(man.Site, o[0].OrderNo, "Complete", photo: false));
+            Assert.Equal("Please Select  Complete Image ", Deliver(man.Site, o[0].OrderNo, "Complete", file: "proof.txt"));
+            Assert.Equal("Please Select  Complete Image ", BulkSteps.Deliver(man.Site, o[0].OrderNo, "Complete", file: "proof.txt"));
             Assert.Equal("Order Complete Success !!!", Deliver(man.Site, o[0].OrderNo, "Complete"));
             Assert.Equal("Order Update Success !!!", Deliver(man.Site, o[1].OrderNo, "Pending", Day(1)));
             Assert.Equal("Order Cancel Success !!!", Deliver(man.Site, o[2].OrderNo, "Cancelled"));
@@ -186,9 +191,11 @@ namespace CyveDex.Tests
         [Fact] // J30
         public void DeliveryMan_ChangesPassword_AndLogsOut()
         {
-            var man = DeliveryMan(Site.Staff("Admin"));
+            var (man, other) = (DeliveryMan(Site.Staff("Admin")), DeliveryMan(Site.Staff("Admin")));
             var pk = Regex.Match(man.Site.Get("/DeliveryMaster/Dashboard"), "name=\"pk\" value=\"(\\d+)\"").Groups[1].Value;
-            Assert.Equal("Your Password Changed", man.Site.Says($"/DeliveryMaster/ChangePassword?pk={pk}&nPasswd=new{pk}"));
+            Assert.Contains("Staff login", new Site().Get($"/DeliveryMaster/ChangePassword?pk={other.Pk}&nPasswd=x"));
+            Assert.Equal("Your Password Changed", man.Site.Says($"/DeliveryMaster/ChangePassword?pk={other.Pk}&nPasswd=new{pk}"));
+            Assert.Equal(other.Password, Site.Scalar("SELECT delpass FROM Tbl_DeliveryManMaster WHERE DeliveryManPk=" + other.Pk));
             Assert.Equal("Invalid User id and password", Site.Alert(new Site().Post("/Home/AdminLogin", ("UserId", man.Email), ("Password", man.Password), ("user", "Delivery"))));
             var again = Site.StaffAs("Delivery", man.Email, "new" + pk);
             Assert.Contains(man.Email, again.Get("/DeliveryMaster/Dashboard"));

@@ -45,9 +45,9 @@ namespace CyveDex.Tests
         public static string Release(int c) => Site.Staff("Inventory Manager").Get("/Inventory/CompleteComplainFromInventory?orderNo=" + c).Trim('"');
 
         // The delivery man's complaint form (DeliveryMaster/UpdateComplainStatus): the alert.
-        public static string Update(Order o, int c, string status, string deldate = "", bool photo = true) =>
+        public static string Update(Order o, int c, string status, string deldate = "", bool photo = true, string file = "proof.png") =>
             Site.Alert(o.Man.PostFiles("/DeliveryMaster/UpdateComplainStatus", new[] { ("orderNo", c.ToString()), ("status", status), ("remark", "note"), ("deldate", deldate) },
-                photo ? new[] { ("Image", "proof.png", Site.Png()) } : new (string, string, byte[])[0]));
+                photo ? new[] { ("Image", file, Site.Png()) } : new (string, string, byte[])[0]));
 
         // A complaint's row on the CRM pages (id="c<pk>"); empty when not listed.
         public static string Row(string page, int c) => Regex.Match(page, "<tr id=\"c" + c + "\">[\\s\\S]*?</tr>").Value;

@@ -100,10 +100,12 @@ namespace CyveDex.Tests
             Assert.Contains("Pending", Row(crm.Get("/Admin_CRM/PendinComplaim_List"), c));
             Assert.Equal("Delivery Man Assigned Success ....", Assign(crm, o, c));
             Assert.Contains("Release stock", Line(Site.Staff("Inventory Manager").Get("/Inventory/ReturnProductComplain"), o.No));
+            Assert.Equal("\"Please Login First ...\"", new Site().Get("/Inventory/CompleteComplainFromInventory?orderNo=" + c));
             Assert.Equal("Order Completed From Inventory ...", Release(c));
             Assert.Contains("<td>Yes</td>", Row(crm.Get("/Admin_CRM/All_Complain_List"), c));
             Assert.Contains($"value=\"{c}\"", o.Man.Get("/DeliveryMaster/TodayDelvery"));
             Assert.Equal("Please Select  Complete Image ", Update(o, c, "Complete", photo: false));
+            Assert.Equal("Please Select  Complete Image ", Update(o, c, "Complete", file: "proof.txt"));
             Assert.Equal("Order Completed...", Update(o, c, "Complete"));
             Assert.Contains("Delivered", Row(crm.Get("/Admin_CRM/DeliverComplaim_List"), c));
             Assert.Equal("Something Error Please Try Again ....", J(crm.Get($"/Admin_CRM/Close_Complain?compk={c}&OTP=0")));

@@ -133,7 +133,7 @@ namespace CyveDex.Controllers
                     {
                         
                        
-                        if (Image != null)
+                        if (Image != null && UploadType.IsImage(Image))
                         {
                             var guid = Guid.NewGuid();
                             var imgName = "Complete_Order_Image" + guid.ToString() + Path.GetExtension(Image.FileName);
@@ -236,7 +236,7 @@ namespace CyveDex.Controllers
                     if (status=="Complete")
                     {
                         var product = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true && x.bulkFk == data.BulkPk).ToList();
-                        if (Image != null)
+                        if (Image != null && UploadType.IsImage(Image))
                         {
                             var guid = Guid.NewGuid();
                             var imgName = "Complete_Order_Image" + guid.ToString() + Path.GetExtension(Image.FileName);
@@ -286,7 +286,7 @@ namespace CyveDex.Controllers
                         string inv = "DAS/22-23/" + code + "";
                         foreach (var x in data.Where(x=>x.OrderNo==orderNo && x.OrderStatus=="Pending").ToList())
                         {
-                            if (Image != null)
+                            if (Image != null && UploadType.IsImage(Image))
                             {
                                 if (invoice == "")
                                 {
@@ -380,7 +380,7 @@ namespace CyveDex.Controllers
                     string inv = "DAS/22-23/" + code + "";
                     foreach (var x in data.Where(x => x.OrderNo == orderNo && x.OrderStatus == "Pending").ToList())
                     {
-                        if (Image != null)
+                        if (Image != null && UploadType.IsImage(Image))
                         {
                             if (invoice == "")
                             {
@@ -444,24 +444,28 @@ namespace CyveDex.Controllers
                 return Content("<script>alert('Something Error !!!');window.location.href='/DeliveryMaster/TodayDelvery'</script>");
             }
         }
-        public JsonResult ViewOrderDetail(int? order)
+        public ActionResult ViewOrderDetail(int? order)
         {
-
-            var data = db.View_OrderList.Where(x => x.OrderNo == order).ToList();
+            if (Session["dlName"] == null) return RedirectToAction("AdminLogin", "Home");
+            int pk = Convert.ToInt32(Session["dlpk"]);
+            var data = db.View_OrderList.Where(x => x.OrderNo == order && x.DeliveryFk == pk).ToList();
             return Json(data, JsonRequestBehavior.AllowGet);
         }
 
 
-        public JsonResult ViewBulkOrderDetail(int? bulk)
+        public ActionResult ViewBulkOrderDetail(int? bulk)
         {
-
-            var data = db.VWBulkProdMasters.Where(x => x.bulkFk == bulk && x.isaCative==true).ToList();
+            if (Session["dlName"] == null) return RedirectToAction("AdminLogin", "Home");
+            int pk = Convert.ToInt32(Session["dlpk"]);
+            var data = db.VWBulkProdMasters.Where(x => x.bulkFk == bulk && x.isaCative==true && db.Tbl_BulkInvoiceMaster.Any(b => b.BulkPk == bulk && b.DeliveryFk == pk)).ToList();
 
             return Json(data, JsonRequestBehavior.AllowGet);
         }
 
-        public ActionResult ChangePassword(int? pk,string nPasswd)
+        public ActionResult ChangePassword(string nPasswd)
         {
+            if (Session["dlName"] == null) return RedirectToAction("AdminLogin", "Home");
+            int pk = Convert.ToInt32(Session["dlpk"]);
             db.Tbl_DeliveryManMaster.Where(x => x.DeliveryManPk == pk && x.IsActive == true).FirstOrDefault().delpass = nPasswd;
             db.SaveChanges();
             Session.Abandon();

@@ -112,6 +112,7 @@ namespace CyveDex.Controllers
         [HttpPost]
         public JsonResult OrderProductFromSupplier(int? sup,int? prod,int? orderQntt)
         {
+            if (Session["UserName3"] == null) return Json("Please Login First ...", JsonRequestBehavior.AllowGet);
             if (sup != null && prod!=null && orderQntt!=null)
             {
                 string data = "";
@@ -263,6 +264,7 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult EditOrder(FormCollection frm, string Status)
         {
+            if (Session["UserName3"] == null) return Content("<script>alert('Please Login...');window.location.href='/Home/AdminLogin'</script>");
             int orderfk = 0;
             string ordprodPk = Request.Form["ordprodPk"];
             string recvQutt = Request.Form["RecieveQuantity"];
@@ -348,6 +350,7 @@ namespace CyveDex.Controllers
 
         public ActionResult Delete(int? Prod,int? sup,int? orderPk,int? exp)
         {
+            if (Session["UserName3"] == null) return Content("<script>alert('Please Login...');window.location.href='/Home/AdminLogin'</script>");
             if (Prod != null)
             {
                 var data = db.Tbl_Product.Where(x => x.IsActive == true && x.ProductPk == Prod).FirstOrDefault();
@@ -429,6 +432,7 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult Return_product(FormCollection coll, string ret)
         {
+            if (Session["UserName3"] == null) return Content("<script>alert('Please Login...');window.location.href='/Home/AdminLogin'</script>");
             int userPk = Convert.ToInt32(Session["AdminId"]);
             int orderfk = 0;
             string ordprodPk = Request.Form["ordprodPk"];
@@ -628,6 +632,7 @@ namespace CyveDex.Controllers
 
         public ActionResult BulkPrductUpdateForInventory(int? userfk,int? bulkFk,int? sendQntt, FormCollection collect)
         {
+            if (Session["UserName3"] == null) return Content("<script>alert('Please Login...');window.location.href='/Home/AdminLogin'</script>");
 
             if (userfk != null && bulkFk != null )
             {
@@ -744,6 +749,7 @@ namespace CyveDex.Controllers
         }
         public JsonResult CompleteOrderFromInventory(int? orderNo)
         {
+            if (Session["UserName3"] == null) return Json("Please Login First ...", JsonRequestBehavior.AllowGet);
             var query = db.Tbl_Order.ToList();
             if (orderNo != null)
             {
@@ -782,6 +788,7 @@ namespace CyveDex.Controllers
         // Complete From Complain Inventory
         public JsonResult CompleteComplainFromInventory(int? orderNo)
         {
+            if (Session["UserName3"] == null) return Json("Please Login First ...", JsonRequestBehavior.AllowGet);
             string msg = "";
             if (orderNo != null)
             {
