@@ -34,6 +34,8 @@ namespace CyveDex.Tests
             Assert.DoesNotContain("orderPk=" + bulk + "\"", s.Post("/Dis_Inventory/RecieveOrder"));
 
             Deliver(bulk);
+            Distributor().Site.Get("/Dis_Inventory/BulkPrductUpdateForDis_Inventory?bulkFk=" + bulk);
+            Assert.Null(Site.Scalar("SELECT MAX(recieveQntt) FROM Tbl_BulkProductMaster WHERE bulkFk=@b", ("@b", bulk)));
             Assert.Contains("RecieveingQuantity?orderPk=" + bulk + "\"", s.Post("/Dis_Inventory/RecieveOrder"));
             Assert.Contains(p.Name, s.Get("/Dis_Inventory/RecieveingQuantity?orderPk=" + bulk));
             Assert.Equal("Order Completed ...", Site.Alert(s.Get("/Dis_Inventory/BulkPrductUpdateForDis_Inventory?bulkFk=" + bulk)));
@@ -63,13 +65,18 @@ namespace CyveDex.Tests
             var answer = Register(s, name, name + "@test.local");
             Assert.Equal("Congratulation! registration success", Site.Alert(answer));
             Assert.Contains(name, s.Get("/Distributor/NewBUlkOrder"));
-            var uid = Regex.Match(s.Get("/Distributor/SearchUser?search=" + name), "\"UID\":(\\d+)").Groups[1].Value;
+            var found = s.Get("/Distributor/SearchUser?search=" + name);
+            Assert.DoesNotContain("Password", found);
+            var uid = Regex.Match(found, "\"UID\":(\\d+)").Groups[1].Value;
 
             var (p1, p2) = (CatalogueSteps.NewProduct(), CatalogueSteps.NewProduct());
             Assert.Contains("Record Added", s.Get($"/Distributor/SaveBulkOrder?userFk={uid}&prodFk={p1.Pk}&orderQntt=5"));
             s.Get($"/Distributor/SaveBulkOrder?userFk={uid}&prodFk={p2.Pk}&orderQntt=6");
             Assert.Contains("Record Already Exist !!!", s.Get($"/Distributor/SaveBulkOrder?userFk={uid}&prodFk={p1.Pk}&orderQntt=1"));
-            s.Get($"/Distributor/DeleteBulk?delPk={CartLine(s.Get("/Distributor/All_BulkRecord?UserId=" + uid), p2.Pk)}&UserId={uid}");
+            var delete = $"/Distributor/DeleteBulk?delPk={CartLine(s.Get("/Distributor/All_BulkRecord?UserId=" + uid), p2.Pk)}&UserId={uid}";
+            new Site().Get(delete);
+            Assert.Contains(p2.Name, s.Get("/Distributor/All_BulkRecord?UserId=" + uid));
+            s.Get(delete);
             Assert.DoesNotContain(p2.Name, s.Get("/Distributor/All_BulkRecord?UserId=" + uid));
 
             Assert.Contains("Thanks For Your Bulk Order", Site.Alert(s.Get("/Distributor/FinalBulkRecord?user=" + uid)));
@@ -106,6 +113,9 @@ namespace CyveDex.Tests
         {
             var (d, c, bulk) = AssignedOrder(10, 30);
             var line = Line(d.Site, bulk, c.Uid);
+            var other = Distributor().Site;
+            Assert.DoesNotContain(c.Name, other.Get($"/Distributor/BulkInvoiceProductDetail?bulk={bulk}&user={c.Uid}"));
+            Assert.Contains("Record Not Found....", other.Get($"/Distributor/BulkProduct_Update?BukProd_Pk={line}&sendQntt=4&PriceOfSingle=9"));
             Assert.Contains(d.ProdName, d.Site.Get("/Distributor/EditBulkProduct?blkPrd=" + line));
             Assert.Contains("Quantity Not Available", d.Site.Get($"/Distributor/BulkProduct_Update?BukProd_Pk={line}&sendQntt=30&PriceOfSingle=5"));
             Assert.Contains("Record Update", d.Site.Get($"/Distributor/BulkProduct_Update?BukProd_Pk={line}&sendQntt=4&remailQntt=26&PriceOfSingle=5"));
@@ -126,6 +136,8 @@ namespace CyveDex.Tests
             var (d, c, bulk) = AssignedOrder(100, 20);
             Price(d.Site, bulk, d.Prod, 20, "10");
             Invoice(d.Site, bulk, "200", "50", "150");
+            Assert.Contains("Record Not Found....", Distributor().Site.Get($"/Distributor/SaverInstallAmount?bulkFk={bulk}&userFk={c.Uid}&amount=100&payType=Cash"));
+            Assert.Contains("Record Not Found....", d.Site.Get($"/Distributor/SaverInstallAmount?bulkFk=0&userFk={c.Uid}&amount=1&payType=Cash"));
             Assert.Contains("Record Added", d.Site.Get($"/Distributor/SaverInstallAmount?bulkFk={bulk}&userFk={c.Uid}&amount=100&payType=Cheque"));
             Assert.Contains("Remaining: 50", Detail(d.Site, bulk, c.Uid));
             Assert.Contains("This order is not completed yet !!!", d.Site.Get($"/Distributor/CompleteBulkProduct?bulk={bulk}&user={c.Uid}"));
@@ -178,6 +190,8 @@ namespace CyveDex.Tests
             Assert.Contains("/Dis_Inventory/OrderProduct'", s.Get("/Dis_Inventory/Return_product"));
             Assert.Contains("Send PDF", s.Get("/Dis_Inventory/SendPDf"));
             Assert.Equal("Somthing Error Deleted....", Site.Alert(s.Post("/Dis_Inventory/Delete")));
+            new Site().Post("/Dis_Inventory/Delete", ("Prod", p.Pk.ToString()));
+            Assert.Contains(p.Name, s.Get("/Dis_Inventory/OrderProduct"));
             Assert.Contains("Product Deleted....');window.location.href='/Dis_Inventory/OrderProduct'", s.Post("/Dis_Inventory/Delete", ("Prod", p.Pk.ToString())));
             Assert.DoesNotContain(p.Name, s.Get("/Dis_Inventory/OrderProduct"));
         }

@@ -141,8 +141,10 @@ namespace CyveDex.Controllers
 
         public JsonResult DeleteBulk(int? delPk, int? UserId)
         {
+            if (Session["dist"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
             var dist = Convert.ToInt32(Session["dpk"]);
             var lst = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true).ToList().Where(x => x.distFk == dist && x.BukProd_Pk == delPk).FirstOrDefault();
+            if (lst == null) return Json("Record Not Found....", JsonRequestBehavior.AllowGet);
             lst.isaCative = false;
             db.SaveChanges();
             return Json(lst, JsonRequestBehavior.AllowGet);
@@ -204,6 +206,7 @@ namespace CyveDex.Controllers
         [HttpPost]
         public ActionResult Delete(int? Prod, int? sup, int? orderPk, int? exp)
         {
+            if (Session["dist"] == null) return RedirectToAction("Distributor_Login", "Home");
             if (Prod != null)
             {
                 var lst = db.Tbl_Product.Where(x => x.IsActive == true && x.ProductPk == Prod).FirstOrDefault();
@@ -310,7 +313,7 @@ namespace CyveDex.Controllers
             if (Session["dist"] != null)
             {
                 var dist = Convert.ToInt32(Session["dpk"]);
-                var lst = db.Tbl_BulkProductMaster.Where(x => x.bulkFk == bulkFk && x.isaCative == true).ToList();
+                var lst = db.Tbl_BulkProductMaster.Where(x => x.bulkFk == bulkFk && x.isaCative == true && x.distFk == dist).ToList();
                 foreach(var i in lst)
                 {
                     i.recieveQntt = i.orderQntt;

@@ -97,12 +97,13 @@ namespace CyveDex.Controllers
             if (Session["dist"] != null)
             {
                 int dist = Convert.ToInt32(Session["dpk"]);
-                var dt = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true).ToList();
+                var dt = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.DistributorFk == dist).ToList();
                 var blkProd = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList();
 
                 var data = blkProd.Where(x => x.bulkFk == bulk && x.userFk == user).ToList();
 
                 var invD = dt.Where(x => x.BulkPk == bulk && x.IsActive == true).FirstOrDefault();
+                if (invD == null) return RedirectToAction("PendingOrderList");
 
                 ViewBag.invd = invD;
                 ViewBag.data = data;
@@ -124,7 +125,8 @@ namespace CyveDex.Controllers
         {
             if (Session["dist"] != null)
             {
-                var data = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true).ToList().Where(x => x.IsActive == true && x.BulkPk == blkPk).FirstOrDefault();
+                int dist = Convert.ToInt32(Session["dpk"]);
+                var data = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true).ToList().Where(x => x.IsActive == true && x.BulkPk == blkPk && x.DistributorFk == dist).FirstOrDefault();
 
                 return Json(data, JsonRequestBehavior.AllowGet);
             }
@@ -139,7 +141,8 @@ namespace CyveDex.Controllers
         {
             if (Session["dist"] != null)
             {
-                var data = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList().Where(x => x.isaCative == true && x.BukProd_Pk == blkPrd).FirstOrDefault();
+                int dist = Convert.ToInt32(Session["dpk"]);
+                var data = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList().Where(x => x.isaCative == true && x.BukProd_Pk == blkPrd && db.Tbl_BulkInvoiceMaster.Any(b => b.BulkPk == x.bulkFk && b.DistributorFk == dist)).FirstOrDefault();
 
                 return Json(data, JsonRequestBehavior.AllowGet);
             }
@@ -158,7 +161,8 @@ namespace CyveDex.Controllers
                 int dist = Convert.ToInt32(Session["dpk"]);
                 string msg = "";
 
-                var data = db.Tbl_BulkProductMaster.Where(x => x.BukProd_Pk == bl.BukProd_Pk && x.isaCative == true).FirstOrDefault();
+                var data = db.Tbl_BulkProductMaster.Where(x => x.BukProd_Pk == bl.BukProd_Pk && x.isaCative == true).ToList().Where(x => db.Tbl_BulkInvoiceMaster.Any(b => b.BulkPk == x.bulkFk && b.DistributorFk == dist)).FirstOrDefault();
+                if (data == null) return Json("Record Not Found....", JsonRequestBehavior.AllowGet);
                 if (data.sendQntt != data.orderQntt)
                 {
                     data.sendQntt = bl.sendQntt;
@@ -299,7 +303,10 @@ namespace CyveDex.Controllers
 
         public JsonResult DeleteBulk(int? delPk, int? UserId)
         {
-            var getdata = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true).ToList().Where(x => x.userFk == UserId && x.BukProd_Pk == delPk).FirstOrDefault();
+            if (Session["dist"] == null) return Json("PLease Login First !!!", JsonRequestBehavior.AllowGet);
+            int dist = Convert.ToInt32(Session["dpk"]);
+            var getdata = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true).ToList().Where(x => x.userFk == UserId && x.BukProd_Pk == delPk && db.Tbl_BulkInvoiceMaster.Any(b => b.BulkPk == x.bulkFk && (b.DistributorFk == dist || b.DistributorFk == null && b.Status == "Process"))).FirstOrDefault();
+            if (getdata == null) return Json("Record Not Found....", JsonRequestBehavior.AllowGet);
             getdata.isaCative = false;
             db.SaveChanges();
             return Json(getdata, JsonRequestBehavior.AllowGet);
@@ -332,11 +339,13 @@ namespace CyveDex.Controllers
         {
             if (Session["dist"] != null)
             {
+                int dist = Convert.ToInt32(Session["dpk"]);
                 if (paytype != "-- Select Here --")
                 {
                     Random random = new Random();
                     int randomNumber = random.Next(10000, 99999);
-                    var invGen = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.BulkPk == bm.BulkPk).FirstOrDefault();
+                    var invGen = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.BulkPk == bm.BulkPk && x.DistributorFk == dist).FirstOrDefault();
+                    if (invGen == null) return Content("<script>alert('Record Not Found....');window.location.href='/Distributor/PendingOrderList'</script>");
                     if (invGen.Invoice == null)
                     {
                         invGen.Invoice = "STVB/2223/" + randomNumber + "";
@@ -378,6 +387,7 @@ namespace CyveDex.Controllers
 
             string msg = "";
             bool flag = false;
+            int dist = Convert.ToInt32(Session["dpk"]);
             var raed = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true && x.bulkFk == bulk && x.userFk == user).ToList();
             foreach (var item in raed)
             {
@@ -389,7 +399,8 @@ namespace CyveDex.Controllers
 
             if(flag == false)
             {
-                var invGen = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.BulkPk == bulk).FirstOrDefault();
+                var invGen = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.BulkPk == bulk && x.DistributorFk == dist).FirstOrDefault();
+                if (invGen == null) return Json("Record Not Found....", JsonRequestBehavior.AllowGet);
                 invGen.Status = "Complete";
                 invGen.recieveDate = Convert.ToDateTime(DateTime.Now, cult);
                 db.SaveChanges();
@@ -414,6 +425,8 @@ namespace CyveDex.Controllers
         {
             if (Session["dist"] != null)
             {
+                int dist = Convert.ToInt32(Session["dpk"]);
+                if (!db.Tbl_BulkInvoiceMaster.Any(x => x.IsActive == true && x.UserPk == bm.userFk && x.BulkPk == bm.bulkFk && x.DistributorFk == dist)) return Json("Record Not Found....", JsonRequestBehavior.AllowGet);
                 Tbl_BulkInstallmentAmount ins = new Tbl_BulkInstallmentAmount();
                 ins.bulkFk = bm.bulkFk;
                 ins.userFk = bm.userFk;
@@ -528,6 +541,7 @@ namespace CyveDex.Controllers
             if (Session["dist"] != null)
             {
                 int dist = Convert.ToInt32(Session["dpk"]);
+                if (!db.Tbl_BulkInvoiceMaster.Any(x => x.IsActive == true && x.BulkPk == bulkFk && x.DistributorFk == dist)) return Content("<script>alert('Record Not Found....');window.location.href='/Distributor/PendingOrderList'</script>");
                 double sum = 0;
                 string prodPks = Request.Form["prodPks"];
                 string sendQ = Request.Form["sendQ"];
@@ -627,14 +641,14 @@ namespace CyveDex.Controllers
             {
                 if (search != null && pk == null)
                 {
-                    var getdata = data.Where(x => x.IsActive == true && x.Name.ToUpper().Contains(search.ToUpper()) || x.uniqId.ToUpper().Contains(search.ToUpper())).ToList();
+                    var getdata = data.Where(x => x.IsActive == true && x.Name.ToUpper().Contains(search.ToUpper()) || x.uniqId.ToUpper().Contains(search.ToUpper())).Select(x => new { x.UID, x.Name, x.uniqId, x.PhoneNo }).ToList();
 
                     return Json(getdata, JsonRequestBehavior.AllowGet);
                 }
 
                 else if (search == null && pk != null)
                 {
-                    var getdt = data.Where(x => x.IsActive == true && x.UID == pk).FirstOrDefault();
+                    var getdt = data.Where(x => x.IsActive == true && x.UID == pk).Select(x => new { x.UID, x.Name, x.uniqId, x.PhoneNo }).FirstOrDefault();
                     return Json(getdt, JsonRequestBehavior.AllowGet);
                 }
                 else
