@@ -35,6 +35,8 @@ namespace CyveDex.Controllers
                 return RedirectToAction("AdminLogin", "Home");
             }
         }
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteProduct(int? ProductId)
         {
             if (Session["UserName"] != null)

@@ -51,6 +51,8 @@ namespace CyveDex.Controllers
             }
             return RedirectToAction("Login", "Home");
         }
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult CancelOrder(int? OrderNo)
         {
             if (Session["Email"] != null)

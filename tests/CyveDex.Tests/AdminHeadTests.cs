@@ -52,7 +52,7 @@ namespace CyveDex.Tests
             Cart(d.Customer, CatalogueSteps.NewProduct().Pk);
             var no = Checkout(d.Customer).OrderNo;
             Lists(Tr(no), "PendingOrderLis");
-            d.Customer.Get("/Home/CancelOrder?OrderNo=" + no);
+            d.Customer.Submit("/Home/MyOrder", "/Home/CancelOrder?OrderNo=" + no);
             Lists(Tr(no), "CancelOrderList");
             Assert.DoesNotContain(Tr(no), Page("PendingOrderLis"));
         }

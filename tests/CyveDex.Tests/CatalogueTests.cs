@@ -12,6 +12,7 @@ namespace CyveDex.Tests
         string A(string path) => admin.Get("/Admin/" + path);
         string V(string path) => visitor.Get("/Home/" + path);
         void Says(string alert, string path) => Equal(alert, Site.Alert(A(path)));
+        void Posts(string alert, string page, string path) => Equal(alert, Site.Alert(admin.Submit("/Admin/" + page, "/Admin/" + path)));
         string Send(string path, params (string, string)[] f) => Site.Alert(admin.PostFiles("/Admin/" + path, f));
         string Add(string path, string title, params (string, string)[] f) => Site.Alert(admin.PostFiles("/Admin/" + path, f, ("BannerImage", title + ".png", Site.Png())));
         static string Pk(string table, string key, string column, string value) =>
@@ -60,14 +61,15 @@ namespace CyveDex.Tests
             DoesNotContain(a.Name, admin.Post("/Admin/ProductCategory?" + Past, ("btn", "filter")));
             Contains(a.Name, A("EditProductCategory?CategoryId=" + a.Pk));
             Equal("Product Category Updated!", Send("EditProductCategory", ("CatePk", a.Pk.ToString()), ("CategoryName", a.Name + "x")));
-            Says("Product Category Deleted!", "DeleteCategory?CategoryId=" + b.Pk);
+            Contains("action=\"/Admin/DeleteCategory?CategoryId=" + b.Pk + "\"", A("ProductCategory"));
+            Posts("Product Category Deleted!", "ProductCategory", "DeleteCategory?CategoryId=" + b.Pk);
             foreach (var page in new[] { A("ProductCategory"), V("Master") })
             {
                 Contains(a.Name + "x", page);
                 DoesNotContain(b.Name, page);
             }
-            Says("Product Category Not Deleted!", "DeleteCategory?CategoryId=" + b.Pk);
-            Says("Item not found!", "DeleteCategory?CategoryId=0");
+            Posts("Product Category Not Deleted!", "ProductCategory", "DeleteCategory?CategoryId=" + b.Pk);
+            Posts("Item not found!", "ProductCategory", "DeleteCategory?CategoryId=0");
             Equal("Product Category Not Updated!", Send("EditProductCategory", ("CatePk", b.Pk.ToString())));
             Equal("Product Category Not Created!", Send("ProductCategory", ("btn", "submit")));
         }
@@ -85,11 +87,13 @@ namespace CyveDex.Tests
             DoesNotContain(q.Name, A("GetAllProduct?" + Past));
             Contains(p.Name, A("EditProduct?ProductId=" + p.Pk));
             Equal("Product Updated!", Site.Alert(Edit(admin, p.Pk, p.Name + "x", cat.Pk, price: 77)));
-            Says("Product Deleted!", "DeleteProduct?ProductId=" + q.Pk);
+            Equal(System.Net.HttpStatusCode.NotFound, admin.Client.GetAsync("/Admin/DeleteProduct?ProductId=" + q.Pk).Result.StatusCode); // a link from elsewhere deletes nothing
+            Contains("action=\"/Admin/DeleteProduct?ProductId=" + q.Pk + "\"", A("GetAllProduct"));
+            Posts("Product Deleted!", "GetAllProduct", "DeleteProduct?ProductId=" + q.Pk);
             var list = A("GetAllProduct");
             Contains(p.Name + "x</td><td>" + cat.Name + "</td><td>77", list);
             DoesNotContain(q.Name, list);
-            Says("Product Not Deleted!", "DeleteProduct?ProductId=" + q.Pk);
+            Posts("Product Not Deleted!", "GetAllProduct", "DeleteProduct?ProductId=" + q.Pk);
             Equal("Product Not Updated!", Send("EditProduct", ("ProductPk", q.Pk.ToString())));
             Equal("Product Not Added!", Send("Product", ("Price", "5")));
         }
@@ -193,7 +197,7 @@ namespace CyveDex.Tests
         {
             var cat = Category(admin);
             var (p, gone, elsewhere) = (Product(admin, cat.Pk), Product(admin, cat.Pk), Product(admin, Category(admin).Pk));
-            A("DeleteProduct?ProductId=" + gone.Pk);
+            admin.Submit("/Admin/GetAllProduct", "/Admin/DeleteProduct?ProductId=" + gone.Pk);
             Contains("/Home/AllCategoryProducProductDetail?catePk=" + cat.Pk, V("Index"));
             var page = V("AllCategoryProducProductDetail?catePk=" + cat.Pk);
             Contains("/Home/ProductDetails?ProductId=" + p.Pk, page);

@@ -92,7 +92,9 @@ namespace CyveDex.Tests
             Assert.Contains("<td>4</td><td>Fresh and fine</td>", d.Customer.Get("/Home/Orders?OrderNo=" + d.OrderNo));
             Cart(d.Customer, CatalogueSteps.NewProduct().Pk);
             var other = Checkout(d.Customer).OrderNo;
-            Assert.Equal("Your Order Canceled Successfully", d.Customer.Says("/Home/CancelOrder?OrderNo=" + other));
+            Assert.Equal(System.Net.HttpStatusCode.NotFound, d.Customer.Client.GetAsync("/Home/CancelOrder?OrderNo=" + other).Result.StatusCode); // a link from elsewhere cancels nothing
+            Assert.Contains("action=\"/Home/CancelOrder?OrderNo=" + other + "\"", d.Customer.Get("/Home/MyOrder"));
+            Assert.Equal("Your Order Canceled Successfully", Site.Alert(d.Customer.Submit("/Home/MyOrder", "/Home/CancelOrder?OrderNo=" + other)));
             Assert.Contains("<td>Cancel</td>", Row(d.Customer.Get("/Home/MyOrder"), ">" + other + "<"));
             Assert.Contains("ViewOrderNo=" + other + "\"", admin.Get("/Admin/CancelOrderList?orderStatus=Cancel"));
         }

@@ -65,6 +65,10 @@ namespace CyveDex.Tests
             return Send(path, content);
         }
 
+        // Posts to action as a post form of page does (one that changes data), with the page's anti-forgery token.
+        public string Submit(string page, string action) => Post(action, ("__RequestVerificationToken",
+            Regex.Match(Get(page), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value));
+
         // multipart form: fields plus files given as (field name, file name, bytes)
         public string PostFiles(string path, (string, string)[] fields, params (string, string, byte[])[] files)
         {

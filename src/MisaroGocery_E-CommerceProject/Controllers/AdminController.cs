@@ -95,6 +95,8 @@ namespace CyveDex.Controllers
             return View();
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteCategory(int? CategoryId)
         {
             if(CategoryId > 0)
