@@ -57,7 +57,7 @@ namespace CyveDex.Tests
             Assert.Contains(Tr(b.No), Page("PendingOrderLis"));
             Site.Scalar("UPDATE Tbl_BulkInvoiceMaster SET IsActive=0 WHERE BulkPk=" + b.Bulk);
             Assert.DoesNotContain(Tr(b.No), Page("PendingOrderLis")); // inactive
-            d.Customer.Get("/Home/CancelOrder?OrderNo=" + no);
+            d.Customer.Submit("/Home/MyOrder", "/Home/CancelOrder?OrderNo=" + no);
             Lists(Tr(no), "CancelOrderList");
             Assert.DoesNotContain(Tr(no), Page("PendingOrderLis"));
         }

@@ -96,6 +96,8 @@ namespace CyveDex.Controllers
             return View();
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteCategory(int? CategoryId)
         {
             if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
