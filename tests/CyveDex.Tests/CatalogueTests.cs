@@ -210,7 +210,10 @@ namespace CyveDex.Tests
                 ("ProductImage", x + file, new byte[] { 65 }), ("BannerImage", x + file, new byte[] { 65 }));
             for (var i = 0; i < posts.Length; i++)
                 Contains("action=\"/Home/AdminLogin\"", Post(visitor, i, ".png"));
-            Contains("action=\"/Home/AdminLogin\"", visitor.Get("/Admin/DeleteCategory?CategoryId=" + c));
+            var left = Site.Staff("Admin");
+            var token = left.Token("/Admin/ProductCategory");
+            left.Get("/Admin/Logout"); // the page stays open after signing out
+            Contains("action=\"/Home/AdminLogin\"", left.Post("/Admin/DeleteCategory?CategoryId=" + c, ("__RequestVerificationToken", token)));
             for (var i = 0; i < 8; i++) // a text file is no picture
                 Matches("Not (Added|Updated)!", Site.Alert(Post(admin, i, ".txt")));
             Equal(0L, Site.Scalar("SELECT (SELECT COUNT(*) FROM Tbl_ProductCategory WHERE CategoryName=@x OR CatePk=@c AND IsActive=0) + (SELECT COUNT(*) FROM Tbl_Product WHERE ProductName=@x)"

@@ -66,8 +66,9 @@ namespace CyveDex.Tests
         }
 
         // Posts to action as a post form of page does (one that changes data), with the page's anti-forgery token.
-        public string Submit(string page, string action) => Post(action, ("__RequestVerificationToken",
-            Regex.Match(Get(page), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value));
+        public string Submit(string page, string action) => Post(action, ("__RequestVerificationToken", Token(page)));
+
+        public string Token(string page) => Regex.Match(Get(page), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
 
         // multipart form: fields plus files given as (field name, file name, bytes)
         public string PostFiles(string path, (string, string)[] fields, params (string, string, byte[])[] files)
