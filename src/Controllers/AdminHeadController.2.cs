@@ -63,12 +63,12 @@ namespace CyveDex.Controllers
                     var data1 = data.Where(x => x.Recieve_date.Value.Day == day && x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year == year && x.IsActive == true).ToList();
                     ViewBag.data = data1;
                 }
-                else if (year > 0 && month > 0 && day == null)
+                else if (year > 0 && month > 0 && (day == null || day == 0))
                 {
                     var data1 = data.Where(x => x.Recieve_date.Value.Month == month && x.Recieve_date.Value.Year == year && x.IsActive == true).ToList();
                     ViewBag.data = data1;
                 }
-                else if (year > 0 && month == 0 && day == 0)
+                else if (year > 0 && (month ?? 0) == 0 && (day ?? 0) == 0)
                 {
                     var data1 = data.Where(x => x.Recieve_date.Value.Year == year && x.IsActive == true).ToList();
                     ViewBag.data = data1;

@@ -53,12 +53,12 @@ namespace CyveDex.Controllers
                     List<VWSupplierPayMaster>data=container.Where(x => x.PayDate.Value.Day == day && x.PayDate.Value.Month == month && x.PayDate.Value.Year == year).ToList();
                     ViewBag.data = data;
                 }
-                if (year > 0 && month > 0 && day==null)
+                if (year > 0 && month > 0 && (day == null || day == 0))
                 {
                     List<VWSupplierPayMaster> data = container.Where(x => x.PayDate.Value.Month == month && x.PayDate.Value.Year == year).ToList();
                     ViewBag.data = data;
                 }
-                if (year > 0 && month == 0 && day == 0)
+                if (year > 0 && (month ?? 0) == 0 && (day ?? 0) == 0)
                 {
                     ViewBag.data = container.Where(x => x.PayDate.Value.Year == year).ToList();
                 }

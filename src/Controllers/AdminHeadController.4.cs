@@ -25,12 +25,12 @@ namespace CyveDex.Controllers
                                          x.ComplainDate.Value.Month == month &&
                                          x.ComplainDate.Value.Year == year).ToList();
                 }
-                else if (year > 0 && month > 0 && day == null)
+                else if (year > 0 && month > 0 && (day == null || day == 0))
                 {
                     ViewBag.lst = lst.Where(x => x.ComplainDate.Value.Month == month &&
                                          x.ComplainDate.Value.Year == year).ToList();
                 }
-                else if (year > 0 && month == 0 && day == 0)
+                else if (year > 0 && (month ?? 0) == 0 && (day ?? 0) == 0)
                 {
                     ViewBag.lst = lst.Where(x =>
                                          x.ComplainDate.Value.Year == year).ToList();
@@ -64,12 +64,12 @@ namespace CyveDex.Controllers
                                          x.ClosingDate.Value.Month == month &&
                                          x.ClosingDate.Value.Year == year).ToList();
                 }
-                else if (year > 0 && month > 0 && day == null)
+                else if (year > 0 && month > 0 && (day == null || day == 0))
                 {
                     ViewBag.lst = lst.Where(x => x.ClosingDate.Value.Month == month &&
                                          x.ClosingDate.Value.Year == year).ToList();
                 }
-                else if (year > 0 && month == 0 && day == 0)
+                else if (year > 0 && (month ?? 0) == 0 && (day ?? 0) == 0)
                 {
                     ViewBag.lst = lst.Where(x =>
                                          x.ClosingDate.Value.Year == year).ToList();

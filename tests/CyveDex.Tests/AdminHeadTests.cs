@@ -21,6 +21,9 @@ namespace CyveDex.Tests
             if (!byYear) return;
             Assert.Contains(text, ByYear(action, Y));
             Assert.DoesNotContain(text, ByYear(action, Y - 1));
+            if (!Page(action).Contains("name=\"day\"")) return;
+            Assert.Contains(text, Page(action, $"?year={Y}&month={M}&day=0")); // sent without the form's script: day left at 0
+            Assert.Contains(text, Page(action, $"?year={Y}&month=&day=0")); // month box cleared
         }
         // the page's filter form with only the year typed in: its day and month keep their defaults
         string ByYear(string action, int year) =>

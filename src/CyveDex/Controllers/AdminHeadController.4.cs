@@ -35,12 +35,12 @@ namespace CyveDex.Controllers
                     ViewBag.data = filteredData;
                 }
 
-                if (year > 0 && month > 0 && day == null)
+                if (year > 0 && month > 0 && (day == null || day == 0))
                 {
                     var filteredData = dat.Where(x => x.cdate.Value.Month == month && x.cdate.Value.Year == year).ToList();
                     ViewBag.data = filteredData;
                 }
-                if (year > 0 && month == 0 && day == 0)
+                if (year > 0 && (month ?? 0) == 0 && (day ?? 0) == 0)
                 {
                     var filteredData = dat.Where(x => x.cdate.Value.Year == year).ToList();
                     ViewBag.data = filteredData;

@@ -46,7 +46,7 @@ namespace CyveDex.Controllers
                     ViewBag.comp = selectedYearMonthComp;
 
                 }
-                else if (year > 0 && month > 0 && day==null)
+                else if (year > 0 && month > 0 && (day == null || day == 0))
                 {
                     var selectedYearMonthOrders = ord.Where(x => x.DeliveryDate.Value.Month == month && x.DeliveryDate.Value.Year == year).ToList();
                     ViewBag.ord = selectedYearMonthOrders;
@@ -57,7 +57,7 @@ namespace CyveDex.Controllers
                     var selectedYearMonthComp = comp.Where(x => x.DeliverDate.Value.Month == month && x.DeliverDate.Value.Year == year).ToList();
                     ViewBag.comp = selectedYearMonthComp;
                 }
-                else if (year > 0 && month == 0 && day == 0)
+                else if (year > 0 && (month ?? 0) == 0 && (day ?? 0) == 0)
                 {
 
                     ViewBag.ord = ord.Where(x => x.DeliveryDate.Value.Year == year).ToList();

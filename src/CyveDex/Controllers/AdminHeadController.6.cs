@@ -88,13 +88,13 @@ namespace CyveDex.Controllers
                 {
                     if (month > 0)
                     {
-                        if (day == null)
+                        if (day == null || day == 0)
                         {
                             var lv = lst.Where(x => x.ComplainDate.Value.Month == month && x.ComplainDate.Value.Year == year).ToList();
                             ViewBag.lst = lv;
                         }
                     }
-                    if (month == 0 && day == 0)
+                    if ((month ?? 0) == 0 && (day ?? 0) == 0)
                     {
                         ViewBag.lst = lst.Where(x => x.ComplainDate.Value.Year == year).ToList();
                     }

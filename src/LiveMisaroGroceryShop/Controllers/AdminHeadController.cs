@@ -25,13 +25,13 @@ namespace CyveDex.Controllers
                 }
                 if (year > 0)
                 {
-                    if (month > 0 && day == null)
+                    if (month > 0 && (day == null || day == 0))
                     {
                         var data1 = data.Where(x => x.transferdate.Value.Month == month && x.transferdate.Value.Year == year).ToList();
                         ViewBag.data = data1;
 
                     }
-                    if (month == 0 && day == 0)
+                    if ((month ?? 0) == 0 && (day ?? 0) == 0)
                     {
                         ViewBag.data = data.Where(x => x.transferdate.Value.Year == year).ToList();
                     }
