@@ -40,6 +40,10 @@ namespace CyveDex.Tests
             Assert.Contains(p.Name, s.Get("/Dis_Inventory/RecieveingQuantity?orderPk=" + bulk));
             Assert.Equal("Order Completed ...", Site.Alert(s.Get("/Dis_Inventory/BulkPrductUpdateForDis_Inventory?bulkFk=" + bulk)));
             Assert.Contains("<td>" + p.Name + "</td><td>40</td><td></td><td>40</td>", s.Get("/Dis_Inventory/DetailOfOrderOfDistributor?orderPk=" + bulk));
+            Func<object> stock = () => Site.Scalar("SELECT availQntt FROM Tbl_AvailableProdQntt WHERE IsActive=1 AND productFk=@p AND orderBy='Distributor' AND orderMasterFk=@d", ("@p", p.Pk), ("@d", pk));
+            var once = stock();
+            s.Get("/Dis_Inventory/BulkPrductUpdateForDis_Inventory?bulkFk=" + bulk); // the list still offers Receive
+            Assert.Equal(once, stock());
         }
 
         [Fact] // J41, J46

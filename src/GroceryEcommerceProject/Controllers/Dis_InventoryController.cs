@@ -313,7 +313,7 @@ namespace CyveDex.Controllers
             if (Session["dist"] != null)
             {
                 var dist = Convert.ToInt32(Session["dpk"]);
-                var lst = db.Tbl_BulkProductMaster.Where(x => x.bulkFk == bulkFk && x.isaCative == true && x.distFk == dist).ToList();
+                var lst = db.Tbl_BulkProductMaster.Where(x => x.bulkFk == bulkFk && x.isaCative == true && x.distFk == dist && x.recieveQntt == null).ToList();
                 foreach(var i in lst)
                 {
                     i.recieveQntt = i.orderQntt;
