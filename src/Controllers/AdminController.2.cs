@@ -18,7 +18,7 @@ namespace CyveDex.Controllers
         {
             
             if (this.Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
-            if (BannerImage != null && BannerImage.ContentLength > 0 && !UploadType.IsImage(BannerImage)) return Content("<script>alert('Banner Not Updated!');window.location.href='/Admin/GetAllBanner'</script>");
+            if (UploadType.AnyNotImage(BannerImage)) return Content("<script>alert('Banner Not Updated!');window.location.href='/Admin/GetAllBanner'</script>");
             int BannerId = Convert.ToInt32(BannerPk);
             var BList = (from x in db.Tbl_Banner
                          where x.IsActive == true && x.BannerPk == BannerId
@@ -209,7 +209,7 @@ namespace CyveDex.Controllers
         public ActionResult DiscountBanner(Tbl_DiscountBanner banner, HttpPostedFileBase BannerImage, string BannerActive)
         {
             if (this.Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
-            if (BannerImage != null && BannerImage.ContentLength > 0 && !UploadType.IsImage(BannerImage)) return Content("<script>alert('Discount Banner Not Added!');window.location.href='/Admin/GetAllDiscountBanner'</script>");
+            if (UploadType.AnyNotImage(BannerImage)) return Content("<script>alert('Discount Banner Not Added!');window.location.href='/Admin/GetAllDiscountBanner'</script>");
             var DList = new Tbl_DiscountBanner();
 
             if (BannerImage != null)
@@ -287,7 +287,7 @@ namespace CyveDex.Controllers
         {
 
             if (this.Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
-            if (BannerImage != null && BannerImage.ContentLength > 0 && !UploadType.IsImage(BannerImage)) return Content("<script>alert('Discount Banner Not Updated!');window.location.href='/Admin/GetAllDiscountBanner'</script>");
+            if (UploadType.AnyNotImage(BannerImage)) return Content("<script>alert('Discount Banner Not Updated!');window.location.href='/Admin/GetAllDiscountBanner'</script>");
             int BannerId = Convert.ToInt32(DBannerPk);
             var BList = (from x in db.Tbl_DiscountBanner
                          where x.IsActive == true && x.DBannerPk == BannerId

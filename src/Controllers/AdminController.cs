@@ -83,7 +83,7 @@ namespace CyveDex.Controllers
         public ActionResult EditProduct(Tbl_Product product, HttpPostedFileBase ProductImage, string ProductPk, string IsHotProduct, string IsTopProduct, string IsBestDealProduct, HttpPostedFileBase ProductImage1, HttpPostedFileBase ProductImage2, HttpPostedFileBase ProductImage3, HttpPostedFileBase ProductImage4)
         {
             if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
-            if (new[] { ProductImage, ProductImage1, ProductImage2, ProductImage3, ProductImage4 }.Any(f => f != null && f.ContentLength > 0 && !UploadType.IsImage(f))) return Content("<script>alert('Product Not Updated!');window.location.href='/Admin/GetAllProduct'</script>");
+            if (UploadType.AnyNotImage(ProductImage, ProductImage1, ProductImage2, ProductImage3, ProductImage4)) return Content("<script>alert('Product Not Updated!');window.location.href='/Admin/GetAllProduct'</script>");
             var ProductId = Convert.ToInt32(ProductPk);
             var pd = (from x in db.Tbl_Product where x.IsActive == true && x.ProductPk == ProductId select x).SingleOrDefault();
             if (pd != null)
@@ -242,7 +242,7 @@ namespace CyveDex.Controllers
         public ActionResult Banner(Tbl_Banner banner, HttpPostedFileBase BannerImage, string BannerActive)
         {
             if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
-            if (BannerImage != null && BannerImage.ContentLength > 0 && !UploadType.IsImage(BannerImage)) return Content("<script>alert('Banner Not Added!');window.location.href='/Admin/GetAllBanner'</script>");
+            if (UploadType.AnyNotImage(BannerImage)) return Content("<script>alert('Banner Not Added!');window.location.href='/Admin/GetAllBanner'</script>");
             Tbl_Banner bb = new Tbl_Banner();
             string fileName = "";
             if (BannerImage != null)

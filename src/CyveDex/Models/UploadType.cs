@@ -14,6 +14,12 @@ namespace CyveDex.Models
             return Images.Contains(Path.GetExtension(file.FileName).ToLowerInvariant());
         }
 
+        // True when one of the files was chosen and is no picture.
+        public static bool AnyNotImage(params HttpPostedFileBase[] files)
+        {
+            return files.Any(f => f != null && f.ContentLength > 0 && !IsImage(f));
+        }
+
         public static bool IsDocument(HttpPostedFileBase file)
         {
             return IsImage(file) || Path.GetExtension(file.FileName).ToLowerInvariant() == ".pdf";

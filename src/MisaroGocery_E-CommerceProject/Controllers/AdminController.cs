@@ -168,7 +168,7 @@ namespace CyveDex.Controllers
         public ActionResult Product(Tbl_Product product, HttpPostedFileBase ProductImage, Tbl_ProductMultipleImages PMImages, HttpPostedFileBase ProductImage1, HttpPostedFileBase ProductImage2, HttpPostedFileBase ProductImage3, HttpPostedFileBase ProductImage4)
         {
             if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
-            if (new[] { ProductImage, ProductImage1, ProductImage2, ProductImage3, ProductImage4 }.Any(f => f != null && f.ContentLength > 0 && !UploadType.IsImage(f))) return Content("<script>alert('Product Not Added!');window.location.href='/Admin/Product'</script>");
+            if (UploadType.AnyNotImage(ProductImage, ProductImage1, ProductImage2, ProductImage3, ProductImage4)) return Content("<script>alert('Product Not Added!');window.location.href='/Admin/Product'</script>");
             Tbl_Product objtbl = new Tbl_Product();
             string path = "";
             string path1 = "";

@@ -54,7 +54,7 @@ namespace CyveDex.Controllers
         public ActionResult BestDealBanner(Tbl_BestDealBanner banner, HttpPostedFileBase BannerImage, string ActiveBanner)
         {
             if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
-            if (BannerImage != null && BannerImage.ContentLength > 0 && !UploadType.IsImage(BannerImage)) return Content("<script>alert('Best Deal Banner Not Added!');window.location.href='/Admin/GetAllBestDealBanner'</script>");
+            if (UploadType.AnyNotImage(BannerImage)) return Content("<script>alert('Best Deal Banner Not Added!');window.location.href='/Admin/GetAllBestDealBanner'</script>");
             Tbl_BestDealBanner newSalesBanner = new Tbl_BestDealBanner();
 
             var ext = db.Tbl_BestDealBanner.Where(x => x.IsActive == true && x.ActiveBanner == true).SingleOrDefault();
@@ -140,7 +140,7 @@ namespace CyveDex.Controllers
         public ActionResult EditBestDealBanner(Tbl_BestDealBanner banner, HttpPostedFileBase BannerImage, string BDBPk, string ActiveBanner)
         {
             if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
-            if (BannerImage != null && BannerImage.ContentLength > 0 && !UploadType.IsImage(BannerImage)) return Content("<script>alert('Banner Not Updated!');window.location.href='/Admin/GetAllBestDealBanner'</script>");
+            if (UploadType.AnyNotImage(BannerImage)) return Content("<script>alert('Banner Not Updated!');window.location.href='/Admin/GetAllBestDealBanner'</script>");
             int BannerId = Convert.ToInt32(BDBPk);
 
             var data = db.Tbl_BestDealBanner.Where(x => x.IsActive == true && x.BDBPk == BannerId).SingleOrDefault();
