@@ -161,7 +161,7 @@ namespace CyveDex.Controllers
                 int dist = Convert.ToInt32(Session["dpk"]);
                 string msg = "";
 
-                var data = db.Tbl_BulkProductMaster.Where(x => x.BukProd_Pk == bl.BukProd_Pk && x.isaCative == true).ToList().Where(x => db.Tbl_BulkInvoiceMaster.Any(b => b.BulkPk == x.bulkFk && b.DistributorFk == dist)).FirstOrDefault();
+                var data = db.Tbl_BulkProductMaster.Where(x => x.BukProd_Pk == bl.BukProd_Pk && x.isaCative == true && db.Tbl_BulkInvoiceMaster.Any(b => b.BulkPk == x.bulkFk && b.DistributorFk == dist)).FirstOrDefault();
                 if (data == null) return Json("Record Not Found....", JsonRequestBehavior.AllowGet);
                 if (data.sendQntt != data.orderQntt)
                 {
