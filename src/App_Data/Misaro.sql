@@ -14,7 +14,7 @@
 --   CRM Manager          crm@misaro.local         crm123
 --   Admin Head           head@misaro.local        head123
 --
--- Names: each table and view is named as its class in src/CyveDex/Models and
+-- Names: each table and view is named as its class in src/Models and
 -- has exactly that class's properties as columns (same spelling and case);
 -- the key is the class's one non-nullable int. Types: int? -> INT,
 -- double? -> DOUBLE, bool? -> TINYINT(1), DateTime? -> DATETIME,
@@ -543,7 +543,7 @@ CREATE TABLE IF NOT EXISTS `tbl_OrderProduct` (
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4 COLLATE=utf8mb4_general_ci;
 
 -- ---------------------------------------------------------------------------
--- Views. Each returns exactly the columns of its class in src/CyveDex/Models;
+-- Views. Each returns exactly the columns of its class in src/Models;
 -- its key (the class's one non-nullable int) is the primary key of the main
 -- table, so it is never NULL and never repeated: every other table is joined
 -- on its primary key (LEFT JOIN, so the main row shows while the other row is

@@ -1,57 +1,23 @@
+using System;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Security;
-using System.Data.SqlClient;
-using System.Data.Entity;
-using System.Data;
-using System.Net.Mail;
 using CyveDex.Models;
 
 namespace CyveDex.Controllers
 {
     public partial class AdminHeadController : Controller
     {
-        public ActionResult DeliverdList(int? Year, int? Month)
+        public ActionResult DashBoard()
         {
-            var del = db.Tbl_DeliveryManMaster.Where(x => x.IsActive == true).ToList();
-            ViewBag.del = del;
-
-
-            var pendingOrder = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
-            var bulkOrder = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Delivered" && x.Status != "Complete").OrderByDescending(x => x.cDate).ToList();
-
             if (Session["UserName5"] != null)
             {
-                if (Year > 0 && Month > 0)
-                {
-                    var GroupByOrderpending = pendingOrder.Where(x => (x.OrderStatus == "Delivered" || x.OrderStatus == "Complete") && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month).GroupBy(x=>x.OrderNo).Select(x => x.OrderByDescending(y=>y.OrderPk).FirstOrDefault()).ToList();
-
-                    ViewBag.PendingOrderList = GroupByOrderpending;
-
-                    var selectedInvoice = bulkOrder.Where((x => x.cDate.Value.Year == Year && x.cDate.Value.Month == Month)).ToList();
-
-                    ViewBag.bulk = selectedInvoice;
-                }
-
-                if (Year == 0 && Month == 0)
-                {
-                    var GroupByOrderpending = pendingOrder.Where(x => x.OrderStatus == "Delivered" || x.OrderStatus == "Complete").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
-
-                    ViewBag.PendingOrderList = GroupByOrderpending;
-
-                    ViewBag.bulk = bulkOrder;
-                }
-
-                if (Year == null && Month == null)
-                {
-                    var GroupByOrderpending = pendingOrder.Where(x => x.OrderStatus == "Delivered" || x.OrderStatus == "Complete").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
-
-                    ViewBag.PendingOrderList = GroupByOrderpending;
-
-                    ViewBag.bulk = bulkOrder;
-                }
-
+                int pk = Convert.ToInt32(Session["AdminId"]);
+                var subCat = (from x in db.Tbl_Order where x.IsSeen != true group x by x.OrderNo into x select x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).Count();
+                var newusrUrerCount = (from x in db.Tbl_BulkInvoiceMaster where x.isSeen != true && x.IsActive == true select x).Count();
+                ViewBag.NewOrder = newusrUrerCount + subCat;
+                var reqData = (from x in db.VWAvialProducts where x.IsActive == true && x.availQntt < x.minQntt && x.orderBy == "Admin" select x).ToList();
+                ViewBag.req = reqData;
                 return View();
             }
             else
@@ -59,5 +25,50 @@ namespace CyveDex.Controllers
                 return RedirectToAction("AdminLogin", "Home");
             }
         }
+        public ActionResult Admin_DashBoard()
+        {
+            if (Session["UserName5"] != null)
+            {
+                return View();
+            }
+            else
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
+        }
+        public ActionResult OrderManagment()
+        {
+            if (Session["UserName5"] != null)
+            {
+                var OrderList = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
+                var billReq = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true).ToList();
+                var PendingOrderList = OrderList.Where(x => x.OrderStatus == "Pending").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                ViewBag.PendingOrderList = PendingOrderList.Count();
+
+                var DeliverOrderList = OrderList.Where(x => x.OrderStatus == "Delivered").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                ViewBag.deliver = DeliverOrderList.Count();
+
+                var CompOrderList = OrderList.Where(x => x.OrderStatus == "Complete").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                ViewBag.CompleteOrderList = CompOrderList.Count();
+
+                var CanOrderList = OrderList.Where(x => x.OrderStatus == "Cancel").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                ViewBag.CancelOrderList = CanOrderList.Count();
+
+                var PendingreturnOrderList = db.Tbl_RetunProduct.Where(x => x.IsAvtive == false && (x.ReturnStatus == "Change" || x.ReturnStatus == "Return")).ToList().OrderByDescending(x => x.ReturnOrderPk);
+                ViewBag.ReturnProductList = PendingreturnOrderList.Count();
+
+                var tm = billReq.Where(x => x.IsActive == true && x.Status == "Pending").Count();
+
+                var tm2 = billReq.Where(x => x.IsActive == true && x.Status == "Delivered").Count();
+                ViewBag.pbdel = tm2;
+                ViewBag.pb = tm;
+                return View();
+            }
+            else
+            {
+                return RedirectToAction("AdminLogin", "Home");
+            }
+        }
+
     }
 }
