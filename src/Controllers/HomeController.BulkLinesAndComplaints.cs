@@ -60,7 +60,7 @@ namespace CyveDex.Controllers
                     if(data.ReplaceQntt != 0 )
                     {
                           int ProductOtp = GenerateOtp();
-                          int reteremtOrder = Convert.ToInt32(db.Tbl_Register_Complain_Master.Max(x => x.complainNo));
+                          int maxComplainNo = Convert.ToInt32(db.Tbl_Register_Complain_Master.Max(x => x.complainNo));
                           var bulk = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == data.userFk && x.BulkPk == data.bulkFk).FirstOrDefault();
 
                           Tbl_ReturnBulkProductQuantity retur = new Tbl_ReturnBulkProductQuantity();
@@ -89,9 +89,9 @@ namespace CyveDex.Controllers
                           tbl.OtpOfOrder = ProductOtp.ToString();
                           tbl.damageQntt = ReplaceQntt;
 
-                           if(reteremtOrder != 0)
+                           if(maxComplainNo != 0)
                           {
-                               tbl.complainNo = reteremtOrder + 1;
+                               tbl.complainNo = maxComplainNo + 1;
                           }
                           else
                           {
