@@ -8,7 +8,6 @@ using System.Data.Entity;
 using System.Globalization;
 using Spire.Xls;
 using System.Data;
-using SpireWorksheet = Spire.Xls.Worksheet; // Alias for Spire.Xls Worksheet
 
 namespace CyveDex.Controllers
 {
