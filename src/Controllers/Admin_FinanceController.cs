@@ -64,8 +64,7 @@ namespace CyveDex.Controllers
                 var tk3 = Convert.ToDouble(tk2);
                 run = run + tk3;
             }
-            var aq = run;
-            return Json(aq);
+            return Json(run);
         }
 
         public ActionResult PurchasePayment(int? day, int? month, int? year,string totalPurchases)
@@ -132,8 +131,8 @@ namespace CyveDex.Controllers
                 if (Docs != null)
                 {
                     if (!UploadType.IsDocument(Docs)) return Content("<script>alert('Something Error !!!');window.location.href='/Admin_Finance/PurchasePayment'</script>");
-                    Guid New_ProductPik = Guid.NewGuid();
-                    var FileName = "Invoice_Of" + data.SupOrderNo + "_" + New_ProductPik.ToString() + System.IO.Path.GetExtension(Docs.FileName);
+                    Guid invoiceGuid = Guid.NewGuid();
+                    var FileName = "Invoice_Of" + data.SupOrderNo + "_" + invoiceGuid.ToString() + System.IO.Path.GetExtension(Docs.FileName);
                     var Path = System.IO.Path.Combine(Server.MapPath("/CompleteImage/"), FileName);
                     var Domain_Url = "/CompleteImage/" + FileName;
                     Docs.SaveAs(Path);
