@@ -164,9 +164,9 @@ namespace CyveDex.Controllers
             if (prodFk != null)
             {
                 int adpk = Convert.ToInt32(Session["AdminId"]);
-                var max = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.MasterFk == adpk && x.MasterType == "Admin" && x.userFk == userFk && x.Status == "Pending").FirstOrDefault();
-                var top = db.VwProductComFaults.Where(x => x.IsActive == true && x.Userfk == userFk && x.ComplainFk == max.Complain_Pk).OrderByDescending(x => x.cdate).ToList();
-                return Json(top, JsonRequestBehavior.AllowGet);
+                var pendingComplain = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.MasterFk == adpk && x.MasterType == "Admin" && x.userFk == userFk && x.Status == "Pending").FirstOrDefault();
+                var complainFaults = db.VwProductComFaults.Where(x => x.IsActive == true && x.Userfk == userFk && x.ComplainFk == pendingComplain.Complain_Pk).OrderByDescending(x => x.cdate).ToList();
+                return Json(complainFaults, JsonRequestBehavior.AllowGet);
             }
             else
             {
