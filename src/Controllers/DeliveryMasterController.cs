@@ -154,9 +154,7 @@ namespace CyveDex.Controllers
                         {
                             Tbl_BulkInvoiceMaster bulk = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == data.userFk && x.OrderNo == data.ProOrderNO).FirstOrDefault();
                             Tbl_BulkProductMaster prod = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true && x.prodFk == data.prodfk && x.bulkFk==bulk.BulkPk && x.userFk == data.userFk).FirstOrDefault();
-                            var a = prod.ReplaceQntt;
-                            var b = data.damageQntt;
-                            prod.ReplaceQntt = a -b;
+                            prod.ReplaceQntt = prod.ReplaceQntt - data.damageQntt;
                             prod.remailQntt = prod.ReplaceQntt;
                             db.SaveChanges();           
                             
@@ -282,25 +280,25 @@ namespace CyveDex.Controllers
 
                         Random r = new Random();
                         int code = r.Next(10000, 99999);
-                        string invoice = "";
+                        string completeImagePath = "";
                         string inv = "DAS/22-23/" + code + "";
                         foreach (var x in data.Where(x=>x.OrderNo==orderNo && x.OrderStatus=="Pending").ToList())
                         {
                             if (Image != null && UploadType.IsImage(Image))
                             {
-                                if (invoice == "")
+                                if (completeImagePath == "")
                                 {
                                     var guid = Guid.NewGuid();
                                     var imgName = "Complete_Order_Image" + guid.ToString() + Path.GetExtension(Image.FileName);
                                     var imgPath = Path.Combine(Server.MapPath("/CompleteImage/"), imgName);
-                                    invoice = "/CompleteImage/" + imgName;
+                                    completeImagePath = "/CompleteImage/" + imgName;
                                     Image.SaveAs(imgPath);
-                                    x.CompleteImage = invoice.ToString();
+                                    x.CompleteImage = completeImagePath.ToString();
                                     db.SaveChanges();
                                 }
                                 else
                                 {
-                                    x.CompleteImage = invoice.ToString();
+                                    x.CompleteImage = completeImagePath.ToString();
                                 }
                                 
                             }
@@ -376,25 +374,25 @@ namespace CyveDex.Controllers
 
                     Random r = new Random();
                     int code = r.Next(10000, 99999);
-                    string invoice = "";
+                    string completeImagePath = "";
                     string inv = "DAS/22-23/" + code + "";
                     foreach (var x in data.Where(x => x.OrderNo == orderNo && x.OrderStatus == "Pending").ToList())
                     {
                         if (Image != null && UploadType.IsImage(Image))
                         {
-                            if (invoice == "")
+                            if (completeImagePath == "")
                             {
                                 var guid = Guid.NewGuid();
                                 var imgName = "Complete_Order_Image" + guid.ToString() + Path.GetExtension(Image.FileName);
                                 var imgPath = Path.Combine(Server.MapPath("/CompleteImage/"), imgName);
-                                invoice = "/CompleteImage/" + imgName;
+                                completeImagePath = "/CompleteImage/" + imgName;
                                 Image.SaveAs(imgPath);
-                                x.CompleteImage = invoice.ToString();
+                                x.CompleteImage = completeImagePath.ToString();
                                 db.SaveChanges();
                             }
                             else
                             {
-                                x.CompleteImage = invoice.ToString();
+                                x.CompleteImage = completeImagePath.ToString();
                             }
 
                         }
