@@ -34,14 +34,14 @@ namespace CyveDex.Controllers
                 }
                 else
                 {
-                    string dummy = "Error !!!";
-                    return Json(dummy, JsonRequestBehavior.AllowGet);
+                    string msg = "Error !!!";
+                    return Json(msg, JsonRequestBehavior.AllowGet);
                 }
             }
             else
             {
-                string dummy = "PLease Login First !!!";
-                return Json(dummy, JsonRequestBehavior.AllowGet);
+                string msg = "PLease Login First !!!";
+                return Json(msg, JsonRequestBehavior.AllowGet);
             }
         }
         public JsonResult BulkProduct_Update(int? BukProd_Pk, int? remailQntt, int? ReplaceQntt,int? recieveQntt,string [] fault, string desc)
@@ -121,13 +121,13 @@ namespace CyveDex.Controllers
                           db.SaveChanges();
                        }
                  }
-                string dummy = "Record Update";
-                return Json(dummy, JsonRequestBehavior.AllowGet);
+                string msg = "Record Update";
+                return Json(msg, JsonRequestBehavior.AllowGet);
             }
             else
             {
-                string dummy = "PLease Login First !!!";
-                return Json(dummy, JsonRequestBehavior.AllowGet);
+                string msg = "PLease Login First !!!";
+                return Json(msg, JsonRequestBehavior.AllowGet);
             }
         }
         public JsonResult SaveCommonComplain(string [] fault, string desc, int? orderPk,int? ReplaceQntt, int? orderNo)
@@ -197,14 +197,14 @@ namespace CyveDex.Controllers
                 }
                 else
                 {
-                    string EmailSessin = "Something Error !!!";
-                    return Json(EmailSessin, JsonRequestBehavior.AllowGet);
+                    string msg = "Something Error !!!";
+                    return Json(msg, JsonRequestBehavior.AllowGet);
                 }
             }
             else
             {
-                string Email = "PLease Login First !!!";
-                return Json(Email, JsonRequestBehavior.AllowGet);
+                string msg = "PLease Login First !!!";
+                return Json(msg, JsonRequestBehavior.AllowGet);
             }
         }
         public JsonResult ReturnBulkOrder(Tbl_ReturnBulkProductQuantity data)
@@ -217,8 +217,8 @@ namespace CyveDex.Controllers
             }
             else
             {
-                string Email = "PLease Login First !!!";
-                return Json(Email, JsonRequestBehavior.AllowGet);
+                string msg = "PLease Login First !!!";
+                return Json(msg, JsonRequestBehavior.AllowGet);
             }
         }
         public JsonResult CompleteBulkProduct(int? bulk)
@@ -261,8 +261,8 @@ namespace CyveDex.Controllers
             }
             else
             {
-                string Email = "Please Login First ...";
-                return Json(Email, JsonRequestBehavior.AllowGet);
+                string msg = "Please Login First ...";
+                return Json(msg, JsonRequestBehavior.AllowGet);
             }
         }
         public ActionResult Sugar_Free_Extract()
@@ -309,8 +309,8 @@ namespace CyveDex.Controllers
         }
             else
             {
-                string Email = "PLease Login First !!!";
-                return Json(Email, JsonRequestBehavior.AllowGet);
+                string msg = "PLease Login First !!!";
+                return Json(msg, JsonRequestBehavior.AllowGet);
             }
         }
         private static int GenerateOtp()
