@@ -387,8 +387,8 @@ namespace CyveDex.Controllers
             string msg = "";
             bool flag = false;
             int dist = Convert.ToInt32(Session["dpk"]);
-            var raed = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true && x.bulkFk == bulk && x.userFk == user).ToList();
-            foreach (var item in raed)
+            var bulkLines = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true && x.bulkFk == bulk && x.userFk == user).ToList();
+            foreach (var item in bulkLines)
             {
                 if (item.remailQntt > 0 || item.orderQntt!=item.recieveQntt)
                 {
