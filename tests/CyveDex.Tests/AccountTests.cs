@@ -13,7 +13,7 @@ namespace CyveDex.Tests
         static (string, string)[] Address(string locality, params (string, string)[] more) =>
             new[] { ("HouseNo", "9"), ("Locality", locality), ("City", "Nashik"), ("District", "Nashik"), ("Pincode", "422001") }.Concat(more).ToArray();
 
-        [Fact] // H3
+        [Fact]
         public void CustomerRegistersSignsInChangesPasswordAndSignsOut()
         {
             var (site, uid, email) = AccountSteps.Customer("old123");
@@ -30,7 +30,7 @@ namespace CyveDex.Tests
             Assert.Equal("Password Not Changed", Alert(site.Post("/Home/ChangePassword", ("UserId", "0"), ("Password2", "x"))));
         }
 
-        [Fact] // H6
+        [Fact]
         public void CustomerEditsProfileAndManagesAddresses()
         {
             var (site, uid, email) = AccountSteps.Customer();
@@ -62,7 +62,7 @@ namespace CyveDex.Tests
             Assert.Equal("Profile Not Updated!", Alert(site.Post("/Home/UserProfile", ("UserId", "0"), ("Email", email))));
         }
 
-        [Fact] // H13, A13
+        [Fact]
         public void AdminSeesNewCustomerReferralAndContactMessage()
         {
             var (site, _, email) = AccountSteps.Customer();
@@ -82,7 +82,7 @@ namespace CyveDex.Tests
             Assert.DoesNotContain(friend, new Site().Get("/Admin/ContactUs"));
         }
 
-        [Fact] // A12
+        [Fact]
         public void AdminCreatesStaffAccountsThatSignIn()
         {
             var admin = Staff("Admin");
@@ -129,7 +129,7 @@ namespace CyveDex.Tests
             Assert.Equal("Something Error  !!!!", Alert(admin.Get("/Admin/Delete")));
         }
 
-        [Fact] // A14
+        [Fact]
         public void StaffChangePasswordAndSignOut()
         {
             var email = Unique("inv") + "@test.local"; // no page creates staff logins

@@ -32,7 +32,7 @@ namespace CyveDex.Tests
         static string Tr(object first) => $"<tr><td>{first}</td>";
         static string RowOf(string page, object first) => Regex.Match(page, Regex.Escape(Tr(first)) + ".*?</tr>", RegexOptions.Singleline).Value;
 
-        [Fact] // AH1: the admin's low stock and every unseen order count
+        [Fact] // the admin's low stock and every unseen order count
         public void DashboardsShowLowStockNewOrdersAndOrderCounts()
         {
             var low = CatalogueSteps.NewProduct(quantity: 4);
@@ -47,7 +47,7 @@ namespace CyveDex.Tests
             Assert.Contains("/AdminHead/DistributorList\"", Page("Admin_DashBoard"));
         }
 
-        [Fact] // AH2
+        [Fact]
         public void OrderPipelineListsPendingDeliveredAndCancelledOrders()
         {
             var d = Delivered(Site.Staff("Admin"));
@@ -65,7 +65,7 @@ namespace CyveDex.Tests
             Assert.DoesNotContain(Tr(no), Page("PendingOrderLis"));
         }
 
-        [Fact] // AH3
+        [Fact]
         public void MasterDataListsWhatTheAdminAdded()
         {
             var admin = Site.Staff("Admin");
@@ -83,7 +83,7 @@ namespace CyveDex.Tests
             Assert.Contains($"BulkOrderUserPayDetail?Disfk={dist.Pk}\"", Row(Page("DistributorList"), dist.Email));
         }
 
-        [Fact] // AH4: purchases, supplier payments, customer payments, bulk accounts and the totals the finance manager sees
+        [Fact] // purchases, supplier payments, customer payments, bulk accounts and the totals the finance manager sees
         public void FinanceListsPurchasesPaymentsAndTotals()
         {
             var fin = Site.Staff("Finance Manager");
@@ -114,7 +114,7 @@ namespace CyveDex.Tests
                 }
         }
 
-        [Fact] // AH5
+        [Fact]
         public void StockPagesShowLevelsReceiptsReturnsAndDeliveries()
         {
             var (low, ok) = (CatalogueSteps.NewProduct(quantity: 4), CatalogueSteps.NewProduct(quantity: 40));
@@ -130,7 +130,7 @@ namespace CyveDex.Tests
             Lists(Tr(Delivered(Site.Staff("Admin")).OrderNo), "ManageInventory", byYear: true);
         }
 
-        [Fact] // AH6, AH7: a complaint while pending and once delivered; the purchase and sale reports
+        [Fact] // a complaint while pending and once delivered; the purchase and sale reports
         public void ComplaintsAndReportsFollowTheirData()
         {
             var o = ReturnsSteps.Delivered(complete: true);
@@ -166,7 +166,7 @@ namespace CyveDex.Tests
             Assert.Contains("/AdminHead/Purchase_Product_Report\"", Page("ReportDashboard"));
         }
 
-        [Fact] // AH8
+        [Fact]
         public void ChangesItsOwnPassword()
         {
             var email = Site.Unique("head") + "@test.local"; // no page creates staff logins

@@ -15,7 +15,7 @@ namespace CyveDex.Tests
             return Site.Alert(body) ?? body.Trim('"');
         }
 
-        [Fact] // H11
+        [Fact]
         public void CustomerBuildsSubmitsAndSeesBulkOrder()
         {
             var p = BulkSteps.Products(3);
@@ -33,7 +33,7 @@ namespace CyveDex.Tests
             Assert.Contains(p[1].Name, site.Get("/Home/BulkOrder_Detail?bulk=" + order.Bulk));
         }
 
-        [Fact] // A10: build, price, invoice, advance and instalment, delivery man, close
+        [Fact] // build, price, invoice, advance and instalment, delivery man, close
         public void AdminBuildsPricesInvoicesAndClosesBulkOrder()
         {
             var p = BulkSteps.Products(2);
@@ -72,7 +72,7 @@ namespace CyveDex.Tests
             Assert.Contains("status Complete", admin.Get(detail));
         }
 
-        [Fact] // A10: an order handed to a distributor
+        [Fact] // an order handed to a distributor
         public void AdminFindsAndAssignsDistributor()
         {
             var p = BulkSteps.Products(2);
@@ -88,7 +88,7 @@ namespace CyveDex.Tests
             Assert.Contains($"<td>{order.OrderNo}</td>", distributor.Get("/Distributor/PendingOrderList"));
         }
 
-        [Fact] // J22
+        [Fact]
         public void InventoryReleasesBulkStockInPartAndInFull()
         {
             var p = BulkSteps.Products(2);
@@ -120,7 +120,7 @@ namespace CyveDex.Tests
             Assert.Equal(86, BulkSteps.Stock(p[0].Pk));
         }
 
-        [Fact] // J27
+        [Fact]
         public void DeliveryManCompletesReschedulesAndCancelsBulkOrders()
         {
             var p = BulkSteps.Products(2);
@@ -144,7 +144,7 @@ namespace CyveDex.Tests
             Assert.Matches($"<td>{later.OrderNo}</td>.*<td>Cancelled</td><td>Return To Inventory</td>", Site.Staff("Inventory Manager").Get("/Inventory/BulkOrder_ByCutomer"));
         }
 
-        [Fact] // H12
+        [Fact]
         public void CustomerReportsDamageAndCompletesBulkOrder()
         {
             var p = BulkSteps.Products(2);

@@ -20,7 +20,7 @@ namespace CyveDex.Tests
         static readonly string Now = $"Year={DateTime.Now.Year}&Month={DateTime.Now.Month}", Past = "Year=2001&Month=1";
 
         [Fact]
-        public void A1_DashboardShowsLowStockAndHubsLeadOn()
+        public void DashboardShowsLowStockAndHubsLeadOn()
         {
             var cat = Category(admin).Pk;
             var (low, plenty) = (Product(admin, cat, 3), Product(admin, cat, 40));
@@ -37,7 +37,7 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void A1_NewOrdersAreCountedPerOrderUntilMarkedSeen()
+        public void NewOrdersAreCountedPerOrderUntilMarkedSeen()
         {
             var (p, q) = RetailSteps.TwoProducts(admin);
             var c = AccountSteps.Customer().Site;
@@ -54,7 +54,7 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void A2_CategoriesAreAddedFilteredEditedAndDeleted()
+        public void CategoriesAreAddedFilteredEditedAndDeleted()
         {
             var (a, b) = (Category(admin), Category(admin));
             Contains(a.Name, admin.Post("/Admin/ProductCategory?" + Now, ("btn", "filter")));
@@ -75,7 +75,7 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void A3_ProductsAreAddedWithImagesEditedAndDeleted()
+        public void ProductsAreAddedWithImagesEditedAndDeleted()
         {
             var cat = Category(admin);
             Contains(cat.Name, A("Product"));
@@ -99,7 +99,7 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void A4_FlaggedProductsAreListedShownAndRemoved()
+        public void FlaggedProductsAreListedShownAndRemoved()
         {
             var cat = Category(admin).Pk;
             var (p, other) = (Product(admin, cat), Product(admin, cat));
@@ -119,7 +119,7 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void A5_HomeShowsTheTwoNewestActiveBanners()
+        public void HomeShowsTheTwoNewestActiveBanners()
         {
             var (a, b) = (Site.Unique("Ban"), Site.Unique("Ban"));
             foreach (var t in new[] { a, b })
@@ -142,7 +142,7 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void A6_DiscountBannersAreAddedShownEditedAndDeleted()
+        public void DiscountBannersAreAddedShownEditedAndDeleted()
         {
             var a = Site.Unique("Dis");
             Equal("Discount Banner Not Added!", Send("DiscountBanner", ("Title", a)));
@@ -159,7 +159,7 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void A7_OnlyTheLatestActiveBestDealBannerIsShown()
+        public void OnlyTheLatestActiveBestDealBannerIsShown()
         {
             var (a, b) = (Site.Unique("Deal"), Site.Unique("Deal"));
             foreach (var t in new[] { a, b })
@@ -182,7 +182,7 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void A8_PromoCodesAreStoredInCapitalsOnceAndDeleted()
+        public void PromoCodesAreStoredInCapitalsOnceAndDeleted()
         {
             var code = Site.Unique("promo");
             Equal("Promo code added", Send("PromoCode", ("PromoName", code), ("PromoPrice", "50")));
@@ -194,7 +194,7 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void A9_CatalogueChangesNeedTheAdminAndUploadsArePictures()
+        public void CatalogueChangesNeedTheAdminAndUploadsArePictures()
         {
             var (cat, t, x) = (Category(admin), Site.Unique("Keep"), Site.Unique("Anon"));
             var p = Product(admin, cat.Pk);
@@ -222,7 +222,7 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void H1_VisitorSeesOnlyActiveProductsOfACategory()
+        public void VisitorSeesOnlyActiveProductsOfACategory()
         {
             var cat = Category(admin);
             var (p, gone, elsewhere) = (Product(admin, cat.Pk), Product(admin, cat.Pk), Product(admin, Category(admin).Pk));
@@ -241,7 +241,7 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void H2_ContactMessageReachesTheAdmin()
+        public void ContactMessageReachesTheAdmin()
         {
             var subject = Site.Unique("Hello");
             Contains("name=\"Message\"", V("ContactUs"));
@@ -250,7 +250,7 @@ namespace CyveDex.Tests
         }
 
         [Fact]
-        public void J45_BulkUserListIsForTheAdminOnly()
+        public void BulkUserListIsForTheAdminOnly()
         {
             Contains("Bulk users", admin.Get("/BulkMaster/BulkUserList"));
             Contains("Staff login", visitor.Get("/BulkMaster/BulkUserList"));

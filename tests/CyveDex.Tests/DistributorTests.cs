@@ -15,7 +15,7 @@ namespace CyveDex.Tests
 
         static string CartLine(string json, int prod) => Regex.Match(json, "\"BukProd_Pk\":(\\d+),\"prodFk\":" + prod + ",").Groups[1].Value;
 
-        [Fact] // J42, J43
+        [Fact]
         public void OrdersStockFromTheCompanyAndReceivesItOnceDelivered()
         {
             var (s, pk, _, _) = Distributor();
@@ -46,7 +46,7 @@ namespace CyveDex.Tests
             Assert.Equal(once, stock());
         }
 
-        [Fact] // J41, J46
+        [Fact]
         public void StockBelowTheMinimumIsLowUntilMoreIsReceived()
         {
             var d = Stocked(40);
@@ -61,7 +61,7 @@ namespace CyveDex.Tests
             Assert.DoesNotContain(d.ProdName, d.Site.Get("/Distributor/Dashboard"));
         }
 
-        [Fact] // J47
+        [Fact]
         public void RegistersACustomerAndPlacesABulkOrderForThem()
         {
             var s = Distributor().Site;
@@ -97,7 +97,7 @@ namespace CyveDex.Tests
             Assert.Equal("Please select City And District", Site.Alert(Register(s, name, name + "@test.local", city: "Select City*")));
         }
 
-        [Fact] // J48
+        [Fact]
         public void PricesAndDispatchesAnOrderTheAdminAssigned()
         {
             var (d, c, bulk) = AssignedOrder(100, 30);
@@ -134,7 +134,7 @@ namespace CyveDex.Tests
             Assert.Contains($"bulk={bulk}&", list);
         }
 
-        [Fact] // J49
+        [Fact]
         public void TakesInstalmentsAndCompletesOnceTheCustomerHasEverything()
         {
             var (d, c, bulk) = AssignedOrder(100, 20);
@@ -152,7 +152,7 @@ namespace CyveDex.Tests
             Assert.Contains($"bulk={bulk}&", d.Site.Get("/Distributor/CompleteOrderList"));
         }
 
-        [Fact] // J50
+        [Fact]
         public void SeesReturnsAndTheComplaintsForwardedToHim()
         {
             var (d, c, bulk) = AssignedOrder(100, 20);
@@ -169,7 +169,7 @@ namespace CyveDex.Tests
             Assert.Contains(d.ProdName + "</td><td>2</td><td> Broken</td><td>cracked", Forwarded());
         }
 
-        [Fact] // J51
+        [Fact]
         public void ChangesThePasswordAndSignsOut()
         {
             var (s, _, email, password) = Distributor();
@@ -181,7 +181,7 @@ namespace CyveDex.Tests
             Assert.Equal("Welcome to Distributor Zone", Site.Alert(new Site().Post("/Home/Distributor_Login", ("UserId", email), ("Password", "new1"))));
         }
 
-        [Fact] // J44
+        [Fact]
         public void LeftoverStockPagesAnswer()
         {
             var s = Distributor().Site;

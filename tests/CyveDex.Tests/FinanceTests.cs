@@ -36,7 +36,7 @@ namespace CyveDex.Tests
             return fin.Post("/Admin_Finance/SaveAddFund", f.Concat(more).ToArray()).Trim('"');
         }
 
-        [Fact] // J31: completed bulk invoices still count, each month has its own sales, the tax is the chosen year's
+        [Fact] // completed bulk invoices still count, each month has its own sales, the tax is the chosen year's
         public void DashboardAndYearlyCharts()
         {
             Bulk(true);
@@ -52,7 +52,7 @@ namespace CyveDex.Tests
             Assert.Equal("[]", Chart("GetSalePaymentDetailsByYear", 1999));
         }
 
-        [Fact] // J32
+        [Fact]
         public void SupplierInvoiceWithItsDocument()
         {
             var po = ReceivedPo();
@@ -69,7 +69,7 @@ namespace CyveDex.Tests
             Assert.Equal("", Row(Get($"PurchasePayment?month={M}&year=1999"), po.No));
         }
 
-        [Fact] // J33: one row per bulk customer (here with two invoices of different statuses) and for the distributors' own orders
+        [Fact] // one row per bulk customer (here with two invoices of different statuses) and for the distributors' own orders
         public void SalesReceived()
         {
             var o = ReturnsSteps.Delivered();
@@ -89,7 +89,7 @@ namespace CyveDex.Tests
             }
         }
 
-        [Fact] // J34
+        [Fact]
         public void PendingReturnsByMonth()
         {
             var o = ReturnsSteps.Delivered();
@@ -101,7 +101,7 @@ namespace CyveDex.Tests
             }
         }
 
-        [Fact] // J35, J40
+        [Fact]
         public void CustomerPaymentOncePerOrder()
         {
             var o = ReturnsSteps.Delivered();
@@ -115,7 +115,7 @@ namespace CyveDex.Tests
             Assert.Equal("", Row(Get($"TotalSaleRecord?day={D}&month={M}&year=1999"), o.No));
         }
 
-        [Fact] // J36: the order has two lines
+        [Fact] // the order has two lines
         public void PurchaseExpenseSavedEditedDeleted()
         {
             var o = ReturnsSteps.Delivered();
@@ -134,7 +134,7 @@ namespace CyveDex.Tests
             Assert.Equal("", Row(Get("PurchaseExpense"), o.No));
         }
 
-        [Fact] // J37: a two-line order of its own customer, and a completed bulk order
+        [Fact] // a two-line order of its own customer, and a completed bulk order
         public void SaleExpenseSavedEditedDeleted()
         {
             var o = ReturnsSteps.Delivered();
@@ -152,7 +152,7 @@ namespace CyveDex.Tests
             Assert.Contains("<td>Packing</td><td>25</td>", Row(Get("SaleExpense"), b.No));
         }
 
-        [Fact] // J38
+        [Fact]
         public void SupplierPaidAndListed()
         {
             var po = ReceivedPo();
@@ -172,7 +172,7 @@ namespace CyveDex.Tests
             Assert.DoesNotContain(link, Get($"TotalPurchaseRecord?day={D}&month={M}&year=1999"));
         }
 
-        [Fact] // J39
+        [Fact]
         public void BulkCustomersInvoicesAndPayments()
         {
             var b = Bulk(false);
@@ -183,7 +183,7 @@ namespace CyveDex.Tests
             Assert.Contains($"<td>{b.No}</td><td>By Cheque</td><td>Full</td><td>200</td>", page);
         }
 
-        [Fact] // J02-J07: reports and the three exports of this month
+        [Fact] // reports and the three exports of this month
         public void ReportsAndExports()
         {
             var po = ReceivedPo();
@@ -211,7 +211,7 @@ namespace CyveDex.Tests
                 Assert.Matches($"<x:t>{po.No}</x:t>.*?<x:t>INV{po.No}</x:t>.*?<x:t>1000</x:t>.*?<x:t>180</x:t>.*?<x:t>1180</x:t>.*?<x:t>{po.Sup}</x:t>", sheet.ReadToEnd());
         }
 
-        [Fact] // J01
+        [Fact]
         public void LegacyPurchasePaymentsByMonth()
         {
             var po = ReceivedPo();

@@ -7,7 +7,7 @@ namespace CyveDex.Tests
 {
     public class RetailTests
     {
-        [Fact] // H7
+        [Fact]
         public void CartAndWishList_MoveBothWays_AndChangeQuantity()
         {
             var (a, b) = TwoProducts(Site.Staff("Admin"));
@@ -50,7 +50,7 @@ namespace CyveDex.Tests
             Assert.Equal("Item out of stock", Site.Alert(Cart(other, CatalogueSteps.NewProduct(quantity: 0).Pk, "Buy Now")));
         }
 
-        [Fact] // H8
+        [Fact]
         public void Checkout_WithAPromoCodeOncePerCustomer_ThenWithoutToANewAddress()
         {
             var admin = Site.Staff("Admin");
@@ -88,7 +88,7 @@ namespace CyveDex.Tests
             Assert.Equal("Sorry, you have already availed this offer!", Promo(d, promo));
         }
 
-        [Fact] // H9
+        [Fact]
         public void Customer_RatesAndReviewsADeliveredOrder_AndCancelsAnother()
         {
             var admin = Site.Staff("Admin");
@@ -108,7 +108,7 @@ namespace CyveDex.Tests
             Assert.Contains("ViewOrderNo=" + other + "\"", admin.Get("/Admin/CancelOrderList?orderStatus=Cancel"));
         }
 
-        [Fact] // A9
+        [Fact]
         public void Admin_AssignsADeliveryMan_CompletesAndBillsTheOrder()
         {
             var admin = Site.Staff("Admin");
@@ -137,7 +137,7 @@ namespace CyveDex.Tests
             Assert.Contains("name=\"Password\"", anon.Get("/Admin/Bill?" + key.TrimEnd('"')));
         }
 
-        [Fact] // J21
+        [Fact]
         public void Inventory_ReleasesTheStockOfAnAssignedOrder()
         {
             var admin = Site.Staff("Admin");
@@ -155,7 +155,7 @@ namespace CyveDex.Tests
             Assert.Equal("\"Something Error !!!\"", inv.Get("/Inventory/CompleteOrderFromInventory"));
         }
 
-        [Fact] // J25
+        [Fact]
         public void DeliveryMan_SeesTodaysTomorrowsAndOldDeliveries()
         {
             var admin = Site.Staff("Admin");
@@ -173,7 +173,7 @@ namespace CyveDex.Tests
             Assert.Equal("[]", DeliveryMan(admin).Site.Get("/DeliveryMaster/ViewOrderDetail?order=" + orders[0].OrderNo));
         }
 
-        [Fact] // J26
+        [Fact]
         public void DeliveryMan_CompletesWithAPhoto_Reschedules_AndCancels()
         {
             var admin = Site.Staff("Admin");
@@ -196,14 +196,14 @@ namespace CyveDex.Tests
             Assert.Contains("<td>Cancel</td>", Row(o[2].Customer.Site.Get("/Home/MyOrder"), ">" + o[2].OrderNo + "<"));
         }
 
-        [Fact] // J29
+        [Fact]
         public void CompletedList_ShowsTheDeliveredOrderWithItsPhoto()
         {
             var d = Delivered(Site.Staff("Admin"));
             Assert.Contains("/CompleteImage/", Row(d.Man.Get("/DeliveryMaster/Completed_Order"), "<td>" + d.OrderNo + "</td>"));
         }
 
-        [Fact] // J30
+        [Fact]
         public void DeliveryMan_ChangesPassword_AndLogsOut()
         {
             var (man, other) = (DeliveryMan(Site.Staff("Admin")), DeliveryMan(Site.Staff("Admin")));

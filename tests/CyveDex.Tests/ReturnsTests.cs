@@ -13,7 +13,7 @@ namespace CyveDex.Tests
             o.Customer.Post("/Home/ProductReturn", ("OrderId", o.No.ToString()), ("ProductId", p.ToString()), ("Reasion", why), (button, value));
         static string Stock(int p) => Q("SELECT Quantity FROM Tbl_Product WHERE ProductPk=" + p);
 
-        [Fact] // H10, and J09: a new fault type is offered on the customer's complaint form
+        [Fact] // a new fault type is offered on the customer's complaint form
         public void CustomerAsksForAChangeAndRaisesAComplaint()
         {
             var crm = Site.Staff("CRM Manager");
@@ -30,7 +30,7 @@ namespace CyveDex.Tests
             Assert.Contains(fault + " seal open</td><td>Pending</td><td></td><td></td><td>" + Otp(Complaint(o, o.Products[0])), o.Customer.Get(page));
         }
 
-        [Fact] // H10 rules
+        [Fact]
         public void CustomerRequestsTheCodeTurnsDown()
         {
             var o = Delivered();
@@ -47,7 +47,7 @@ namespace CyveDex.Tests
             Assert.Equal("PLease Login First !!!", J(new Site().Post("/Home/SaveCommonComplain", ("compk", c))));
         }
 
-        [Fact] // A11: a return with its complaint assigned (J12), released (J23), delivered (J28), completed by the admin, closed by the customer
+        [Fact] // a return with its complaint assigned, released, delivered, completed by the admin, closed by the customer
         public void AdminCompletesAReturnOnceItsComplaintIsDelivered()
         {
             var o = Delivered(quantity: 2);
@@ -76,7 +76,7 @@ namespace CyveDex.Tests
             Assert.Contains("Closed", o.Customer.Post("/Home/Close_Complain", ("compk", c.ToString()), ("OTP", Otp(c))));
         }
 
-        [Fact] // J10 and its error answers
+        [Fact] // with its error answers
         public void CrmRegistersAComplaintOnACompletedOrder()
         {
             var o = Delivered(complete: true);
@@ -97,7 +97,7 @@ namespace CyveDex.Tests
             Assert.Equal("Please Login first !!!", CrmComplaint(new Site(), o, o.Products[0]));
         }
 
-        [Fact] // J11, J12, J13, J23, J28: assigned, released, delivered, closed with the OTP; J08's pending count
+        [Fact] // assigned, released, delivered, closed with the OTP; the pending count
         public void CrmComplaintIsAssignedReleasedDeliveredAndClosed()
         {
             var o = Delivered(complete: true);
@@ -123,7 +123,7 @@ namespace CyveDex.Tests
             Assert.Equal(Regex.Match(dash, "id=\"pending\">(\\d+)<").Groups[1].Value, Regex.Matches(dash, "<tr id=\"c").Count.ToString());
         }
 
-        [Fact] // J28 branches, J14, J15, and the 48-hour list
+        [Fact] // with the 48-hour list
         public void ComplaintsRescheduledCancelledForwardedDeletedOrOverdue()
         {
             var o = Delivered(complete: true);
