@@ -20,24 +20,24 @@ namespace CyveDex.Controllers
         {
             if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
             byte[] qrCode;
-            List<View_OrderList> obj4 = db.View_OrderList.Where(x => x.OrderNo == ViewOrderNo).ToList();
-            var obj1 = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.BulkPk == bulk).ToList();
+            List<View_OrderList> orderLines = db.View_OrderList.Where(x => x.OrderNo == ViewOrderNo).ToList();
+            var bulkInvoices = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.BulkPk == bulk).ToList();
 
             if (!bulk.HasValue)
             {
-                var OrdLst = obj4.Where(x => x.OrderNo == ViewOrderNo).FirstOrDefault();
+                var OrdLst = orderLines.Where(x => x.OrderNo == ViewOrderNo).FirstOrDefault();
                 int UserId = Int32.Parse(OrdLst.UserFk.ToString());
 
                 ViewBag.sdata = OrdLst;
 
-                var OrdLst2 = obj4.Where(x => x.OrderNo == ViewOrderNo).ToList();
+                var OrdLst2 = orderLines.Where(x => x.OrderNo == ViewOrderNo).ToList();
                 ViewBag.OrderListByOrderNo = OrdLst2;
                 var Address = db.Tbl_Address.Where(x => x.IsDefault == true && x.IsActive == true && x.UserFk == UserId).SingleOrDefault();
                 ViewBag.DeliveryAddress = Address;
                 var UserDetial = db.Tbl_Registration.Where(x => x.UID == UserId && x.IsActive == true).SingleOrDefault();
                 ViewBag.UserDetial = UserDetial;
 
-                double? totaltax = obj4.Sum(x => x.ProductPrice * x.OrderQuantity);
+                double? totaltax = orderLines.Sum(x => x.ProductPrice * x.OrderQuantity);
                 double? taxper = totaltax;
                 double percentage = 0.18;
 
@@ -86,7 +86,7 @@ namespace CyveDex.Controllers
 
             if (bulk.HasValue)
             {
-                var data1 = obj1.Where(x => x.IsActive == true && x.BulkPk == bulk).FirstOrDefault();
+                var data1 = bulkInvoices.Where(x => x.IsActive == true && x.BulkPk == bulk).FirstOrDefault();
 
                 var BulkprdtLst = db.VWBulkProdMasters.Where(x => x.isaCative == true && x.bulkFk == data1.BulkPk).ToList();
                 ViewBag.OrderListByOrderNo2 = BulkprdtLst;
