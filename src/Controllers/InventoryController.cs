@@ -641,13 +641,13 @@ namespace CyveDex.Controllers
 
                 string[] prod = prodPks.Split(',');
                 string[] qunt = sendQ.Split(',');
-                int ifABailQn = prod.Length;
+                int prodCount = prod.Length;
 
 
                 for (int i = 0; i < prod.Length; i++)
                 {
-                    int immk = Convert.ToInt32(prod[i]);
-                    var upData = db.Tbl_BulkProductMaster.Where(x => x.prodFk == immk && x.bulkFk == bulkFk && x.isaCative == true).FirstOrDefault();
+                    int prodId = Convert.ToInt32(prod[i]);
+                    var upData = db.Tbl_BulkProductMaster.Where(x => x.prodFk == prodId && x.bulkFk == bulkFk && x.isaCative == true).FirstOrDefault();
                     if (upData != null)
                     {
                         upData.sendQntt = Convert.ToInt32(qunt[i]);
@@ -655,11 +655,11 @@ namespace CyveDex.Controllers
                     }
                    
 
-                    var data1 = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == immk &&x.orderBy=="Admin").FirstOrDefault();
+                    var data1 = db.Tbl_AvailableProdQntt.Where(x => x.IsActive == true && x.productFk == prodId &&x.orderBy=="Admin").FirstOrDefault();
                     data1.availQntt = data1.availQntt - Convert.ToInt32(qunt[i]);
                     db.SaveChanges();
 
-                    var data2 = db.Tbl_Product.Where(x => x.IsActive == true && x.ProductPk == immk).FirstOrDefault();
+                    var data2 = db.Tbl_Product.Where(x => x.IsActive == true && x.ProductPk == prodId).FirstOrDefault();
                     data2.Quantity = data2.Quantity - Convert.ToInt32(qunt[i]);
                     db.SaveChanges();
    
