@@ -37,11 +37,10 @@ namespace CyveDex.Controllers
                 var UserDetial = db.Tbl_Registration.Where(x => x.UID == UserId && x.IsActive == true).SingleOrDefault();
                 ViewBag.UserDetial = UserDetial;
 
-                double? totaltax = orderLines.Sum(x => x.ProductPrice * x.OrderQuantity);
-                double? taxper = totaltax;
+                double? subtotal = orderLines.Sum(x => x.ProductPrice * x.OrderQuantity);
                 double percentage = 0.18;
 
-                double? taxamount = taxper * percentage;
+                double? taxamount = subtotal * percentage;
                 ViewBag.totaltax = taxamount;
 
                 //***************************QRCODE GENERATION*******************************//
@@ -57,7 +56,7 @@ namespace CyveDex.Controllers
                         Margin = margin
                     }
                 };
-                string customText = " Sample Traders\n GSTIN : 00AAAAA0000A0Z0\n Invoice :" + OrdLst.Invoice + "\n Total tax: " + taxamount + "\n Total Amount: " + (totaltax + taxamount) + "";
+                string customText = " Sample Traders\n GSTIN : 00AAAAA0000A0Z0\n Invoice :" + OrdLst.Invoice + "\n Total tax: " + taxamount + "\n Total Amount: " + (subtotal + taxamount) + "";
                 var pixelData = qrCodeWriter.Write(customText);
 
                 // creating a bitmap from the raw pixel data; if only black and white colors are used it makes no difference                                                      // that the pixel data ist BRGA oriented and the bitmap is initialized with RGB                       
