@@ -257,16 +257,13 @@ namespace CyveDex.Controllers
 
                 int UserId = int.Parse(Session["UID"].ToString());
 
-                var onwer = db.View_OrderList.Where(x => x.OrderNo == OrderNo && x.UserFk == UserId).ToList();
+                var orderLines = db.View_OrderList.Where(x => x.OrderNo == OrderNo && x.UserFk == UserId).ToList();
 
-                var Fetch_Owner = onwer.Where(x=>x.OrderNo==OrderNo).FirstOrDefault();
+                var Fetch_Owner = orderLines.Where(x=>x.OrderNo==OrderNo).FirstOrDefault();
 
                 ViewBag.data = Fetch_Owner;
 
-                var ses = onwer;
-
-
-                ViewBag.prod = ses;
+                ViewBag.prod = orderLines;
 
                 var flt = db.Tbl_Add_Fault.Where(x => x.IsActive == true).ToList();
 
