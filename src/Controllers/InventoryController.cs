@@ -121,12 +121,12 @@ namespace CyveDex.Controllers
                 int orderFk = 0;
                 if (order == null)
                 {
-                    var order1 = db.tbl_OrderProduct.Max(x=>x.SupOrderNo);
+                    var maxSupOrderNo = db.tbl_OrderProduct.Max(x=>x.SupOrderNo);
                     var order2 = new tbl_OrderProduct();
                     order2.Supp_fk = sup;
-                    if (order1 != null)
+                    if (maxSupOrderNo != null)
                     {
-                        order2.SupOrderNo = order1 + 1;
+                        order2.SupOrderNo = maxSupOrderNo + 1;
                     }
                     else
                     {
