@@ -72,8 +72,8 @@ namespace CyveDex.Controllers
             {
                 var cd = "";
                 int bulkFK = 0;
-                var userFk = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == pd.userFk && x.Status == "Process").FirstOrDefault();
-                if(userFk == null)
+                var openInvoice = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.UserPk == pd.userFk && x.Status == "Process").FirstOrDefault();
+                if(openInvoice == null)
                 {
                     var maxn = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true).Max(x => x.OrderNo);
                     var bl = new Tbl_BulkInvoiceMaster();
@@ -95,7 +95,7 @@ namespace CyveDex.Controllers
                 }
                 else
                 {
-                    bulkFK = userFk.BulkPk;
+                    bulkFK = openInvoice.BulkPk;
                 }
                 var proCheck = db.Tbl_BulkProductMaster.Where(x => x.userFk == pd.userFk && x.bulkFk == bulkFK && x.isaCative == true && x.prodFk == pd.prodFk).FirstOrDefault();
                 if (proCheck != null)
@@ -199,16 +199,16 @@ namespace CyveDex.Controllers
             if (Session["UserName"] != null)
             {
                 string adc = "";
-                bool xx = false;
+                bool anyLinePending = false;
                 var billDes = db.Tbl_BulkProductMaster.Where(x => x.isaCative == true && x.bulkFk == bulk && x.userFk == user).ToList();
                 foreach (var bl in billDes)
                 {
                     if (bl.remailQntt > 0 || bl.orderQntt != bl.sendQntt)
                     {
-                        xx = true;
+                        anyLinePending = true;
                     }
                 }
-                if (xx == false)
+                if (anyLinePending == false)
                 {
                     var bill = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.BulkPk == bulk).FirstOrDefault();
                     bill.Status = "Complete";
