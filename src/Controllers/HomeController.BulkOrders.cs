@@ -229,11 +229,11 @@ namespace CyveDex.Controllers
                 int user = int.Parse(Session["UID"].ToString());
 
                 var all = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true).ToList();
-                var ses = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList();
-                var prod = ses.Where(x => x.bulkFk == bulk && x.userFk == user).ToList();
+                var bulkLines = db.VWBulkProdMasters.Where(x => x.isaCative == true).ToList();
+                var prod = bulkLines.Where(x => x.bulkFk == bulk && x.userFk == user).ToList();
 
                 ViewBag.prod = prod;
-                ViewBag.data = ses.Where(x => x.isaCative == true && x.bulkFk == bulk && x.userFk == user).FirstOrDefault();
+                ViewBag.data = bulkLines.Where(x => x.isaCative == true && x.bulkFk == bulk && x.userFk == user).FirstOrDefault();
                 var flt = db.Tbl_Add_Fault.Where(x => x.IsActive == true).ToList();
                 ViewBag.flt = flt;
                 return View();
