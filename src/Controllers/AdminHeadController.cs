@@ -13,9 +13,9 @@ namespace CyveDex.Controllers
             if (Session["UserName5"] != null)
             {
                 int pk = Convert.ToInt32(Session["AdminId"]);
-                var subCat = (from x in db.Tbl_Order where x.IsSeen != true group x by x.OrderNo into x select x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).Count();
-                var newusrUrerCount = (from x in db.Tbl_BulkInvoiceMaster where x.isSeen != true && x.IsActive == true select x).Count();
-                ViewBag.NewOrder = newusrUrerCount + subCat;
+                var unseenOrderCount = (from x in db.Tbl_Order where x.IsSeen != true group x by x.OrderNo into x select x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).Count();
+                var unseenBulkInvoiceCount = (from x in db.Tbl_BulkInvoiceMaster where x.isSeen != true && x.IsActive == true select x).Count();
+                ViewBag.NewOrder = unseenBulkInvoiceCount + unseenOrderCount;
                 var reqData = (from x in db.VWAvialProducts where x.IsActive == true && x.availQntt < x.minQntt && x.orderBy == "Admin" select x).ToList();
                 ViewBag.req = reqData;
                 return View();
