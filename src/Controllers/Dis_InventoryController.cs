@@ -131,8 +131,7 @@ namespace CyveDex.Controllers
                 }
                 else
                 {
-                    var de = true;
-                    return Json(de, JsonRequestBehavior.AllowGet);
+                    return Json(true, JsonRequestBehavior.AllowGet);
                 }
             }
             var dt = "PLease Login First !!!";
