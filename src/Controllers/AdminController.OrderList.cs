@@ -17,37 +17,36 @@ namespace CyveDex.Controllers
         {
       
 
-            var checkOrderProductlist = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
-            var checkvwbulkInvoice = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Complete" && x.Status != "").OrderByDescending(x => x.cDate).ToList();
+            var allOrderLines = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
+            var completeBulkInvoices = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Complete" && x.Status != "").OrderByDescending(x => x.cDate).ToList();
 
 
             if (Session["UserName"] != null) {
 
-                var everymonthFirstobj = checkOrderProductlist.GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                var firstLineOfEachOrder = allOrderLines.GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
 
                 if (Year > 0 && Month > 0)
                 {
-                    var everymonthorderlist = checkOrderProductlist.Where(x => (x.OrderStatus == orderStatus && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month)).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    var filteredOrders = allOrderLines.Where(x => (x.OrderStatus == orderStatus && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month)).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
 
 
-                    ViewBag.CompleteOrderList = everymonthorderlist;
+                    ViewBag.CompleteOrderList = filteredOrders;
 
 
-                    var everymonthorderlistoflist = checkvwbulkInvoice.Where(x => (x.cDate.Value.Year == Year && x.cDate.Value.Month == Month)).ToList();
-                    ViewBag.bulk = everymonthorderlistoflist;
+                    var filteredBulkInvoices = completeBulkInvoices.Where(x => (x.cDate.Value.Year == Year && x.cDate.Value.Month == Month)).ToList();
+                    ViewBag.bulk = filteredBulkInvoices;
 
                 }
 
                 if (Year == 0 && Month == 0)
                 {
-                    var everymonthorderlist = checkOrderProductlist.Where(x => (x.OrderStatus == orderStatus)).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    var filteredOrders = allOrderLines.Where(x => (x.OrderStatus == orderStatus)).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
 
 
-                    ViewBag.CompleteOrderList = everymonthorderlist;
+                    ViewBag.CompleteOrderList = filteredOrders;
 
 
-                    var everymonthorderlistoflist = checkvwbulkInvoice;
-                    ViewBag.bulk = everymonthorderlistoflist;
+                    ViewBag.bulk = completeBulkInvoices;
 
 
                 }
@@ -64,14 +63,13 @@ namespace CyveDex.Controllers
 
                 if (Year == null && Month == null)
                 {
-                    var everymonthorderlist = checkOrderProductlist.Where(x => (x.OrderStatus == orderStatus)).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    var filteredOrders = allOrderLines.Where(x => (x.OrderStatus == orderStatus)).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
 
 
-                    ViewBag.CompleteOrderList = everymonthorderlist;
+                    ViewBag.CompleteOrderList = filteredOrders;
 
 
-                    var everymonthorderlistoflist = checkvwbulkInvoice;
-                    ViewBag.bulk = everymonthorderlistoflist;
+                    ViewBag.bulk = completeBulkInvoices;
 
                 }
 
