@@ -228,21 +228,21 @@ namespace CyveDex.Controllers
             {
                 int user = int.Parse(Session["UID"].ToString());
                 string msg = "";
-                bool incomplete = false;
+                bool anyLinePending = false;
                 foreach (var row in db.Tbl_BulkProductMaster.Where(x => x.isaCative == true && x.bulkFk == bulk && x.userFk ==user).ToList())
                 {
                    
                     if(row.remailQntt > 0)
                     {
-                        incomplete = true;
+                        anyLinePending = true;
                     }
                     if(row.orderQntt != row.recieveQntt)
                     {
-                        incomplete = true;
+                        anyLinePending = true;
                     }
 
                 }
-                if (!incomplete)
+                if (!anyLinePending)
                 {
                     var cmp = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && x.BulkPk == bulk && x.UserPk == user).FirstOrDefault();
                     if (cmp == null) return Json("This order is not completed yet !!!", JsonRequestBehavior.AllowGet);
