@@ -106,9 +106,9 @@ namespace CyveDex.Controllers
                 ViewBag.pur = pur;
                 double? totsales = db.Tbl_Order.Sum(x => x.ProductPrice * x.OrderQuantity);
                 double? totsales1 = db.Tbl_BulkInvoiceMaster.Where(x => x.IsActive == true && (x.Status=="Delivered" || x.Status=="Complete")).Sum(x => x.TotalPrice);
-                double finaltotsales = 0;
-                finaltotsales = Convert.ToDouble(finaltotsales + (((totsales + totsales1) * 18) / 100));
-                ViewBag.totsales = finaltotsales + totsales + totsales1;
+                double salesTax = 0;
+                salesTax = Convert.ToDouble(salesTax + (((totsales + totsales1) * 18) / 100));
+                ViewBag.totsales = salesTax + totsales + totsales1;
                 return View();
             }
             return RedirectToAction("AdminLogin", "Home");
