@@ -83,9 +83,9 @@ namespace CyveDex.Controllers
             if (Session["UserName"] == null) return RedirectToAction("AdminLogin", "Home");
             var returnOrder = db.Tbl_Order.Where(x => x.OrderNo == OrderNo).ToList().Where(x => (x.OrderStatus == "Change" || x.OrderStatus == "Return") && x.OrderNo == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId && x.ReturnStatus == "Delivered" && x.OrderPk == OrderPk).SingleOrDefault();
 
-            var RetunOrder = db.Tbl_RetunProduct.Where(x => x.IsAvtive == false && x.OrderFk == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId).SingleOrDefault();
+            var returnRequest = db.Tbl_RetunProduct.Where(x => x.IsAvtive == false && x.OrderFk == OrderNo && x.ProductFk == ProductPk && x.UserFk == UserId).SingleOrDefault();
 
-            if (returnOrder != null && RetunOrder != null)
+            if (returnOrder != null && returnRequest != null)
             {
                 returnOrder.OrderStatus = "Complete";
                 returnOrder.ReturnStatus = "Complete";
@@ -93,7 +93,7 @@ namespace CyveDex.Controllers
                 returnOrder.TomorrowCompleteDateHours = Convert.ToInt32(DateTime.Now.TimeOfDay.ToString("hh"));
                 db.SaveChanges();
 
-                RetunOrder.IsAvtive = true;
+                returnRequest.IsAvtive = true;
                 db.SaveChanges();
 
                 return Content("<script>alert('Order Completed');window.location.href='/Admin/ReturnProductOrderList'</script>");
