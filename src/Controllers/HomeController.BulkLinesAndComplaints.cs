@@ -141,7 +141,7 @@ namespace CyveDex.Controllers
                     int user = int.Parse(Session["UID"].ToString());
                     var order = db.Tbl_Order.Where(x => x.OrderNo == orderNo && x.OrderPk == orderPk && x.UserFk == user).FirstOrDefault();
                     if (order == null) return Json("Something Error !!!", JsonRequestBehavior.AllowGet);
-                    int maxRowCompId = Convert.ToInt32(db.Tbl_Register_Complain_Master.Max(x => x.complainNo));
+                    int maxComplainNo = Convert.ToInt32(db.Tbl_Register_Complain_Master.Max(x => x.complainNo));
                     var rowVefi = db.Tbl_Register_Complain_Master.Where(x => x.IsAsctive == true && x.userFk == order.UserFk && x.ProOrderNO == order.OrderNo && x.prodfk == order.ProductFk && x.Status == "Pending").FirstOrDefault();
                     if (rowVefi != null)
                     {
@@ -165,9 +165,9 @@ namespace CyveDex.Controllers
                     tbl.prodfk = order.ProductFk;
                     tbl.OtpOfOrder = ProductOtp.ToString();
                     tbl.damageQntt = ReplaceQntt;
-                    if (maxRowCompId != 0)
+                    if (maxComplainNo != 0)
                     {
-                        tbl.complainNo = maxRowCompId + 1;
+                        tbl.complainNo = maxComplainNo + 1;
                     }
                     else
                     {
