@@ -18,16 +18,16 @@ namespace CyveDex.Controllers
             ViewBag.del = del;
 
 
-            var pendingOrder = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
+            var allOrders = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
             var bulkOrder = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Delivered" && x.Status != "Complete").OrderByDescending(x => x.cDate).ToList();
 
             if (Session["UserName5"] != null)
             {
                 if (Year > 0 && Month > 0)
                 {
-                    var GroupByOrderpending = pendingOrder.Where(x => (x.OrderStatus == "Delivered" || x.OrderStatus == "Complete") && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month).GroupBy(x=>x.OrderNo).Select(x => x.OrderByDescending(y=>y.OrderPk).FirstOrDefault()).ToList();
+                    var deliveredOrders = allOrders.Where(x => (x.OrderStatus == "Delivered" || x.OrderStatus == "Complete") && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month).GroupBy(x=>x.OrderNo).Select(x => x.OrderByDescending(y=>y.OrderPk).FirstOrDefault()).ToList();
 
-                    ViewBag.PendingOrderList = GroupByOrderpending;
+                    ViewBag.PendingOrderList = deliveredOrders;
 
                     var selectedInvoice = bulkOrder.Where((x => x.cDate.Value.Year == Year && x.cDate.Value.Month == Month)).ToList();
 
@@ -36,18 +36,18 @@ namespace CyveDex.Controllers
 
                 if (Year == 0 && Month == 0)
                 {
-                    var GroupByOrderpending = pendingOrder.Where(x => x.OrderStatus == "Delivered" || x.OrderStatus == "Complete").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    var deliveredOrders = allOrders.Where(x => x.OrderStatus == "Delivered" || x.OrderStatus == "Complete").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
 
-                    ViewBag.PendingOrderList = GroupByOrderpending;
+                    ViewBag.PendingOrderList = deliveredOrders;
 
                     ViewBag.bulk = bulkOrder;
                 }
 
                 if (Year == null && Month == null)
                 {
-                    var GroupByOrderpending = pendingOrder.Where(x => x.OrderStatus == "Delivered" || x.OrderStatus == "Complete").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    var deliveredOrders = allOrders.Where(x => x.OrderStatus == "Delivered" || x.OrderStatus == "Complete").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
 
-                    ViewBag.PendingOrderList = GroupByOrderpending;
+                    ViewBag.PendingOrderList = deliveredOrders;
 
                     ViewBag.bulk = bulkOrder;
                 }
