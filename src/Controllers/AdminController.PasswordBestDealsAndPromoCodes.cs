@@ -107,8 +107,8 @@ namespace CyveDex.Controllers
         {
             if (Session["UserName"] != null)
             {
-                var count = db.Tbl_BestDealBanner.Where(x => x.ActiveBanner == true && x.IsActive == true).ToList();
-                if(count.Count == 1 && count[0].BDBPk == BannerId)
+                var activeBanners = db.Tbl_BestDealBanner.Where(x => x.ActiveBanner == true && x.IsActive == true).ToList();
+                if(activeBanners.Count == 1 && activeBanners[0].BDBPk == BannerId)
                     return Content("<script>alert('Please active other banner before then after detete this banner.');window.location.href='/Admin/GetAllBestDealBanner'</script>");
 
                 var ext = db.Tbl_BestDealBanner.Where(x => x.BDBPk == BannerId && x.IsActive == true).SingleOrDefault();
