@@ -23,14 +23,14 @@ namespace CyveDex.Controllers
             var ProductList = db.Tbl_Product.Where(x => x.IsActive == true).ToList();
             var usePromo = db.Tbl_UsePromoCode.Where(x => x.IsActive == true).ToList();
             var Address = db.Tbl_Address.Where(x => x.IsDefault == true && x.UserFk == UserId).FirstOrDefault();
-            var CouponAmount = db.Tbl_PromoCode.Where(x => x.IsActive == true && x.PromoName == CouponName).FirstOrDefault();
+            var Coupon = db.Tbl_PromoCode.Where(x => x.IsActive == true && x.PromoName == CouponName).FirstOrDefault();
             int PromoDiscount = 0;
             int PromoPk = 0;
 
-            if (CouponAmount != null && !usePromo.Any(x => x.IsUsePromo == true && x.PromoFk == CouponAmount.PromoPk && x.UserFk == UserId))
+            if (Coupon != null && !usePromo.Any(x => x.IsUsePromo == true && x.PromoFk == Coupon.PromoPk && x.UserFk == UserId))
             {
-                PromoDiscount = int.Parse(CouponAmount.PromoPrice.ToString());
-                PromoPk = int.Parse(CouponAmount.PromoPk.ToString());
+                PromoDiscount = int.Parse(Coupon.PromoPrice.ToString());
+                PromoPk = int.Parse(Coupon.PromoPk.ToString());
             }
 
             var Max = db.Tbl_Order.Max(x => x.OrderNo);
