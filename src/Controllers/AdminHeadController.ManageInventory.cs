@@ -10,13 +10,11 @@ using System.Web.Mvc;
 using ZXing;
 using ZXing.QrCode;
 using CyveDex.Models;
-using EntityState = System.Data.Entity.EntityState;
 using System.Security.Cryptography;
 using System.Net.Mail;
 using System.Net.NetworkInformation;
 using Spire.Xls;
 using System.Reflection.Emit;
-using DataTable = System.Data.DataTable;
 using System.Security.Policy;
 
 

@@ -9,7 +9,6 @@ using System.Data.Entity;
 using System.Data.SqlClient;
 using System.Net.Mail;
 using Spire.Xls;
-using Image = System.Drawing.Image;
 using System.Security.Cryptography;
 
 namespace CyveDex.Controllers
