@@ -30,7 +30,7 @@ namespace CyveDex.Controllers
             if (Coupon != null && !usePromo.Any(x => x.IsUsePromo == true && x.PromoFk == Coupon.PromoPk && x.UserFk == UserId))
             {
                 PromoDiscount = int.Parse(Coupon.PromoPrice.ToString());
-                PromoPk = int.Parse(Coupon.PromoPk.ToString());
+                PromoPk = Coupon.PromoPk;
             }
 
             var Max = db.Tbl_Order.Max(x => x.OrderNo);
