@@ -22,23 +22,23 @@ namespace CyveDex.Controllers
                 int AdminId = Convert.ToInt32(Session["AdminId"]);
 
 
-                var tour = db.VWOrderProductMasters.Where(x => x.Return_date != null && x.IsActive == true && x.OrderBY== "Admin").ToList();
+                var returnedPurchases = db.VWOrderProductMasters.Where(x => x.Return_date != null && x.IsActive == true && x.OrderBY== "Admin").ToList();
                 if (Year > 0 && Month > 0)
                 {
 
 
-                    var tou = tour.Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year).ToList();
-                    ViewBag.req = tou;
+                    var monthReturnedPurchases = returnedPurchases.Where(x => x.Recieve_date.Value.Month == Month && x.Recieve_date.Value.Year == Year).ToList();
+                    ViewBag.req = monthReturnedPurchases;
                 }
                 if (Year == 0 && Month == 0)
                 {
 
-                    ViewBag.req = tour;
+                    ViewBag.req = returnedPurchases;
                 }
                 if (Year == null && Month == null)
                 {
 
-                    ViewBag.req = tour;
+                    ViewBag.req = returnedPurchases;
                 }
                 return View();
             }
