@@ -22,8 +22,8 @@ namespace CyveDex.Controllers
                 var AdminId = Convert.ToInt32(Session["AdminId"]);
                
                 int OrderCount = db.Tbl_Order.Where(x => x.IsSeen == false).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).Count();
-                int SchoolMangmntOrderCount = db.Tbl_BulkInvoiceMaster.Where(x => x.isSeen == false && x.IsActive == true).Count();
-                ViewBag.NewOrder = SchoolMangmntOrderCount + OrderCount;
+                int NewBulkOrderCount = db.Tbl_BulkInvoiceMaster.Where(x => x.isSeen == false && x.IsActive == true).Count();
+                ViewBag.NewOrder = NewBulkOrderCount + OrderCount;
                 var req = db.VWAvialProducts.Where(x => x.IsActive == true && x.availQntt < x.minQntt && x.orderBy== "Admin").ToList();
                 ViewBag.req = req;
                 return View(); 
@@ -41,7 +41,7 @@ namespace CyveDex.Controllers
                 if (Session["UserName"] != null)
                 {
                     List<View_OrderList> AllOrder = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
-                    List<VWBulkInvoiceMaster> schoolManagmntOrder = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true).ToList();
+                    List<VWBulkInvoiceMaster> allBulkInvoices = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true).ToList();
                     List<View_OrderList> PendingOrders = AllOrder.Where(x => x.OrderStatus == "Pending").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                     ViewBag.PendingOrderList = PendingOrders.Count();
                     List<View_OrderList> DeliverOrders = AllOrder.Where(x => x.OrderStatus == "Delivered").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
@@ -55,10 +55,10 @@ namespace CyveDex.Controllers
                                              select queue).ToList().OrderByDescending(x => x.ReturnOrderPk);
                     ViewBag.ReturnProductList = ReturnProductList.Count();
 
-                    var pbdel = schoolManagmntOrder
+                    var pbdel = allBulkInvoices
                         .Where(x => x.IsActive == true && x.Status=="Delivered")
                         .Count();
-                    var pb = schoolManagmntOrder
+                    var pb = allBulkInvoices
                         .Where(x => x.IsActive == true && x.Status=="Pending")
                         .Count();
                     ViewBag.pbdel = pbdel;
