@@ -90,7 +90,7 @@ namespace CyveDex.Controllers
 
                     if (pic != "")
                     {
-                        data.Profile = pic.ToString();
+                        data.Profile = pic;
                     }
                     db.SaveChanges();
                     Tbl_Address ads = new Tbl_Address();
