@@ -43,14 +43,14 @@ namespace CyveDex.Controllers
                     month = y.Key
                 });
 
-            var important = sale.Concat(sale2).GroupBy(x => x.month).Select(
+            var salesWithTax = sale.Concat(sale2).GroupBy(x => x.month).Select(
             x => new
             {
                 
                 Amount = x.Sum(x2 => x2.Amount)*0.18+x.Sum(x2 => x2.Amount),
                 month = x.Key
             });
-            return Json(important);
+            return Json(salesWithTax);
         }
 
         public ActionResult purchaseList(int? day, int? month, int? year)
