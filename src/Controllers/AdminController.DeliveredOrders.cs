@@ -17,7 +17,7 @@ namespace CyveDex.Controllers
 
             List<View_OrderList> AllOrderList = db.View_OrderList.OrderByDescending(x => x.OrderPk).ToList();
 
-            List<VWBulkInvoiceMaster> AllOrderList1 = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Delivered" && x.Status != "" && x.IsOrderByDistributor != true).OrderByDescending(x => x.cDate).ToList();
+            List<VWBulkInvoiceMaster> DeliveredBulkList = db.VWBulkInvoiceMasters.Where(x => x.IsActive == true && x.Status == "Delivered" && x.Status != "" && x.IsOrderByDistributor != true).OrderByDescending(x => x.cDate).ToList();
 
             if (Session["UserName"] != null)
                 {
@@ -30,7 +30,7 @@ namespace CyveDex.Controllers
                         List<View_OrderList> FilterBy = AllOrderList.Where(x => x.OrderStatus==orderStatus && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                         ViewBag.PendingOrderList = FilterBy;
 
-                        List<VWBulkInvoiceMaster> FilterByBulk = AllOrderList1.Where(x => x.cDate.Value.Year == Year && x.cDate.Value.Month == Month).ToList();
+                        List<VWBulkInvoiceMaster> FilterByBulk = DeliveredBulkList.Where(x => x.cDate.Value.Year == Year && x.cDate.Value.Month == Month).ToList();
                         ViewBag.bulk = FilterByBulk;
 
                     
@@ -46,7 +46,7 @@ namespace CyveDex.Controllers
 
                         ViewBag.PendingOrderList = FilterBy;
 
-                        ViewBag.bulk = AllOrderList1;
+                        ViewBag.bulk = DeliveredBulkList;
 
 
                     }
@@ -59,7 +59,7 @@ namespace CyveDex.Controllers
 
                         ViewBag.PendingOrderList = FilterBy;
 
-                        ViewBag.bulk = AllOrderList1;
+                        ViewBag.bulk = DeliveredBulkList;
 
 
 
