@@ -23,15 +23,15 @@ namespace CyveDex.Controllers
                 if (Year>0 && Month>0)
                 {
                     var Month1 = or.Where(x => x.OrderStatus == "Pending" && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
-                    ViewBag.PendingOrderList = Month1 as List<View_OrderList>;
+                    ViewBag.PendingOrderList = Month1;
                     var Month2 = bulkcheck.Where(x => x.cDate.Value.Year == Year && x.cDate.Value.Month == Month).ToList();
-                    ViewBag.bulk = Month2 as List<VWBulkInvoiceMaster>;
+                    ViewBag.bulk = Month2;
                 }
 
                 if (Year == 0 && Month == 0)
                 {
                     var Month1 = or.Where(x => x.OrderStatus == "Pending").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
-                    ViewBag.PendingOrderList = Month1 as List<View_OrderList>;
+                    ViewBag.PendingOrderList = Month1;
                     ViewBag.bulk = bulkcheck;
                 }
 
