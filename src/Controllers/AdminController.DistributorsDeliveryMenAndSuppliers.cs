@@ -193,7 +193,7 @@ namespace CyveDex.Controllers
                     return Content("<script>alert('Email Or Phone Number Already Exist ...');window.location.href='/Admin/Add_Delivery_Man'</script>");
                 }
 
-                Tbl_DeliveryManMaster dist = new Tbl_DeliveryManMaster();
+                Tbl_DeliveryManMaster deliveryMan = new Tbl_DeliveryManMaster();
                 if (profile != null)
                 {
                     if (!UploadType.IsImage(profile)) return Content("<script>alert('Please choose an image for the profile picture ...');window.location.href='/Admin/Add_Delivery_Man'</script>");
@@ -202,22 +202,22 @@ namespace CyveDex.Controllers
                     string File_Path = Path.Combine(Server.MapPath("/AllDocs/"), file_name);
                     string sub_path = "/AllDocs/" + file_name;
                     profile.SaveAs(File_Path);
-                    dist.DelProfile = sub_path.ToString();
+                    deliveryMan.DelProfile = sub_path.ToString();
                 }
-                dist.DeliveryManName = dm.DeliveryManName;
-                dist.delEmail = dm.delEmail; dist.DelPhone = dm.DelPhone;
-                dist.DelAddrs = dm.DelAddrs;
-                dist.delpass = dist.DelPhone;
-                dist.cdate = Convert.ToDateTime(DateTime.Now, cult);
-                dist.IsActive = true;
+                deliveryMan.DeliveryManName = dm.DeliveryManName;
+                deliveryMan.delEmail = dm.delEmail; deliveryMan.DelPhone = dm.DelPhone;
+                deliveryMan.DelAddrs = dm.DelAddrs;
+                deliveryMan.delpass = deliveryMan.DelPhone;
+                deliveryMan.cdate = Convert.ToDateTime(DateTime.Now, cult);
+                deliveryMan.IsActive = true;
 
 
-                db.Tbl_DeliveryManMaster.Add(dist); db.SaveChanges();
+                db.Tbl_DeliveryManMaster.Add(deliveryMan); db.SaveChanges();
                 return Content("<script>alert('Record Added ...');window.location.href='/Admin/Add_Delivery_Man'</script>");
             }
             else if (dm.DeliveryManPk != 0)
             {
-                Tbl_DeliveryManMaster dist = db.Tbl_DeliveryManMaster.Where(x => x.IsActive == true && x.DeliveryManPk == dm.DeliveryManPk).FirstOrDefault();
+                Tbl_DeliveryManMaster deliveryMan = db.Tbl_DeliveryManMaster.Where(x => x.IsActive == true && x.DeliveryManPk == dm.DeliveryManPk).FirstOrDefault();
                 if (profile != null)
                 {
                     if (!UploadType.IsImage(profile)) return Content("<script>alert('Please choose an image for the profile picture ...');window.location.href='/Admin/Add_Delivery_Man'</script>");
@@ -226,13 +226,13 @@ namespace CyveDex.Controllers
                     string File_Path = Path.Combine(Server.MapPath("/AllDocs/"), file_name);
                     string sub_path = "/AllDocs/" + file_name;
                     profile.SaveAs(File_Path);
-                    dist.DelProfile = sub_path.ToString();
+                    deliveryMan.DelProfile = sub_path.ToString();
                 }
-                dist.DeliveryManName = dm.DeliveryManName;
-                dist.delEmail = dm.delEmail; dist.DelPhone = dm.DelPhone;
-                dist.DelAddrs = dm.DelAddrs;
-                dist.cdate = Convert.ToDateTime(DateTime.Now, cult);
-                dist.IsActive = true;
+                deliveryMan.DeliveryManName = dm.DeliveryManName;
+                deliveryMan.delEmail = dm.delEmail; deliveryMan.DelPhone = dm.DelPhone;
+                deliveryMan.DelAddrs = dm.DelAddrs;
+                deliveryMan.cdate = Convert.ToDateTime(DateTime.Now, cult);
+                deliveryMan.IsActive = true;
                 db.SaveChanges();
                 return Content("<script>alert('Record Updated ...');window.location.href='/Admin/Add_Delivery_Man'</script>");
             }
