@@ -22,16 +22,16 @@ namespace CyveDex.Controllers
                 var listorder = or.GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
                 if (Year>0 && Month>0)
                 {
-                    var Month1 = or.Where(x => x.OrderStatus == "Pending" && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
-                    ViewBag.PendingOrderList = Month1;
-                    var Month2 = bulkcheck.Where(x => x.cDate.Value.Year == Year && x.cDate.Value.Month == Month).ToList();
-                    ViewBag.bulk = Month2;
+                    var pendingOrders = or.Where(x => x.OrderStatus == "Pending" && x.OrderDate.Value.Year == Year && x.OrderDate.Value.Month == Month).GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    ViewBag.PendingOrderList = pendingOrders;
+                    var monthBulkInvoices = bulkcheck.Where(x => x.cDate.Value.Year == Year && x.cDate.Value.Month == Month).ToList();
+                    ViewBag.bulk = monthBulkInvoices;
                 }
 
                 if (Year == 0 && Month == 0)
                 {
-                    var Month1 = or.Where(x => x.OrderStatus == "Pending").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
-                    ViewBag.PendingOrderList = Month1;
+                    var pendingOrders = or.Where(x => x.OrderStatus == "Pending").GroupBy(x => x.OrderNo).Select(x => x.OrderByDescending(y => y.OrderPk).FirstOrDefault()).ToList();
+                    ViewBag.PendingOrderList = pendingOrders;
                     ViewBag.bulk = bulkcheck;
                 }
 
