@@ -99,25 +99,19 @@ namespace CyveDex.Controllers
                     List<VWOrderProductMaster> lst = prolst.Where(x => x.IsActive == true && x.OrderBY == "Admin" && x.Recieve_date.Value.Year == Year && x.Recieve_date.Value.Month == Month).ToList();
                     ViewBag.req = lst;
 
-                    var data = Json(lst, JsonRequestBehavior.AllowGet);
-
-                    return data;
+                    return Json(lst, JsonRequestBehavior.AllowGet);
                 }
                 if (Year == 0 && Month == 0)
                 {
                     ViewBag.req = prolst;
-                    var data = Json(prolst, JsonRequestBehavior.AllowGet);
-
-                    return data;
+                    return Json(prolst, JsonRequestBehavior.AllowGet);
 
 
                 }
                 if (!(Year.HasValue) && !(Month.HasValue))
                 {
                     ViewBag.req = prolst;
-                    var data = Json(prolst, JsonRequestBehavior.AllowGet);
-
-                    return data;
+                    return Json(prolst, JsonRequestBehavior.AllowGet);
 
 
                 }
