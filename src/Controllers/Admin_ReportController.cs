@@ -46,7 +46,7 @@ namespace CyveDex.Controllers
                 {
                     ViewBag.req = prolst;
                 }
-                if (!(Year.HasValue) && !(Month.HasValue))
+                if (Year == null && Month == null)
                 {
                     ViewBag.req = prolst;
                 }
@@ -75,7 +75,7 @@ namespace CyveDex.Controllers
                 {
                     ViewBag.req = prolst;
                 }
-                if (!(Year.HasValue) && !(Month.HasValue))
+                if (Year == null && Month == null)
                 {
                     ViewBag.req = prolst;
                 }
@@ -108,7 +108,7 @@ namespace CyveDex.Controllers
 
 
                 }
-                if (!(Year.HasValue) && !(Month.HasValue))
+                if (Year == null && Month == null)
                 {
                     ViewBag.req = prolst;
                     return Json(prolst, JsonRequestBehavior.AllowGet);
@@ -174,7 +174,7 @@ namespace CyveDex.Controllers
                     var prolst1 = Total_Send_BulkInvoice.ToList();
                     ViewBag.bulk = prolst1;
                 }
-                if (!(Year.HasValue) && !(Month.HasValue))
+                if (Year == null && Month == null)
                 {
                     var prolst = list1.Where(x => x.OrderStatus == "Complete" || x.OrderStatus == "Delivered")
                                   .GroupBy(x => x.OrderNo)
@@ -212,7 +212,7 @@ namespace CyveDex.Controllers
                 {
                     ViewBag.data = Pending_Order;
                 }
-                if (!(Year.HasValue) && !(Month.HasValue))
+                if (Year == null && Month == null)
                 {
                     ViewBag.data = Pending_Order;
                 }
