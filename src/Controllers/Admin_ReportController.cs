@@ -197,24 +197,24 @@ namespace CyveDex.Controllers
             if (Session["UserName2"] != null)
             {
                 int uid = Convert.ToInt32(Session["AdminId"]);
-                List<VWProductComplainMaster> Pending_Order = db.VWProductComplainMasters.Where(x => x.IsAsctive == true).OrderByDescending(x => x.ComplainDate).ToList();
+                List<VWProductComplainMaster> complaintList = db.VWProductComplainMasters.Where(x => x.IsAsctive == true).OrderByDescending(x => x.ComplainDate).ToList();
 
-                ViewBag.lst = Pending_Order;
+                ViewBag.lst = complaintList;
 
                 if (Year > 0 && Month > 0)
                 {
 
-                    List<VWProductComplainMaster> des = Pending_Order.Where(x => x.MasterType == "Admin" && x.ComplainDate.Value.Month == Month && x.ComplainDate.Value.Year == Year).ToList();
+                    List<VWProductComplainMaster> des = complaintList.Where(x => x.MasterType == "Admin" && x.ComplainDate.Value.Month == Month && x.ComplainDate.Value.Year == Year).ToList();
 
                     ViewBag.data = des;
                 }
                 if (Year == 0 && Month == 0)
                 {
-                    ViewBag.data = Pending_Order;
+                    ViewBag.data = complaintList;
                 }
                 if (Year == null && Month == null)
                 {
-                    ViewBag.data = Pending_Order;
+                    ViewBag.data = complaintList;
                 }
 
                 return View();
